@@ -1,0 +1,34 @@
+using System.Runtime.CompilerServices;
+using System;
+using Welsabex.Win32;
+
+/// <summary>
+/// Static wrappers that pass each call directly to Welsabex.Win32.User32 and return its result
+/// unchanged.
+/// </summary>
+[CompilerGlobalScope()]
+public sealed class SysInfoModule
+{
+	
+	private SysInfoModule()
+	{
+	}
+	
+	public static int SendMessage(IntPtr hWnd, int wMsg, int wParam, uint lParam)
+	{
+		int result = Welsabex.Win32.User32.SendMessage(hWnd, wMsg, wParam, lParam);
+		return result;
+	}
+	
+	public static IntPtr FindWindow(string lpClassName, string lpWindowName)
+	{
+		IntPtr result = Welsabex.Win32.User32.FindWindow(lpClassName, lpWindowName);
+		return result;
+	}
+	
+	public static int GetWindowText(IntPtr hWnd, string lpString, int nMaxCount)
+	{
+		int result = Welsabex.Win32.User32.GetWindowText(hWnd, lpString, nMaxCount);
+		return result;
+	}
+}

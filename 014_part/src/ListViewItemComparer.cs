@@ -1,0 +1,37 @@
+using System;
+using System.Collections;
+using System.Windows.Forms;
+using LannoDor;
+using LannoDor.Forms;
+
+[Serializable()]
+public class ListViewItemComparer: IComparer {
+	protected int col;
+	protected SortOrder order;
+
+	public ListViewItemComparer(int column, SortOrder order) {
+		col = column;
+		this.order = order;
+	}
+
+	public virtual int Compare(object x, object y) {
+		return this.Compare2((ListViewItem)x, (ListViewItem)y);
+	}
+
+	public int Compare2(ListViewItem x, ListViewItem y) {
+		// A column index past either row's sub-items makes the pair compare equal rather than
+		// throw.
+		if (col >= x.SubItems.Count || col >= y.SubItems.Count) {
+			return 0;
+		}
+
+		int result = string.Compare(x.SubItems[col].Text, y.SubItems[col].Text);
+
+		if (order == SortOrder.Descending) {
+			// Descending only flips the sign of the ordinal-culture comparison result.
+			return checked(result * -1);
+		} else {
+			return result;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Thin P/Invoke wrappers over user32; both SendMessage entries reach the same native function,
+/// differing only in return type.
+/// </summary>
+[Serializable()]
+public class User32
+{
+	[DllImport("user32.dll")] 
+	public static extern int SendMessage(IntPtr hWnd, int wMsg, int wParam, int lParam); 
+
+	[DllImport("user32.dll", EntryPoint = "SendMessage")]
+	public static extern IntPtr SendMessage2(IntPtr hWnd,int wMsg,int wParam,int lParam);
+
+	[DllImport("user32.dll")]
+	public static extern IntPtr FindWindow(string lpClassName,string lpWindowName);
+
+	[DllImport("user32.dll")]
+	public static extern int GetWindowText(IntPtr hWnd,string lpString,int nMaxCount);
+
+	[DllImport("user32.dll")]
+	public static extern int GetWindowThreadProcessId(IntPtr hWnd,ref IntPtr lpdwProcessId);
+}
