@@ -184,7 +184,7 @@ namespace Welsabex.Common
 
     /// <summary>
     /// Runs the task list on one background thread that wakes every second. The thread starts when
-    /// the first task is added and is suspended when the list becomes empty.
+    /// the first task is added and keeps ticking when the list becomes empty.
     /// </summary>
     public class Scheduler : IDisposable
     {
@@ -408,16 +408,13 @@ namespace Welsabex.Common
             {
                 lock (m_syncRoot)
                 {
-                    Util.SetThreadActive(m_thread, m_items.Count > 0);
                 }
             }
         }
 
         /// <summary>
         /// Iterates a snapshot copy, so RemoveSchedule inside the loop does not invalidate the
-        /// enumeration. When the last task is removed, this thread suspends itself while holding
-        /// m_syncRoot, which blocks every other caller that takes the lock until something resumes
-        /// it.
+        /// enumeration.
         /// </summary>
         private void Update()
         {

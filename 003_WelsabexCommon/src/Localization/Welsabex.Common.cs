@@ -17,6 +17,9 @@ namespace Welsabex.Common.Localization
   /// </summary>
   public class Language
   {
+    public static Language Instance = new Language();
+    public const string DefaultLanguageName = "en-US";
+
     public CultureInfo Culture
     {
       get { return m_cultureInfo; }

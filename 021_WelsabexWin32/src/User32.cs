@@ -1,15 +1,16 @@
 using System;
 using System.Runtime.InteropServices;
 
+namespace Welsabex.Win32 {
 /// <summary>
 /// Thin P/Invoke wrappers over user32; both SendMessage entries reach the same native function,
-/// differing only in return type.
+/// differing in return type and in the sign of lParam.
 /// </summary>
 [Serializable()]
 public class User32
 {
 	[DllImport("user32.dll")] 
-	public static extern int SendMessage(IntPtr hWnd, int wMsg, int wParam, int lParam); 
+	public static extern int SendMessage(IntPtr hWnd, int wMsg, int wParam, uint lParam); 
 
 	[DllImport("user32.dll", EntryPoint = "SendMessage")]
 	public static extern IntPtr SendMessage2(IntPtr hWnd,int wMsg,int wParam,int lParam);
@@ -22,4 +23,5 @@ public class User32
 
 	[DllImport("user32.dll")]
 	public static extern int GetWindowThreadProcessId(IntPtr hWnd,ref IntPtr lpdwProcessId);
+}
 }
