@@ -186,9 +186,8 @@ namespace Welsabex.Plugins
                 // fetched.
                 doc.XmlResolver = null;
                 doc.Load(name_csproj);
-                // Only children of the root element are scanned, so the project element must come
-                // first in the file.
-                foreach (XmlNode a in doc.FirstChild.ChildNodes)
+                // Only children of the root element are scanned.
+                foreach (XmlNode a in doc.DocumentElement.ChildNodes)
                 {
                     if (string.Compare(a.Name, "ItemGroup", true) == 0)
                     {
