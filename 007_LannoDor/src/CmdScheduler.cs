@@ -18,7 +18,6 @@ namespace LannoDor
 
 		public void Load(XmlNode xml)
 		{
-			// The loaded data comes from DeserializeData, which always throws.
 			Load(xml, new DeserializeDataDelegate(DeserializeData), new GetTaskCallbackDelegate(GetCallback), false);
 		}
 
@@ -56,9 +55,31 @@ namespace LannoDor
 			xml.WriteAttributeString("Chat", (cmd.Chat != null ? cmd.Chat.Target : ""));
 		}
 
+		/// <summary>
+		/// The command runs in the open server window of that Guid (and its channel or query
+		/// window when one was named); with no such window it has none.
+		/// </summary>
 		private object DeserializeData(XmlNode xml)
 		{
-			throw new Exception("DeserializeData not implemented");
+			string name = xml.Attributes["Name"].Value;
+			string paramStr = xml.Attributes["ParamStr"].Value;
+			string serverGuid = xml.Attributes["ServerGuid"].Value;
+			string chat = xml.Attributes["Chat"].Value;
+			string cmdLine = name + " " + paramStr;
+
+			if (serverGuid.Length > 0)
+			{
+				foreach (LannoDor.Forms.ServerWindow server in ServerMgr.Instance.Servers)
+				{
+					if (server.ServerGuid.ToString() != serverGuid)
+						continue;
+					LannoDor.Forms.ChatWindow window = null;
+					if (chat.Length > 0)
+						window = (LannoDor.Forms.ChatWindow)server.GetChannelWindow(chat) ?? server.GetQueryWindow(chat, false);
+					return window != null ? new CmdArgs(window, cmdLine) : new CmdArgs(server, cmdLine);
+				}
+			}
+			return new CmdArgs((LannoDor.Forms.ServerWindow)null, cmdLine);
 		}
 
 		private void RunCmd(Task task, object data)

@@ -181,7 +181,7 @@ namespace LannoDor.Options
                 return new BotCommand(
                     m_name.Text,
                     m_cmd.Text,
-                    list.ToArray());
+                    list.ToArray()) { Description = m_desc.Text };
             }
             set
             {

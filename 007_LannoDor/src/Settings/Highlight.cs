@@ -87,6 +87,11 @@ namespace LannoDor.Settings
 			set { m_enabled = value; }
 		}
 
+		public Highlight(string[] patterns)
+			: this(patterns, new string[]{ "*" })
+		{
+		}
+
 		/// <summary>
 		/// With no networks given, the highlight applies under the "*" network.
 		/// </summary>

@@ -48,17 +48,11 @@ namespace LannoDor.Settings
 
 		public void Save(XmlWriter xml)
 		{
-			foreach (Dictionary<string, List<Highlight>> c in _Highlights.Values)
+			foreach (Highlight h in GetAll())
 			{
-				foreach (List<Highlight> b in c.Values)
-				{
-					foreach (Highlight h in b)
-					{
-						xml.WriteStartElement("Highlight");
-						h.Save(xml);
-						xml.WriteEndElement();
-					}
-				}
+				xml.WriteStartElement("Highlight");
+				h.Save(xml);
+				xml.WriteEndElement();
 			}
 		}
 
@@ -128,7 +122,8 @@ namespace LannoDor.Settings
 				{
 					foreach (Highlight h in alist)
 					{
-						list.Add(h);
+						if (!list.Contains(h))
+							list.Add(h);
 					}
 				}
 			}

@@ -13,7 +13,7 @@ namespace LannoDor.Settings
         /// "Default".
         /// </summary>
         Identity m_defaultIdentity = new Identity("Default");
-        public LannoDor.Identity DefaultIdentity
+        public Identity DefaultIdentity
         {
             get { return m_defaultIdentity; }
             set
@@ -52,7 +52,7 @@ namespace LannoDor.Settings
                         {
                             // A node that fails to parse is logged and skipped, and the remaining
                             // identities still load.
-                            LannoDor.Identity ident = new Identity(node);
+                            Identity ident = new Identity(node);
                             m_list[ident.Name] = ident;
                         }
                         catch (Exception ex)
@@ -82,7 +82,7 @@ namespace LannoDor.Settings
             xml.WriteAttributeString("Default", this.m_defaultIdentity.Name);
             lock (m_list)
             {
-                foreach (LannoDor.Identity ident in this.m_list.Values)
+                foreach (Identity ident in this.m_list.Values)
                 {
                     xml.WriteStartElement("Identity");
                     ident.Save(xml);

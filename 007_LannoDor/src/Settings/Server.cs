@@ -315,14 +315,6 @@ namespace LannoDor.Settings
 			if (m_streamEncoding != null)
 				xml.WriteAttributeString("StreamEncoding", m_streamEncoding.BodyName);
 
-			// These two are written as elements while everything else is an attribute, so
-			// attributes must all precede them in the writer.
-			if (m_messageDecoder != null)
-				xml.WriteElementString("MessageDecoder", m_messageDecoder.BodyName);
-
-			if (m_messageEncoder != null)
-				xml.WriteElementString("MessageEncoder", m_messageEncoder.BodyName);
-
 			if (m_autoDetectUTF8Set)
 				xml.WriteAttributeString("AutoDetectUTF8", m_autoDetectUTF8.ToString());
 
@@ -332,6 +324,14 @@ namespace LannoDor.Settings
 			xml.WriteAttributeString("Ports", pc.ToString());
 
 			xml.WriteAttributeString("Guid", guid.ToString());
+
+			// These two are written as elements while everything else is an attribute, so
+			// attributes must all precede them in the writer.
+			if (m_messageDecoder != null)
+				xml.WriteElementString("MessageDecoder", m_messageDecoder.BodyName);
+
+			if (m_messageEncoder != null)
+				xml.WriteElementString("MessageEncoder", m_messageEncoder.BodyName);
 		}
 
 		/// <summary>

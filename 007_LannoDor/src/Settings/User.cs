@@ -24,6 +24,12 @@ namespace LannoDor.Settings
 				if (m_guid == value)
 					return;
 
+				if (m_groupMgr == null)
+				{
+					m_guid = value;
+					return;
+				}
+
 				if (m_groupMgr.Users.ContainsKey(value))
 					throw new Exception("Contact Guid already exists");
 
@@ -220,7 +226,8 @@ namespace LannoDor.Settings
 			m_description = description;
 			m_serviceBot = isServiceBot;
 
-			m_groupMgr.OnUserCreated(new UserEventArgs(this));
+			if (m_groupMgr != null)
+				m_groupMgr.OnUserCreated(new UserEventArgs(this));
 		}
 
 		/// <summary>

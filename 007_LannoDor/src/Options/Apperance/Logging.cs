@@ -24,14 +24,14 @@ namespace LannoDor.Options.Apperance {
 			base.LoadLanguage();
 		}
 		protected override void LoadInternal( Profile profile ) {
-			this.m_logFilename.Text = profile.GetString( "Logging.OutputFile", "$myDocuments/LannoDor/Logs/$profile/$network/$name-$Y$m.log" );
+			this.m_logFilename.Text = profile.GetString( "Logging.OutputFile", "$appData/LannoDor/Logs/$profile/$network/$name-$Y$m.log" );
 
-			this.m_logFormat.Text = profile.GetString( "Logging/Format", "[$Y-$m-$d $H:$M:$S] $text" );
+			this.m_logFormat.Text = profile.GetString( "Logging.Format", "[$Y-$m-$d $H:$M:$S] $text" );
 			// The trim limit is in kilobytes, so the default of 10240 means 10240 kB, which is 10
 			// MB.
-			this.m_trimSize.Text = profile.GetInt( "Logging/TrimTo", 10240 ).ToString();
-			this.m_trimFilesizeTo.Checked = profile.GetBool( "Logging/Trim", true );
-			this.m_logIgnored.Checked = profile.GetBool( "Logging/LogIgnored", false );
+			this.m_trimSize.Text = profile.GetInt( "Logging.TrimTo", 10240 ).ToString();
+			this.m_trimFilesizeTo.Checked = profile.GetBool( "Logging.Trim", true );
+			this.m_logIgnored.Checked = profile.GetBool( "Logging.LogIgnored", false );
 		}
 		protected override void SaveInternal( Profile profile ) {
 			profile.SetString( "Logging.OutputFile", this.m_logFilename.Text );

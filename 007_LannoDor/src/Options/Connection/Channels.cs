@@ -150,6 +150,7 @@ namespace LannoDor.Options.Connection
             // The profile is cleared first, so whatever the tree holds replaces the stored lists
             // entirely. The root node's channels go straight into profile.Channels.
             profile.Channels.Clear();
+            profile.Channels.Channels.Clear();
             Save(m_treeView.Nodes[0], profile.Channels);
         }
 

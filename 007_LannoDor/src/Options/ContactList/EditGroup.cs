@@ -86,6 +86,7 @@ namespace LannoDor.Options.ContactList
         public Group CreateGroup()
         {
             Group group = new Group(null, m_name.Text, m_guid);
+            group.Description = m_desc.Text;
 
             foreach (Row row in m_memberTableModel.Rows)
             {

@@ -1,0 +1,69 @@
+using System.Drawing;
+using System.IO;
+using Xunit;
+
+namespace LannoDor.Tests.Settings
+{
+    [Collection("MainForm")]
+    public class ThemeTests
+    {
+        public class Part
+        {
+            public Color BackColor { get; set; } = Color.White;
+            public Font Font { get; set; }
+        }
+
+        public class Window
+        {
+            public Color UnreadTabForeColor { get; set; } = Color.Blue;
+            public Part TextBox { get; } = new Part();
+        }
+
+        [Fact]
+        public void ThemeFileStylesObjectAndOverridesLineStyles()
+        {
+            using (var folder = new TempDataFolder())
+            {
+                Directory.CreateDirectory(Path.Combine(folder.Path, "Themes"));
+                File.WriteAllText(Path.Combine(folder.Path, "Themes", "Night.XmlTheme"),
+                    "<Theme><LineStyle Name='Error' ForeColor='Orange' BackColor='Black' Format='!! $eMessage' />" +
+                    "<Component Name='Window'><Property Name='UnreadTabForeColor' Value='Yellow' />" +
+                    "<Component Name='TextBox'><Property Name='BackColor' Value='40, 40, 40' /><Property Name='Font' Value='Arial, 9pt' /></Component>" +
+                    "</Component>" +
+                    "<Component Name='Panel'><Property Name='BackColor' Value='Black' /><Property Name='ForeColor' Value='White' Recursive='True' /></Component></Theme>");
+
+                var theme = new Theme();
+                theme.LoadXml("Night");
+                var window = new Window();
+                theme.LoadComponentStyle(window);
+
+                Assert.Equal(Color.Yellow, window.UnreadTabForeColor);
+                Assert.Equal(Color.FromArgb(40, 40, 40), window.TextBox.BackColor);
+                Assert.Equal(9f, window.TextBox.Font.Size);
+                using (var panel = new System.Windows.Forms.Panel())
+                {
+                    var label = new System.Windows.Forms.Label();
+                    panel.Controls.Add(label);
+                    theme.LoadComponentStyle(panel);
+                    Assert.Equal(Color.Black, panel.BackColor);
+                    Assert.Equal(Color.White, label.ForeColor);
+                }
+                LineStyle error = theme.GetLineStyle("Error");
+                Assert.Equal("!! $eMessage", error.Format);
+                Assert.Equal(Color.Black, error.BackColor);
+                Assert.Contains("$eWho", theme.GetLineStyle("Join").Format);
+                Assert.Throws<FileNotFoundException>(() => theme.LoadXml("Missing"));
+            }
+        }
+
+        [Fact]
+        public void EveryLineStyleHasADefault()
+        {
+            var theme = new Theme();
+            foreach (var p in typeof(LineStyle).Assembly.GetType("LannoDor.LineStyles")?.GetProperties() ?? new System.Reflection.PropertyInfo[0])
+                Assert.NotNull(theme.GetLineStyle(p.Name));
+            foreach (string name in new[] { "Ban", "ChannelMessage", "OutgoingQueryAction", "TopicSetBy", "Warning" })
+                Assert.Equal(name, theme.GetLineStyle(name).Name);
+        }
+    }
+}
