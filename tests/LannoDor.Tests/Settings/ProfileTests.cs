@@ -5,7 +5,7 @@ using System.Text;
 using LannoDor.Settings;
 using Xunit;
 
-namespace LannoDor.Tests.Settings
+namespace LannoDor.Tests.SettingsLayer
 {
     public sealed class TempDataFolder : IDisposable
     {

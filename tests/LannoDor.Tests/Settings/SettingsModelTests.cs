@@ -6,7 +6,7 @@ using LannoDor.Settings;
 using Welsabex.Scripting;
 using Xunit;
 
-namespace LannoDor.Tests.Settings
+namespace LannoDor.Tests.SettingsLayer
 {
     public class SettingsModelTests
     {

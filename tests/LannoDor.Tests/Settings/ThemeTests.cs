@@ -2,7 +2,7 @@ using System.Drawing;
 using System.IO;
 using Xunit;
 
-namespace LannoDor.Tests.Settings
+namespace LannoDor.Tests.SettingsLayer
 {
     [Collection("MainForm")]
     public class ThemeTests
