@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
+using Welsabex.Common.Localization;
 
 namespace LannoDor.Forms {
 	public class BaseWindow : DockContent, IBaseWindow {
@@ -116,6 +117,11 @@ namespace LannoDor.Forms {
 			get { return m_actionTabBackColor; }
 			set { m_actionTabBackColor = value; }
 		}
+
+		// The tab colours while the window is not in front, set from its activity by the server
+		// list (stock DockPanelSuite 3.1.1 has no such members).
+		public Color InactiveTabForeColor { get; set; }
+		public Color InactiveTabBackColor { get; set; }
 
 		private bool m_confirmClose = false;
 		protected bool ConfirmClose {
@@ -321,7 +327,7 @@ namespace LannoDor.Forms {
 			LoadLanguage();
 		}
 
-		public void ShowDocument(DockPanel dockPanel) {
+		public void ShowDocument(WeifenLuo.WinFormsUI.Docking.DockPanel dockPanel) {
 			MainForm.Instance.ShowDocument(this, dockPanel);
 			SetActive();
 		}

@@ -112,7 +112,7 @@ namespace LannoDor.Forms
                 return result;
             return false;
         }
-        private bool IsFriend(Group group)
+        private bool IsFriend(Settings.Group group)
         {
             string strVal = group.GetOption(GroupOptions.IsFriend);
             bool result = false;

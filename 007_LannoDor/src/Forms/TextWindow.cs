@@ -429,10 +429,10 @@ namespace LannoDor.Forms {
 		private void InitializeComponent() {
       this.m_inputBox = new Welsabex.Forms.TextBox2();
       this.m_textBoxContainer = new System.Windows.Forms.SplitContainer();
-      this.m_ircTextBox = new LannoDor.Forms.IrcTextBox();
-      this.m_ircTextBox2 = new LannoDor.Forms.IrcTextBox();
+      this.m_ircTextBox = new LannoDor.IrcTextBox();
+      this.m_ircTextBox2 = new LannoDor.IrcTextBox();
       this.m_topIrcTextBoxPanel = new System.Windows.Forms.Panel();
-      this.m_topIrcTextBox = new LannoDor.Forms.IrcTextBox();
+      this.m_topIrcTextBox = new LannoDor.IrcTextBox();
       this.m_textBoxContainer.Panel1.SuspendLayout();
       this.m_textBoxContainer.Panel2.SuspendLayout();
       this.m_textBoxContainer.SuspendLayout();

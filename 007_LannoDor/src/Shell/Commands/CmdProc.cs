@@ -1,0 +1,4 @@
+namespace LannoDor
+{
+	public delegate void CmdProc(CmdArgs e);
+}
