@@ -120,9 +120,9 @@ namespace LannoDor
         }
         void ircClient_ChannelKick(object sender, LannoDor.KickEventArgs e)
         {
-            Write(e.Channel, "--> Kick: " + e.Who + " (" + e.Data.Hostmask +
-                ") was kicked from " + e.Channel +
-                " by " + e.Whom +
+            Write(e.Channel, "--> Kick: " + e.Whom +
+                " was kicked from " + e.Channel +
+                " by " + e.Who + " (" + e.Data.Hostmask + ")" +
                 " (" + e.Message + ")");
         }
         void ircClient_ChannelJoin(object sender, LannoDor.JoinEventArgs e)

@@ -348,9 +348,18 @@ namespace LannoDor
                 MessageBoxIcon.Question) != DialogResult.Yes)
                 return;
 
-            // Delete file
-            if (!IsOutsideScripts(selected.fileName))
-                Welsabex.CSharp.MyServices.My.Computer.FileSystem.DeleteFile(selected.fileName, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
+            // Delete file; a failure (Mono cannot send to the recycle bin) is shown and the
+            // script stays listed.
+            try
+            {
+                if (!IsOutsideScripts(selected.fileName))
+                    Welsabex.CSharp.MyServices.My.Computer.FileSystem.DeleteFile(selected.fileName, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
+            }
+            catch (Exception x)
+            {
+                MsgError(x.Message);
+                return;
+            }
 
 
 

@@ -28,11 +28,11 @@ public class RawDisplay : LannoDor.BooPlugin
     }
     override public void Load()
     {
-        ((Plugin) this).RegisterCmd("RawDisplay", new CmdProc(this.Cmd_RawDisplay));
+        this.RegisterCmd("RawDisplay", new CmdProc(this.Cmd_RawDisplay));
     }
     override public void Unload()
     {
-        ((Plugin) this).UnregisterAllCmds();
+        this.UnregisterAllCmds();
     }
 }
 [System.Serializable()]

@@ -13,7 +13,7 @@ namespace DccServer
 	/// A plugin that allows users to share the files they wish
 	/// </summary>
 	[Serializable]
-	public class DccServer: LannoDor.BooPlugin
+	public class Plugin: LannoDor.BooPlugin
 	{
 		/// <summary>
 		/// A hashtable containing all the shares with their guids
@@ -31,7 +31,7 @@ namespace DccServer
 		/// <summary>
 		/// Creates the plugin with empty share and server lists
 		/// </summary>
-		public DccServer()
+		public Plugin()
 		{
 			_ShareGuids = new Hashtable();
 			_ShareFilenames = new Hashtable();

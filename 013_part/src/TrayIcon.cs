@@ -8,7 +8,7 @@ using System.Drawing;
 using System.Collections;
 
 [Serializable]
-public class TrayIcon : BooPlugin
+public class TrayIcon : LannoDor.BooPlugin
 {
 	private NotifyIcon _Icon = null;
 	private ArrayList _Servers = new ArrayList();

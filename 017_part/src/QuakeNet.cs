@@ -87,7 +87,7 @@ public class QuakeNet : BooPlugin
     public override void Load()
     {
         ServerMgr.Instance.AddServerEvents(new ServerEventHandler(OnServerAdded), new ServerEventHandler(OnServerRemoved), true);
-        Options.OptionsForm.FormCreated += new EventHandler<EventArgs>(OptionsFormCreated);
+        OptionsForm.FormCreated += new EventHandler<EventArgs>(OptionsFormCreated);
 
         RegisterCmd("QuakeNet.Auth", new CmdProc(Cmd_Auth));
     }
@@ -95,7 +95,7 @@ public class QuakeNet : BooPlugin
     public override void Unload()
     {
         UnregisterAllCmds();
-        Options.OptionsForm.FormCreated -= new EventHandler<EventArgs>(OptionsFormCreated);
+        OptionsForm.FormCreated -= new EventHandler<EventArgs>(OptionsFormCreated);
         ServerMgr.Instance.RemoveServerEvents(new ServerEventHandler(OnServerAdded), new ServerEventHandler(OnServerRemoved), true);
     }
 
@@ -190,7 +190,7 @@ public class QuakeNetOptions : OptionsControl
 
     #region Methods
 
-    public override void InitializeComponent()
+    public void InitializeComponent()
     {
         QuakeNetOptions form = this;
 
@@ -220,14 +220,14 @@ public class QuakeNetOptions : OptionsControl
         form.Name = "QuakeNetOptions";
     }
 
-    public override void LoadInternal(LannoDor.Settings.Profile profile)
+    protected override void LoadInternal(LannoDor.Settings.Profile profile)
     {
         _EnableAuth.Checked = profile.GetBool(QuakeNet.KeyEnableAuth);
         _AuthUsername.Text = profile.GetString(QuakeNet.KeyAuthUsername);
         _AuthPassword.Text = Util.Decrypt(profile.GetString(QuakeNet.KeyAuthPassword));
     }
 
-    public override void SaveInternal(LannoDor.Settings.Profile profile)
+    protected override void SaveInternal(LannoDor.Settings.Profile profile)
     {
         profile.SetString(QuakeNet.KeyEnableAuth, _EnableAuth.Checked.ToString());
         profile.SetString(QuakeNet.KeyAuthUsername, _AuthUsername.Text);

@@ -22,7 +22,7 @@ public class SlapReply : LannoDor.BooPlugin
                 "med",
                 "en ",
                 "ett ",
-                "n�gra "
+                "några "
             }, true);
             Boo.Lang.List languages = new Boo.Lang.List(new object[]
             {

@@ -378,7 +378,7 @@ namespace TextToSpeech
 
     protected override LannoDor.Options.OptionsControl GetOptionsControl()
     {
-      return optionsControl;
+      return new OptionsControl();
     }
 
     protected override void LoadImpl()
@@ -392,7 +392,7 @@ namespace TextToSpeech
       foreach( ServerWindow server in LannoDor.ServerMgr.Instance.Servers )
         OnServerAdded( null, server );
 
-      LannoDor.ServerMgr.Instance.AddServerEvents( OnServerAdded, OnServerRemoved, true );
+      LannoDor.ServerMgr.Instance.AddServerEvents( OnServerAdded, OnServerRemoved, false );
       
       BaseWindow.BaseWindowCreated += BaseWindowCreated;
       BaseWindow.BaseWindowClosed += BaseWindowClosed;

@@ -11,10 +11,9 @@ using LannoDor;
 using LannoDor.Forms;
 using LannoDor.Settings;
 using LannoDor.Options;
-using Encoder = LannoDor.Encoding.Encoder;
 
 [Serializable()]
-public partial class Winamp : BooPlugin
+public partial class Winamp : LannoDor.BooPlugin
 {
     /// <summary>
     /// Passed to FindWindow as the window class name, not the caption; every command looks the
@@ -553,7 +552,7 @@ public class WinampOptions : OptionsControl
 		_NowPlayingFields[name] = txt;
 	}
 
-	public override void InitializeComponent()
+	public void InitializeComponent()
 	{
 		_EnableDccServer.Text			= "Automatically share files (Requires DccServer plugin)";
 		_EnableDccServer.AutoSize		= true;
@@ -584,7 +583,7 @@ public class WinampOptions : OptionsControl
 		}
 	}
 
-	public override void LoadInternal(Profile profile)
+	protected override void LoadInternal(Profile profile)
 	{
 		foreach (TextBox t in _NowPlayingFields.Values)
 		{
@@ -593,7 +592,7 @@ public class WinampOptions : OptionsControl
 		_EnableDccServer.Checked = profile.GetBool(Winamp.KeyEnableDccServer, false);
 	}
 
-	public override void SaveInternal(Profile profile)
+	protected override void SaveInternal(Profile profile)
 	{
 		foreach (TextBox t in _NowPlayingFields.Values)
 		{

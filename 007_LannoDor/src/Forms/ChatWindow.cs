@@ -506,7 +506,7 @@ namespace LannoDor.Forms
 			foreach (Highlight highlight in highlights)
 			{
 				//execute command
-				if (highlight.Command != null)
+				if (!String.IsNullOrEmpty(highlight.Command))
 				{
 					CmdManager.Instance.RunCmd(new CmdArgs(this, highlight.Command));
 				}

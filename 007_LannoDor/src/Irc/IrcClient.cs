@@ -280,7 +280,7 @@ namespace LannoDor
 			Raise(Disconnected, EventArgs.Empty);
 		}
 
-		string Decode(byte[] bytes)
+		protected virtual string Decode(byte[] bytes)
 		{
 			if (autoDetectUTF8 && Welsabex.Common.Text.IsUTF8(bytes))
 				return Encoding.UTF8.GetString(bytes);
@@ -329,13 +329,18 @@ namespace LannoDor
 			Session s = session;
 			if (s == null)
 				throw new InvalidOperationException("Not connected");
-			byte[] bytes = (encoder ?? encoding).GetBytes(line + "\r\n");
+			byte[] bytes = Encode(line + "\r\n");
 			lock (s.Stream)
 			{
 				s.Stream.Write(bytes, 0, bytes.Length);
 				s.Stream.Flush();
 			}
 			Raise(LineWrite, new WriteLineEventArgs(line));
+		}
+
+		protected virtual byte[] Encode(string line)
+		{
+			return (encoder ?? encoding).GetBytes(line);
 		}
 
 		public void SendMessage(string target, string text)

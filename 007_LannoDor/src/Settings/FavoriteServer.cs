@@ -22,8 +22,13 @@ namespace LannoDor.Settings
 		public bool AutoConnect { get { return m_autoConnect; } }
 
 		public FavoriteServer(string name, Server server, string identity, bool autoConnect)
+			: this(Guid.NewGuid(), name, server, identity, autoConnect)
 		{
-			m_guid = Guid.NewGuid();
+		}
+
+		public FavoriteServer(Guid guid, string name, Server server, string identity, bool autoConnect)
+		{
+			m_guid = guid;
 			m_name = name;
 			m_server = server;
 			m_identity = identity;

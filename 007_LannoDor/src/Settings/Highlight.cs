@@ -174,9 +174,6 @@ namespace LannoDor.Settings
 			}
 		}
 
-		/// <summary>
-		/// Command is read by ReadNode but never written here, so it is lost on a save and reload.
-		/// </summary>
 		public void Save(XmlWriter xml)
 		{
 			xml.WriteAttributeString("BackColor", Util.ColorToString(m_backColor));
@@ -199,6 +196,8 @@ namespace LannoDor.Settings
 			{
 				xml.WriteElementString("Pattern", s);
 			}
+
+			xml.WriteElementString("Command", m_command);
 		}
 
 		/// <summary>

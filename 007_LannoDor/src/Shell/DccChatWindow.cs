@@ -11,7 +11,8 @@ namespace LannoDor.Forms
 {
 	/// <summary>
 	/// A direct chat with one user: Listen offers it with a CTCP "DCC CHAT" and waits for the
-	/// user to connect; lines then go over that connection instead of the server.
+	/// user to connect, Connect joins one offered by the user; lines then go over that connection
+	/// instead of the server.
 	/// </summary>
 	public class DccChatWindow : ChatWindow, IServerChildWindow
 	{
@@ -43,25 +44,52 @@ namespace LannoDor.Forms
 			m_listener.BeginAcceptTcpClient(new AsyncCallback(Accepted), null);
 		}
 
+		/// <summary>
+		/// Joins a chat offered with CTCP DCC CHAT by connecting to the end that listens.
+		/// </summary>
+		public void Connect(IPEndPoint remote)
+		{
+			TcpClient client = new TcpClient(remote.AddressFamily);
+			PrintNotice(_L.Get("Connecting to %1 (%2)", Target, remote.ToString()));
+			client.BeginConnect(remote.Address, remote.Port, delegate(IAsyncResult ar)
+			{
+				try
+				{
+					client.EndConnect(ar);
+					Start(client);
+				}
+				catch (Exception ex)
+				{
+					PrintError(ex.Message);
+				}
+			}, null);
+		}
+
 		private void Accepted(IAsyncResult ar)
 		{
 			try
 			{
-				m_client = m_listener.EndAcceptTcpClient(ar);
+				TcpClient client = m_listener.EndAcceptTcpClient(ar);
 				m_listener.Stop();
-				Encoding encoding = MessageEncoder ?? Encoding.UTF8;
-				m_writer = new StreamWriter(m_client.GetStream(), encoding);
-				m_writer.AutoFlush = true;
-				m_writer.NewLine = "\n";
-				PrintNotice(_L.Get("Connected to %1", Target));
-				Thread thread = new Thread(new ThreadStart(Read));
-				thread.IsBackground = true;
-				thread.Start();
+				Start(client);
 			}
 			catch (Exception ex)
 			{
 				Trace.WriteLine(ex);
 			}
+		}
+
+		private void Start(TcpClient client)
+		{
+			m_client = client;
+			Encoding encoding = MessageEncoder ?? Encoding.UTF8;
+			m_writer = new StreamWriter(m_client.GetStream(), encoding);
+			m_writer.AutoFlush = true;
+			m_writer.NewLine = "\n";
+			PrintNotice(_L.Get("Connected to %1", Target));
+			Thread thread = new Thread(new ThreadStart(Read));
+			thread.IsBackground = true;
+			thread.Start();
 		}
 
 		private void Read()

@@ -96,6 +96,8 @@ namespace LannoDor
 			AddPanel(new URLMonitorPanel(), DockState.DockBottom);
 			AddPanel(m_consolePanel, DockState.DockBottom);
 
+			// Plug-ins may BeginInvoke on the main form while loading (TrayIcon), which needs its handle.
+			CreateHandle();
 			PluginMgr.CreateInstance();
 			foreach (string plugin in profile.GetPlugins())
 			{
@@ -108,6 +110,8 @@ namespace LannoDor
 					m_consolePanel.WriteError(_L.Get("Plugin %1 not loaded: %2", plugin, ex.Message), "PluginMgr");
 				}
 			}
+
+			ScriptedEventMgr.Instance.LoadScripts(profile);
 
 			AppHotKeyMgr.CreateInstance();
 			foreach (KeyBinding binding in profile.KeyBindings.Bindings)

@@ -15,6 +15,11 @@ namespace LannoDor.Options
 	{
 		public static event EventHandler<EventArgs> FormCreated;
 
+		/// <summary>
+		/// Set by pages whose change takes effect after a restart (theme, document style).
+		/// </summary>
+		public static bool RestartNeeded { get; set; }
+
 		private TreeView m_tree = new TreeView();
 		private Panel m_host = new Panel();
 		private List<OptionsControl> m_pages = new List<OptionsControl>();
@@ -23,24 +28,57 @@ namespace LannoDor.Options
 		{
 			Text = Lang.GetString("Options");
 			StartPosition = FormStartPosition.CenterParent;
-			ClientSize = new Size(700, 480);
+			ClientSize = new Size(760, 480);
 			m_tree.SetBounds(10, 10, 180, 420);
 			m_tree.HideSelection = false;
 			m_tree.AfterSelect += new TreeViewEventHandler(Tree_AfterSelect);
-			m_host.SetBounds(200, 10, 490, 420);
+			m_host.SetBounds(200, 10, 550, 420);
 			Button ok = new Button();
 			ok.Text = Lang.GetString("OK");
-			ok.SetBounds(530, 445, 75, 24);
+			ok.SetBounds(590, 445, 75, 24);
 			ok.Click += new EventHandler(Ok_Click);
 			Button cancel = new Button();
 			cancel.Text = Lang.GetString("Cancel");
 			cancel.DialogResult = DialogResult.Cancel;
-			cancel.SetBounds(615, 445, 75, 24);
+			cancel.SetBounds(675, 445, 75, 24);
 			Controls.AddRange(new Control[] { m_tree, m_host, ok, cancel });
+			AcceptButton = ok;
 			CancelButton = cancel;
+
+			TreeNode node = GetNode("Appearance");
+			AddControl(node, new Apperance.General(this));
+			AddControl(node, new Apperance.Activity(this));
+			AddControl(node, new Apperance.Logging(this));
+			AddControl(node, new Apperance.Highlights(this));
+			node = GetNode("Connection");
+			AddControl(node, new Connection.General(this));
+			AddControl(node, new Connection.Connection(this));
+			AddControl(node, new Connection.Servers(Lang));
+			AddControl(node, new Connection.Identities(this));
+			AddControl(node, new Connection.Certificates(this));
+			AddControl(node, new Connection.Channels(Lang));
+			AddControl(node, new Connection.FloodProtection(this));
+			node = GetNode("Contact list");
+			AddControl(node, new ContactList.Options(this));
+			AddControl(node, new ContactList.Users(this));
+			AddControl(node, new ContactList.Groups(this));
+			node = GetNode("Direct connection");
+			AddControl(node, new DirectConnection.DccChat(this));
+			AddControl(node, new DirectConnection.FileTransfers(this));
+			node = GetNode("Other");
+			AddControl(node, new Other.AutoAway(this));
+			AddControl(node, new Other.Messages(this));
+			AddControl(node, new Other.KeyBindingList(this));
+			node = GetNode("Scripting");
+			AddControl(node, new Scripting.Plugins(this));
+			AddControl(node, new Scripting.Script(Lang));
+			GetNode("Plugins");
 
 			if (FormCreated != null)
 				FormCreated(this, EventArgs.Empty);
+
+			m_tree.ExpandAll();
+			m_tree.SelectedNode = m_tree.Nodes[0].Nodes[0];
 		}
 
 		public Language Lang
@@ -84,7 +122,18 @@ namespace LannoDor.Options
 				page.SaveOptions(MainForm.Instance.Profile);
 			IrcTextBox.LoadProfileForAll(MainForm.Instance.Profile);
 			StyledControlMgr.Instance.LoadAll();
+			if (RestartNeeded)
+				MessageBox.Show(this, Lang.GetString("Restart LannoDor for the changes to take effect."), Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+			RestartNeeded = false;
 			DialogResult = DialogResult.OK;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				foreach (OptionsControl page in m_pages)
+					page.Dispose();
+			base.Dispose(disposing);
 		}
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using LannoDor.Settings;
-using WeifenLuo.WinFormsUI.Docking;
 
 namespace LannoDor.Forms
 {
@@ -297,33 +296,20 @@ namespace LannoDor.Forms
 		}
 
 		/// <summary>
-		/// A private message or action opens the sender's query window behind the window in
-		/// front, so that what is being typed there does not go to the sender.
+		/// A private message or action opens the sender's query window.
 		/// </summary>
-		private QueryWindow GetIncomingQueryWindow(string nick)
-		{
-			QueryWindow window = GetQueryWindow(nick, false);
-			if (window != null)
-				return window;
-			IDockContent front = MainForm.Instance.DockPanel.ActiveDocument;
-			window = GetQueryWindow(nick, true);
-			if (front != null)
-				front.DockHandler.Activate();
-			return window;
-		}
-
 		private void irc_QueryMessage(object sender, QueryMessageEventArgs e)
 		{
 			if (Marshal<QueryMessageEventArgs>(irc_QueryMessage, sender, e)) return;
 			if (!IsAway(e.Message))
-				GetIncomingQueryWindow(e.Who).PrintMessage(e, false);
+				GetQueryWindow(e.Who, true).PrintMessage(e, false);
 		}
 
 		private void irc_QueryAction(object sender, QueryActionEventArgs e)
 		{
 			if (Marshal<QueryActionEventArgs>(irc_QueryAction, sender, e)) return;
 			if (!IsAway(e.Action))
-				GetIncomingQueryWindow(e.Who).PrintAction(e, false);
+				GetQueryWindow(e.Who, true).PrintAction(e, false);
 		}
 
 		/// <summary>
@@ -366,6 +352,8 @@ namespace LannoDor.Forms
 			if (Marshal<CtcpEventArgs>(irc_CtcpRequest, sender, e)) return;
 			foreach (TextWindow window in GetTargets(ActivityOptions.GetCtcpOption(), e.Data.Channel, e.Who))
 				window.PrintCtcpRequest(e);
+			if (e.Command == "DCC")
+				OnDccRequest(e);
 		}
 
 		private void irc_CtcpReply(object sender, CtcpEventArgs e)

@@ -60,10 +60,10 @@ namespace LannoDor.Tests.SettingsLayer
         public void EveryLineStyleHasADefault()
         {
             var theme = new Theme();
-            foreach (var p in typeof(LineStyle).Assembly.GetType("LannoDor.LineStyles")?.GetProperties() ?? new System.Reflection.PropertyInfo[0])
-                Assert.NotNull(theme.GetLineStyle(p.Name));
-            foreach (string name in new[] { "Ban", "ChannelMessage", "OutgoingQueryAction", "TopicSetBy", "Warning" })
-                Assert.Equal(name, theme.GetLineStyle(name).Name);
+            var names = typeof(LineStyles).GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+            Assert.Equal(40, names.Length);
+            foreach (var p in names)
+                Assert.Equal(p.Name, theme.GetLineStyle(p.Name).Name);
         }
     }
 }

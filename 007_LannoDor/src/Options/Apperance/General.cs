@@ -335,7 +335,7 @@ namespace LannoDor.Options.Apperance
 				}
 
 				m_previewControl = new ChannelWindow();
-				m_previewControl.Show(m_dockPanel, DockState.Document);
+				MainForm.Instance.ShowDocument(m_previewControl, m_dockPanel);
 
 				if (theme != null)
 					theme.LoadComponentStyle(m_previewControl);
@@ -701,6 +701,7 @@ namespace LannoDor.Options.Apperance
 			this.m_dockPanel.ActiveAutoHideContent = null;
 			this.m_dockPanel.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.m_dockPanel.DocumentStyle = WeifenLuo.WinFormsUI.Docking.DocumentStyle.DockingSdi;
+			this.m_dockPanel.Theme = new DockTheme.MinimalTheme();
 			this.m_dockPanel.Font = new System.Drawing.Font("Tahoma", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World);
 			this.m_dockPanel.Location = new System.Drawing.Point(5, 5);
 			this.m_dockPanel.Name = "m_dockPanel";

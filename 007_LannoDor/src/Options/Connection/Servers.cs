@@ -387,9 +387,9 @@ namespace LannoDor.Options.Connection
 	private void InitializeComponent()
 	{
 	    this.m_tabPage2 = new System.Windows.Forms.TabPage();
-	    this.m_serverList = new LannoDor.Options.Connection.ListControl3();
+	    this.m_serverList = new LannoDor.Options.ListControl3();
 	    this.m_tabPage1 = new System.Windows.Forms.TabPage();
-	    this.m_favoriteList = new LannoDor.Options.Connection.ListControl3();
+	    this.m_favoriteList = new LannoDor.Options.ListControl3();
 	    this.m_tabControl = new System.Windows.Forms.TabControl();
 	    this.m_tabPage2.SuspendLayout();
 	    this.m_tabPage1.SuspendLayout();

@@ -1,6 +1,6 @@
 namespace LannoDor.Options.ContactList
 {
-	public partial class Options : LannoDor.OptionsControl
+	public partial class Options : LannoDor.Options.OptionsControl
 	{
 		/// <summary> 
 		/// Required designer variable.

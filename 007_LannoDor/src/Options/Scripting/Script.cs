@@ -42,7 +42,7 @@ namespace LannoDor.Options.Scripting
 			scriptEditor.SaveProfile(profile);
 		}
 
-		private void scriptEditor_CompilerResult(object sender, LannoDor.Forms.ScriptEditor.CompilerEventArgs e)
+		private void scriptEditor_CompilerResult(object sender, LannoDor.ScriptEditor.CompilerEventArgs e)
 		{
 		}
 

@@ -1,0 +1,3 @@
+namespace CompilerGenerated {
+    public delegate void ___callable0(object sender, object e);
+}

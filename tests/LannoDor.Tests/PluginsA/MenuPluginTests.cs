@@ -1,0 +1,105 @@
+using System.Linq;
+using System.Windows.Forms;
+using LannoDor.Forms;
+using LannoDor.Tests.App;
+using LannoDor.Tests.PluginsB;
+using LannoDor.Tests.Irc;
+using Xunit;
+
+namespace LannoDor.Tests.PluginsA
+{
+	/// <summary>
+	/// SysInfo, ChanMonEx and TrayIcon against the running MainForm. ChanMonEx's monitor window
+	/// installs a Windows global hook in its field initializers (user32/kernel32), so under Mono
+	/// only its menu item and command are exercised.
+	/// </summary>
+	[Collection("MainForm")]
+	public class MenuPluginTests : IrcTestServer
+	{
+		readonly MainFormFixture f;
+
+		public MenuPluginTests(MainFormFixture fixture)
+		{
+			f = fixture;
+		}
+
+		ToolStripMenuItem Tools(BaseWindow window)
+		{
+			return f.Ui(delegate
+			{
+				ToolStripMenuItem tools = null;
+				ContextMenuCreatedEventHandler grab = (s, e) => tools = e.Tools;
+				BaseWindow.WindowContextMenuCreated += grab;
+				window.CreateWindowContextMenuStrip();
+				BaseWindow.WindowContextMenuCreated -= grab;
+				return tools;
+			});
+		}
+
+		static ToolStripItem Item(ToolStripMenuItem menu, string text)
+		{
+			return menu.DropDownItems.Cast<ToolStripItem>().SingleOrDefault(i => i.Text == text);
+		}
+
+		[Fact]
+		public void SysInfoHddPostsTheDrivesToTheChannel()
+		{
+			string nick = Unique("si"), channel = "#" + Unique("info");
+			ServerWindow server = f.Connect(nick);
+			MyIrcClient bob = Connect(Unique("bob"));
+			BuiltPlugins.Load(f, "SysInfo");
+			try
+			{
+				Join(bob, channel);
+				Events<ChannelMessageEventArgs> messages = new Events<ChannelMessageEventArgs>();
+				bob.ChannelMessage += messages.Add;
+				f.Ui(() => server.Join(channel));
+				f.WaitFor(() => server.GetChannelWindow(channel) != null);
+				ToolStripMenuItem sysInfo = (ToolStripMenuItem)Item(Tools(f.Ui(() => server.GetChannelWindow(channel))), "System Info");
+
+				f.Ui(() => Item(sysInfo, "HDD").PerformClick());
+
+				Assert.StartsWith("[HDD]", messages.Next().Message);
+				Assert.StartsWith("[HDD] Total: ", messages.Next().Message);
+			}
+			finally
+			{
+				BuiltPlugins.Unload(f, "SysInfo");
+				f.Ui(() => server.Close(true));
+			}
+		}
+
+		[Fact]
+		public void ChanMonExAddsItsMenuItemAndCommandUntilUnloaded()
+		{
+			ServerWindow server = f.Ui(() => f.Form.NewServer());
+			try
+			{
+				BuiltPlugins.Load(f, "ChanMonEx");
+				Assert.NotNull(Item(Tools(server), "New Channel Monitor Ex..."));
+				// The name is taken while the plug-in is loaded.
+				Assert.Throws<System.ArgumentException>(() => CmdManager.Instance.RegisterCmd("ChanMonEx", null, "test"));
+
+				BuiltPlugins.Unload(f, "ChanMonEx");
+				Assert.Null(Item(Tools(server), "New Channel Monitor Ex..."));
+				f.Ui(() => server.OnInput("/ChanMonEx"));
+				f.WaitFor(() => server.TextBox.Text.Contains("ChanMonEx"));
+			}
+			finally
+			{
+				f.Ui(() => server.Close(true));
+			}
+		}
+
+		[Fact]
+		public void TrayIconLoadsAndUnloads()
+		{
+			BuiltPlugins.Load(f, "TrayIcon");
+			f.Ui(() => { });
+			Assert.True(PluginMgr.Instance.IsLoaded("TrayIcon"));
+
+			BuiltPlugins.Unload(f, "TrayIcon");
+			Assert.False(PluginMgr.Instance.IsLoaded("TrayIcon"));
+		}
+	}
+}

@@ -1,0 +1,57 @@
+using System.Linq;
+using System.Windows.Forms;
+using LannoDor.Forms;
+using LannoDor.Tests.App;
+using LannoDor.Tests.PluginsB;
+using Xunit;
+
+namespace LannoDor.Tests.PluginsA
+{
+	[Collection("MainForm")]
+	public class RawDisplayTests
+	{
+		readonly MainFormFixture f;
+
+		public RawDisplayTests(MainFormFixture fixture)
+		{
+			f = fixture;
+		}
+
+		[Fact]
+		public void ShowsTheLinesWrittenAndReadNewestFirst()
+		{
+			ServerWindow server = f.Connect(MainFormFixture.Unique("raw"));
+			BuiltPlugins.Load(f, "RawDisplay");
+			Form form = null;
+			try
+			{
+				f.Ui(() => server.OnInput("/RawDisplay"));
+				f.WaitFor(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Name == "RawDisplayForm")) != null);
+				TextBox text = f.Ui(delegate
+				{
+					ComboBox list = form.Controls.OfType<Panel>().Single().Controls.OfType<ComboBox>().Single();
+					list.SelectedItem = server;
+					return form.Controls.OfType<TextBox>().Single();
+				});
+
+				server.IrcClient.WriteLine("PING :rawline");
+
+				f.WaitFor(() => text.Text.Contains("PONG"));
+				string[] lines = f.Ui(() => text.Lines);
+				Assert.Equal(">>> PING :rawline", lines[1]);
+				Assert.StartsWith("<<< ", lines[0]);
+				Assert.EndsWith("rawline", lines[0]);
+			}
+			finally
+			{
+				f.Ui(delegate
+				{
+					if (form != null)
+						form.Close();
+					server.Close(true);
+				});
+				BuiltPlugins.Unload(f, "RawDisplay");
+			}
+		}
+	}
+}
