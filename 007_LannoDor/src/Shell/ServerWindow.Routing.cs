@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using LannoDor.Settings;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace LannoDor.Forms
 {
@@ -296,20 +297,33 @@ namespace LannoDor.Forms
 		}
 
 		/// <summary>
-		/// A private message or action opens the sender's query window.
+		/// A private message or action opens the sender's query window behind the window in
+		/// front, so that what is being typed there does not go to the sender.
 		/// </summary>
+		private QueryWindow GetIncomingQueryWindow(string nick)
+		{
+			QueryWindow window = GetQueryWindow(nick, false);
+			if (window != null)
+				return window;
+			IDockContent front = MainForm.Instance.DockPanel.ActiveDocument;
+			window = GetQueryWindow(nick, true);
+			if (front != null)
+				front.DockHandler.Activate();
+			return window;
+		}
+
 		private void irc_QueryMessage(object sender, QueryMessageEventArgs e)
 		{
 			if (Marshal<QueryMessageEventArgs>(irc_QueryMessage, sender, e)) return;
 			if (!IsAway(e.Message))
-				GetQueryWindow(e.Who, true).PrintMessage(e, false);
+				GetIncomingQueryWindow(e.Who).PrintMessage(e, false);
 		}
 
 		private void irc_QueryAction(object sender, QueryActionEventArgs e)
 		{
 			if (Marshal<QueryActionEventArgs>(irc_QueryAction, sender, e)) return;
 			if (!IsAway(e.Action))
-				GetQueryWindow(e.Who, true).PrintAction(e, false);
+				GetIncomingQueryWindow(e.Who).PrintAction(e, false);
 		}
 
 		/// <summary>

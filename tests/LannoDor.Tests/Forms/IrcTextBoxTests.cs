@@ -9,7 +9,7 @@ namespace LannoDor.Tests.Forms
     [Collection("Forms")]
     public class IrcTextBoxTests
     {
-        class Box : IrcTextBox
+        class Box : Welsabex.Forms.IrcTextBox
         {
             public void MouseTo(int index, MouseButtons button)
             {

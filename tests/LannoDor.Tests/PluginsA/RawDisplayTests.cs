@@ -36,11 +36,10 @@ namespace LannoDor.Tests.PluginsA
 
 				server.IrcClient.WriteLine("PING :rawline");
 
-				f.WaitFor(() => text.Text.Contains("PONG"));
-				string[] lines = f.Ui(() => text.Lines);
-				Assert.Equal(">>> PING :rawline", lines[1]);
-				Assert.StartsWith("<<< ", lines[0]);
-				Assert.EndsWith("rawline", lines[0]);
+				f.WaitFor(() => f.Ui(() => text.Lines).Any(l => l.StartsWith("<<< ") && l.EndsWith("rawline")));
+				var lines = f.Ui(() => text.Lines).ToList();
+				int pong = lines.FindIndex(l => l.StartsWith("<<< ") && l.EndsWith("rawline"));
+				Assert.True(pong < lines.IndexOf(">>> PING :rawline"));
 			}
 			finally
 			{

@@ -1,0 +1,106 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using LannoDor.Options;
+using LannoDor.Options.Connection;
+using LannoDor.Settings;
+using LannoDor.Tests.App;
+using Xunit;
+
+namespace LannoDor.Tests.Options
+{
+	/// <summary>
+	/// The options window of the running program: its pages load from the profile and OK writes
+	/// them back.
+	/// </summary>
+	[Collection("MainForm")]
+	public class OptionsFormTests
+	{
+		readonly MainFormFixture f;
+
+		public OptionsFormTests(MainFormFixture fixture)
+		{
+			f = fixture;
+		}
+
+		static TreeNode Page(OptionsForm form, string category, string title)
+		{
+			TreeNode node = form.GetNode(category).Nodes.Cast<TreeNode>().Single(n => n.Text == title);
+			node.TreeView.SelectedNode = node;
+			return node;
+		}
+
+		static void Ok(OptionsForm form)
+		{
+			form.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+		}
+
+		[Fact]
+		public void EveryPageLoadsAndOkSavesAChangedValue()
+		{
+			string[] titles = f.Ui(delegate
+			{
+				using (OptionsForm form = new OptionsForm())
+				{
+					form.Show();
+					TreeView tree = form.Controls.OfType<TreeView>().Single();
+					foreach (TreeNode category in tree.Nodes)
+						foreach (TreeNode node in category.Nodes)
+							tree.SelectedNode = node;
+					Control page = (Control)Page(form, "Direct connection", "DCC chat").Tag;
+					CheckBox autoAccept = (CheckBox)page.Controls.Find("m_autoAcceptDccChatRequests", true).Single();
+					autoAccept.Checked = !f.Form.Profile.GetBool("DCC.Chat.AutoAccept", false);
+					Ok(form);
+					return tree.Nodes.Cast<TreeNode>().SelectMany(c => c.Nodes.Cast<TreeNode>()).Select(n => n.Parent.Text + "/" + n.Text).ToArray();
+				}
+			});
+			Assert.Equal(new[] {
+				"Appearance/General", "Appearance/Activity", "Appearance/Logging", "Appearance/Highlights",
+				"Connection/General", "Connection/Connection", "Connection/Servers", "Connection/Identities", "Connection/Certificates", "Connection/Channels", "Connection/Flood protection",
+				"Contact list/Options", "Contact list/Users", "Contact list/Groups",
+				"Direct connection/DCC chat", "Direct connection/File transfers",
+				"Other/AutoAway", "Other/Messages", "Other/Key bindings",
+				"Scripting/Plugins", "Scripting/Scripts" }, titles.Where(t => !t.StartsWith("Plugins/")));
+			Assert.True(f.Ui(() => f.Form.Profile.GetBool("DCC.Chat.AutoAccept", false)));
+			f.Ui(() => f.Form.Profile.SetString("DCC.Chat.AutoAccept", false));
+		}
+
+		/// <summary>
+		/// New favorite on the Servers page opens EditFavorite; the favourite made there is in the
+		/// profile after OK.
+		/// </summary>
+		[Fact]
+		public void FavoriteMadeOnTheServersPageIsSavedOnOk()
+		{
+			string name = MainFormFixture.Unique("fav");
+			f.Ui(() => f.Form.Profile.Servers.AddServer(new Server(name, name, "127.0.0.1", MainFormFixture.IrcPort)));
+			f.Ui(delegate
+			{
+				using (OptionsForm form = new OptionsForm())
+				{
+					form.Show();
+					Servers page = (Servers)Page(form, "Connection", "Servers").Tag;
+					Timer timer = new Timer();
+					timer.Interval = 50;
+					timer.Tick += delegate
+					{
+						EditFavorite dlg = Application.OpenForms.OfType<EditFavorite>().FirstOrDefault();
+						if (dlg == null || !dlg.Visible)
+							return;
+						timer.Stop();
+						dlg.Controls.OfType<TextBox>().Single().Text = name;
+						dlg.Controls.OfType<ComboBox>().First().SelectedItem = name;
+						dlg.Controls.OfType<CheckBox>().Single().Checked = true;
+						dlg.AcceptButton.PerformClick();
+					};
+					timer.Start();
+					page.FavoriteList.NewBtn.PerformClick();
+					Ok(form);
+				}
+			});
+			FavoriteServer fav = f.Ui(() => f.Form.Profile.Servers.GetFavorites().Single(s => s.Name == name));
+			Assert.Equal(name, fav.Server.Name);
+			Assert.True(fav.AutoConnect);
+		}
+	}
+}
