@@ -118,8 +118,27 @@ namespace LannoDor.Options
 
 		private void Ok_Click(object sender, EventArgs e)
 		{
+			List<string> before = new List<string>(MainForm.Instance.Profile.GetPlugins());
 			foreach (OptionsControl page in m_pages)
 				page.SaveOptions(MainForm.Instance.Profile);
+			// Plug-ins newly ticked on the Plugins page are loaded now, newly unticked ones unloaded.
+			foreach (string name in PluginMgr.Instance.GetNames())
+			{
+				bool ticked = MainForm.Instance.Profile.IsPluginAdded(name);
+				if (ticked == before.Exists(delegate(string p) { return string.Compare(p, name, true) == 0; }))
+					continue;
+				try
+				{
+					if (ticked && !PluginMgr.Instance.IsLoaded(name))
+						PluginMgr.Instance.Load(name);
+					else if (!ticked && PluginMgr.Instance.IsLoaded(name))
+						PluginMgr.Instance.Unload(name);
+				}
+				catch (Exception ex)
+				{
+					System.Diagnostics.Trace.WriteLine(_L.Get("Plugin %1 not loaded: %2", name, ex.Message));
+				}
+			}
 			IrcTextBox.LoadProfileForAll(MainForm.Instance.Profile);
 			StyledControlMgr.Instance.LoadAll();
 			if (RestartNeeded)

@@ -65,6 +65,30 @@ namespace LannoDor.Tests.Options
 			f.Ui(() => f.Form.Profile.SetString("DCC.Chat.AutoAccept", false));
 		}
 
+		[Fact]
+		public void TickingAPluginLoadsItAndUntickingUnloadsIt()
+		{
+			PluginsB.BuiltPlugins.Install("Plugins/SlapReply.plugin", f.Form.RootPath + PluginMgr.PluginDir);
+			Func<bool, bool> tick = delegate(bool on)
+			{
+				return f.Ui(delegate
+				{
+					using (OptionsForm form = new OptionsForm())
+					{
+						form.Show();
+						Control page = (Control)Page(form, "Scripting", "Plugins").Tag;
+						XPTable.Models.Table table = (XPTable.Models.Table)page.Controls.Find("m_plugins", true).Single();
+						table.TableModel.Rows.Cast<XPTable.Models.Row>().Single(r => (string)r.Tag == "SlapReply").Cells[0].Checked = on;
+						Ok(form);
+					}
+					return PluginMgr.Instance.IsLoaded("SlapReply");
+				});
+			};
+			Assert.True(tick(true));
+			Assert.True(f.Ui(() => f.Form.Profile.IsPluginAdded("SlapReply")));
+			Assert.False(tick(false));
+		}
+
 		/// <summary>
 		/// New favorite on the Servers page opens EditFavorite; the favourite made there is in the
 		/// profile after OK.
