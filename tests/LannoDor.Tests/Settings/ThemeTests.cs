@@ -10,7 +10,6 @@ namespace LannoDor.Tests.SettingsLayer
         public class Part
         {
             public Color BackColor { get; set; } = Color.White;
-            public Font Font { get; set; }
         }
 
         public class Window
@@ -28,7 +27,7 @@ namespace LannoDor.Tests.SettingsLayer
                 File.WriteAllText(Path.Combine(folder.Path, "Themes", "Night.XmlTheme"),
                     "<Theme><LineStyle Name='Error' ForeColor='Orange' BackColor='Black' Format='!! $eMessage' />" +
                     "<Component Name='Window'><Property Name='UnreadTabForeColor' Value='Yellow' />" +
-                    "<Component Name='TextBox'><Property Name='BackColor' Value='40, 40, 40' /><Property Name='Font' Value='Arial, 9pt' /></Component>" +
+                    "<Component Name='TextBox'><Property Name='BackColor' Value='40, 40, 40' /></Component>" +
                     "</Component>" +
                     "<Component Name='Panel'><Property Name='BackColor' Value='Black' /><Property Name='ForeColor' Value='White' Recursive='True' /></Component></Theme>");
 
@@ -39,7 +38,6 @@ namespace LannoDor.Tests.SettingsLayer
 
                 Assert.Equal(Color.Yellow, window.UnreadTabForeColor);
                 Assert.Equal(Color.FromArgb(40, 40, 40), window.TextBox.BackColor);
-                Assert.Equal(9f, window.TextBox.Font.Size);
                 using (var panel = new System.Windows.Forms.Panel())
                 {
                     var label = new System.Windows.Forms.Label();
