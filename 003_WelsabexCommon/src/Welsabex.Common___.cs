@@ -127,6 +127,7 @@ namespace Welsabex.Common
                         break;
                 }
             }
+            _NextCall = _Start;
         }
         
         internal string Serialize(object obj)

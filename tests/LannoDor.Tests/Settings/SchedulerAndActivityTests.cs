@@ -27,6 +27,7 @@ namespace LannoDor.Tests.SettingsLayer
             using (var restored = new CmdScheduler("Load"))
             {
                 restored.Load(doc.DocumentElement);
+                System.Threading.Thread.Sleep(1500); // a restored task waits for its own time
                 Welsabex.Common.Task task = restored.Tasks.Single();
                 Assert.Equal("greet", task.Name);
                 Assert.Equal(3, task.Repeats);
