@@ -282,9 +282,15 @@ namespace LannoDor
 
 		protected virtual string Decode(byte[] bytes)
 		{
-			if (autoDetectUTF8 && Welsabex.Common.Text.IsUTF8(bytes))
+			return Decode(bytes, autoDetectUTF8, decoder);
+		}
+
+		/// <summary>UTF-8 when detection is on and the bytes are UTF-8, else the decoder or the stream encoding.</summary>
+		protected string Decode(byte[] bytes, bool autoDetect, Encoding messageDecoder)
+		{
+			if (autoDetect && Welsabex.Common.Text.IsUTF8(bytes))
 				return Encoding.UTF8.GetString(bytes);
-			return (decoder ?? encoding).GetString(bytes);
+			return (messageDecoder ?? encoding).GetString(bytes);
 		}
 
 		string NextNick()

@@ -45,9 +45,7 @@ namespace LannoDor
 				window = FindChat(IsChannel(s[2]) ? s[2] : s[0].Substring(1).Split('!')[0]);
 			if (window == null || (window.MessageDecoder == window.Server.MessageDecoder && !window.AutoDetectUTF8Set))
 				return base.Decode(bytes);
-			if (window.AutoDetectUTF8 && Welsabex.Common.Text.IsUTF8(bytes))
-				return Encoding.UTF8.GetString(bytes);
-			return (window.MessageDecoder ?? this.Encoding).GetString(bytes);
+			return Decode(bytes, window.AutoDetectUTF8, window.MessageDecoder);
 		}
 
 		private ChatWindow FindChat(string target)
