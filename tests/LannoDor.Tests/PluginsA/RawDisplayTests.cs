@@ -34,12 +34,15 @@ namespace LannoDor.Tests.PluginsA
 					return form.Controls.OfType<TextBox>().Single();
 				});
 
-				server.IrcClient.WriteLine("PING :rawline");
+				// Two lines written from one thread reach the form in the order written, whichever
+				// thread raises the PONGs: the newer one must stand above the older one.
+				server.IrcClient.WriteLine("PING :rawfirst");
+				server.IrcClient.WriteLine("PING :rawsecond");
 
-				f.WaitFor(() => f.Ui(() => text.Lines).Any(l => l.StartsWith("<<< ") && l.EndsWith("rawline")));
+				f.WaitFor(() => f.Ui(() => text.Lines).Any(l => l.StartsWith("<<< ") && l.EndsWith("rawsecond")));
+				f.WaitFor(() => f.Ui(() => text.Lines).Contains(">>> PING :rawsecond"));
 				var lines = f.Ui(() => text.Lines).ToList();
-				int pong = lines.FindIndex(l => l.StartsWith("<<< ") && l.EndsWith("rawline"));
-				Assert.True(pong < lines.IndexOf(">>> PING :rawline"));
+				Assert.True(lines.IndexOf(">>> PING :rawsecond") < lines.IndexOf(">>> PING :rawfirst"));
 			}
 			finally
 			{
