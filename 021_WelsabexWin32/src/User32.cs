@@ -23,5 +23,11 @@ public class User32
 
 	[DllImport("user32.dll")]
 	public static extern int GetWindowThreadProcessId(IntPtr hWnd,ref IntPtr lpdwProcessId);
+
+	[DllImport("user32.dll")]
+	public static extern bool RegisterHotKey(IntPtr hWnd, int id, int fsModifiers, int vk);
+
+	[DllImport("user32.dll")]
+	public static extern bool UnregisterHotKey(IntPtr hWnd, int id);
 }
 }

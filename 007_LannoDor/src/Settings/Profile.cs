@@ -150,7 +150,10 @@ namespace LannoDor.Settings
 			if (File.Exists(FileName))
 			{
 				XmlDocument doc = new XmlDocument();
-				doc.Load(FileName);
+				XmlReaderSettings readerSettings = new XmlReaderSettings();
+				readerSettings.CheckCharacters = false;
+				using (XmlReader reader = XmlReader.Create(FileName, readerSettings))
+					doc.Load(reader);
 				foreach (XmlNode node in doc.DocumentElement.ChildNodes)
 				{
 					try
@@ -229,6 +232,7 @@ namespace LannoDor.Settings
 			XmlWriterSettings settings = new XmlWriterSettings();
 			settings.Indent = true;
 			settings.Encoding = new UTF8Encoding(false);
+			settings.CheckCharacters = false;
 			string temp = FileName + ".tmp";
 			using (XmlWriter xml = XmlWriter.Create(temp, settings))
 			{

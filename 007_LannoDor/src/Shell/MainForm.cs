@@ -9,6 +9,7 @@ using WeifenLuo.WinFormsUI.Docking;
 using Welsabex.Common.Localization;
 using LannoDor.Forms;
 using LannoDor.Settings;
+using Welsabex.Win32;
 
 namespace LannoDor
 {
@@ -35,6 +36,7 @@ namespace LannoDor
 		private MenuStrip m_menu;
 		private ToolStripMenuItem m_viewMenu;
 		private Timer m_titleTimer;
+		private List<string> m_globalCommands = new List<string>();
 		private int m_paneIndex;
 
 		public MainForm(Profile profile)
@@ -46,16 +48,7 @@ namespace LannoDor
 			Icon = Icons.MainForm;
 			ClientSize = new Size(1000, 700);
 
-			string language = FindFile(profile.GetString("Language", Language.DefaultLanguageName) + ".xml", "Languages");
-			try
-			{
-				if (language != null)
-					Language.Instance.Load(language);
-			}
-			catch (Exception ex)
-			{
-				Trace.WriteLine(ex);
-			}
+			LoadLanguage();
 			IrcTextBox.LoadProfileForAll(profile);
 
 			m_dockPanel = new MainDockPanel();
@@ -114,23 +107,63 @@ namespace LannoDor
 			ScriptedEventMgr.Instance.LoadScripts(profile);
 
 			AppHotKeyMgr.CreateInstance();
-			foreach (KeyBinding binding in profile.KeyBindings.Bindings)
+			RegisterKeyBindings();
+
+			m_titleTimer = new Timer();
+			m_titleTimer.Interval = 1000;
+			m_titleTimer.Tick += delegate(object sender, EventArgs e) { UpdateTitle(); };
+			m_titleTimer.Start();
+		}
+
+		/// <summary>
+		/// Registers the profile's enabled key bindings, dropping the earlier ones: in-program
+		/// bindings with AppHotKeyMgr, global ones system-wide through RegisterHotKey (hotkey id =
+		/// index in m_globalCommands + 1). Without user32 the global ones are left out.
+		/// </summary>
+		public void RegisterKeyBindings()
+		{
+			AppHotKeyMgr.Instance.UnregisterAllKeys();
+			foreach (KeyBinding binding in m_profile.KeyBindings.Bindings)
 			{
 				if (!binding.Enabled)
 					continue;
 				string command = binding.Command;
 				AppHotKeyMgr.Instance.RegisterKey(binding.Key, binding.Modifiers, delegate(object sender, AppHotKeyEventArgs e)
 				{
-					TextWindow window = m_dockPanel.ActiveDocument as TextWindow;
-					if (window != null)
-						window.OnInput(command);
+					RunKeyBinding(command);
 				});
 			}
+			try
+			{
+				for (int id = 1; id <= m_globalCommands.Count; id++)
+					User32.UnregisterHotKey(Handle, id);
+				m_globalCommands.Clear();
+				foreach (GlobalKeyBinding binding in m_profile.KeyBindings.GlobalBindings)
+				{
+					if (binding.Enabled && User32.RegisterHotKey(Handle, m_globalCommands.Count + 1, (int)binding.Modifiers, (int)binding.Key))
+						m_globalCommands.Add(binding.Command);
+				}
+			}
+			catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
+			{
+				Trace.WriteLine(_L.Get("Global key bindings not registered: %1", ex.Message));
+			}
+		}
 
-			m_titleTimer = new Timer();
-			m_titleTimer.Interval = 1000;
-			m_titleTimer.Tick += delegate(object sender, EventArgs e) { UpdateTitle(); };
-			m_titleTimer.Start();
+		private void RunKeyBinding(string command)
+		{
+			TextWindow window = m_dockPanel.ActiveDocument as TextWindow;
+			if (window != null)
+				window.OnInput(command);
+		}
+
+		protected override void WndProc(ref Message m)
+		{
+			const int WM_HOTKEY = 0x312;
+			int id = m.WParam.ToInt32();
+			if (m.Msg == WM_HOTKEY && id > 0 && id <= m_globalCommands.Count)
+				RunKeyBinding(m_globalCommands[id - 1]);
+			base.WndProc(ref m);
 		}
 
 		#region Properties
@@ -183,6 +216,24 @@ namespace LannoDor
 		/// <summary>
 		/// subDir/fileName in the first of Paths that has it, else null.
 		/// </summary>
+		/// <summary>
+		/// Loads the profile's language file into Language.Instance; open windows re-localise on
+		/// its Loaded event.
+		/// </summary>
+		public void LoadLanguage()
+		{
+			string language = FindFile(m_profile.GetString("Language", Language.DefaultLanguageName) + ".xml", "Languages");
+			try
+			{
+				if (language != null)
+					Language.Instance.Load(language);
+			}
+			catch (Exception ex)
+			{
+				Trace.WriteLine(ex);
+			}
+		}
+
 		public string FindFile(string fileName, string subDir)
 		{
 			foreach (string path in Paths)
@@ -249,9 +300,19 @@ namespace LannoDor
 			return OpenServer(new LannoDor.Settings.Server(_L.Get("New server"), "Temp", "localhost"), null);
 		}
 
-		private ServerWindow OpenServer(LannoDor.Settings.Server settings, string identityName)
+		/// <summary>
+		/// Opens a favourite's server window with its identity and connects it.
+		/// </summary>
+		public ServerWindow NewServer(LannoDor.Settings.FavoriteServer favorite)
 		{
-			ServerWindow server = new ServerWindow(settings, m_profile.Identities.GetIdentity(identityName));
+			ServerWindow server = OpenServer(favorite.Server, favorite.Identity, favorite.Guid);
+			server.Connect();
+			return server;
+		}
+
+		private ServerWindow OpenServer(LannoDor.Settings.Server settings, string identityName, Guid favoriteGuid = default(Guid))
+		{
+			ServerWindow server = new ServerWindow(settings, m_profile.Identities.GetIdentity(identityName), favoriteGuid);
 			server.FormClosed += delegate(object sender, FormClosedEventArgs e) { ServerMgr.Instance.Remove(server); };
 			ServerMgr.Instance.Add(server);
 			ShowDocument(server);

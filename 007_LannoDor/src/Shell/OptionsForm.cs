@@ -119,8 +119,11 @@ namespace LannoDor.Options
 		private void Ok_Click(object sender, EventArgs e)
 		{
 			List<string> before = new List<string>(MainForm.Instance.Profile.GetPlugins());
+			string language = MainForm.Instance.Profile.GetString("Language", Language.DefaultLanguageName);
 			foreach (OptionsControl page in m_pages)
 				page.SaveOptions(MainForm.Instance.Profile);
+			if (language != MainForm.Instance.Profile.GetString("Language", Language.DefaultLanguageName))
+				MainForm.Instance.LoadLanguage();
 			// Plug-ins newly ticked on the Plugins page are loaded now, newly unticked ones unloaded.
 			foreach (string name in PluginMgr.Instance.GetNames())
 			{
@@ -140,6 +143,7 @@ namespace LannoDor.Options
 				}
 			}
 			IrcTextBox.LoadProfileForAll(MainForm.Instance.Profile);
+			MainForm.Instance.RegisterKeyBindings();
 			StyledControlMgr.Instance.LoadAll();
 			if (RestartNeeded)
 				MessageBox.Show(this, Lang.GetString("Restart LannoDor for the changes to take effect."), Text, MessageBoxButtons.OK, MessageBoxIcon.Information);

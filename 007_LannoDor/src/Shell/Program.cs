@@ -11,9 +11,9 @@ namespace LannoDor
 	static class Program
 	{
 		/// <summary>
-		/// Starts LannoDor, or brings the window of one already running to the front. An
-		/// irc:// address given as the first argument is opened; without one an empty server
-		/// window is opened.
+		/// Starts LannoDor, or brings the window of one already running to the front. The
+		/// favourites marked to connect at startup are connected; an irc:// address given as the
+		/// first argument is opened; without either an empty server window is opened.
 		/// </summary>
 		[STAThread]
 		static void Main(string[] args)
@@ -45,9 +45,18 @@ namespace LannoDor
 			MainForm form = new MainForm(profile);
 			form.Shown += delegate(object sender, EventArgs e)
 			{
+				bool connected = false;
+				foreach (FavoriteServer favorite in profile.Servers.GetFavorites())
+				{
+					if (favorite.AutoConnect)
+					{
+						form.NewServer(favorite);
+						connected = true;
+					}
+				}
 				if (args.Length > 0 && args[0].StartsWith("irc://", StringComparison.InvariantCultureIgnoreCase))
 					form.OpenIrcUri(args[0]);
-				else
+				else if (!connected)
 					form.NewServer();
 			};
 			Application.Run(form);

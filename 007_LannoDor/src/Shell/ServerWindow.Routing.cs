@@ -104,7 +104,11 @@ namespace LannoDor.Forms
 		{
 			if (Marshal<RegisteredEventArgs>(irc_Registered, sender, e)) return;
 			m_reconnects = 0;
-			foreach (LannoDor.Settings.Channel channel in MainForm.Instance.Profile.Channels.GetAllChannels(GetNetwork()))
+			ChannelList channels = MainForm.Instance.Profile.Channels;
+			List<LannoDor.Settings.Channel> autoJoin = channels.GetAllChannels(GetNetwork());
+			lock (channels.Channels.SyncRoot)
+				autoJoin.AddRange(channels.Channels.Values);
+			foreach (LannoDor.Settings.Channel channel in autoJoin)
 				if (channel.AutoJoin && GetChannelWindow(channel.Name) == null)
 					Join(channel.Name, channel.Key);
 		}

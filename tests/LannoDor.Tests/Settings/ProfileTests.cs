@@ -55,8 +55,8 @@ namespace LannoDor.Tests.SettingsLayer
                 var profile = new Profile("Test");
                 profile.SetString("IrcTextBox.MaxLines", 100);
                 profile.SetString("Links.IrcUri.Enable", false);
-                profile.SetString("TimeFormat", "HH:mm:ss");
-                profile.SetStringList("Slaps", new[] { "Trout=/me slaps $0" });
+                profile.SetString("TimeFormat", "\u0002HH:mm:ss\u000f");
+                profile.SetStringList("Slaps", new[] { "Trout=/me slaps \u0003" + "4$0" });
 
                 var server = new Server("Local", "Home", "127.0.0.1", new[] { 6667, 6697 }, false, "secret", "HomeNet");
                 server.MessageEncoder = Encoding.UTF8;
@@ -87,8 +87,8 @@ namespace LannoDor.Tests.SettingsLayer
                 back.Load();
                 Assert.Equal(100, back.GetInt("IrcTextBox.MaxLines", 512));
                 Assert.False(back.GetBool("Links.IrcUri.Enable", true));
-                Assert.Equal("HH:mm:ss", back.GetString("TimeFormat", "HH:mm"));
-                Assert.Equal("Trout=/me slaps $0", back.GetStringList("Slaps").Single());
+                Assert.Equal("\u0002HH:mm:ss\u000f", back.GetString("TimeFormat", "HH:mm"));
+                Assert.Equal("Trout=/me slaps \u0003" + "4$0", back.GetStringList("Slaps").Single());
 
                 Server s = back.Servers.GetServer(server.Guid);
                 Assert.Equal("secret", s.Password);

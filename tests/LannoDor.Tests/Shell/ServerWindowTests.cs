@@ -223,37 +223,41 @@ namespace LannoDor.Tests.Shell
 		}
 
 		/// <summary>
-		/// A join-on-connect channel of the network is joined on registration; a dropped
-		/// connection (a raw QUIT typed in the server window) is made again after
-		/// Net.ReconnectDelay and the channel window rejoins.
+		/// Join-on-connect channels of the network and of the root ("All networks") are joined on
+		/// registration; a dropped connection (a raw QUIT typed in the server window) is made
+		/// again after Net.ReconnectDelay and the channel windows rejoin.
 		/// </summary>
 		[Fact]
 		public void ReconnectsAndRejoinsItsChannels()
 		{
 			string channel = "#" + Unique("auto");
+			string rootChannel = "#" + Unique("root");
 			LannoDor.Settings.Channel favorite = new LannoDor.Settings.Channel(channel);
-			favorite.AutoJoin = true;
+			LannoDor.Settings.Channel rootFavorite = new LannoDor.Settings.Channel(rootChannel);
+			favorite.AutoJoin = rootFavorite.AutoJoin = true;
 			LannoDor.Settings.ChannelList list = f.Ui(() => f.Form.Profile.Channels.GetChannelList("Temp", true));
 			f.Ui(delegate
 			{
 				list.AddChannel(favorite);
+				f.Form.Profile.Channels.AddChannel(rootFavorite);
 				f.Form.Profile.SetString("Net.ReconnectDelay", 1);
 			});
 			ServerWindow server = null;
 			try
 			{
 				server = f.Connect(Unique("sw"));
-				f.WaitFor(() => server.IrcClient.IsOn(channel));
+				f.WaitFor(() => server.IrcClient.IsOn(channel) && server.IrcClient.IsOn(rootChannel));
 				Type(server, "QUIT :bye");
 				f.WaitFor(() => !server.IrcClient.IsConnected);
-				f.WaitFor(() => server.IrcClient.IsOn(channel));
-				Assert.Single(f.Ui(() => server.ChildWindows.ToArray()));
+				f.WaitFor(() => server.IrcClient.IsOn(channel) && server.IrcClient.IsOn(rootChannel));
+				Assert.Equal(2, f.Ui(() => server.ChildWindows.ToArray()).Length);
 			}
 			finally
 			{
 				f.Ui(delegate
 				{
 					list.RemoveChannel(favorite);
+					f.Form.Profile.Channels.RemoveChannel(rootFavorite);
 					f.Form.Profile.SetString("Net.ReconnectDelay", 10);
 					if (server != null)
 						server.Close(true);
