@@ -8,8 +8,9 @@ using System.Threading;
 namespace LannoDor.Net
 {
 	/// <summary>
-	/// Sends a file over DCC: Start offers it to the nick with CTCP DCC SEND, listening on the
-	/// address of the IRC connection, and streams it to the first peer that connects.
+	/// Sends a file over DCC: Start offers it to the nick with CTCP DCC SEND, listening and
+	/// offering as Options > Connection > Connection says, and streams it to the first peer that
+	/// connects.
 	/// </summary>
 	public class DccWriter : FileTransfer
 	{
@@ -60,14 +61,10 @@ namespace LannoDor.Net
 			IrcClient.Session session = irc.Current;
 			if (session == null)
 				throw new InvalidOperationException("Not connected");
-			IPAddress address = session.Local.Address;
-			listener = new TcpListener(address, 0);
-			listener.Start();
+			listener = Helper.CreateTcpListener();
 			SetStatus(TransferStatus.Connecting);
 			string name = Name.IndexOf(' ') >= 0 ? "\"" + Name + "\"" : Name;
-			byte[] ip = address.GetAddressBytes();
-			string host = ip.Length == 4 ? ((uint)ip[0] << 24 | (uint)ip[1] << 16 | (uint)ip[2] << 8 | ip[3]).ToString() : address.ToString();
-			irc.SendCtcpRequest(nick, "DCC SEND " + name + " " + host + " " + ((IPEndPoint)listener.LocalEndpoint).Port + " " + length);
+			irc.SendCtcpRequest(nick, "DCC SEND " + name + " " + Helper.IpToString(Helper.GetPublicIPAddress()) + " " + ((IPEndPoint)listener.LocalEndpoint).Port + " " + length);
 			var thread = new Thread(Send);
 			thread.IsBackground = true;
 			thread.Name = "DccWriter " + nick;

@@ -130,23 +130,23 @@ namespace LannoDor.Net {
             if(numericIpv4 && ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork
                 && !MainForm.Instance.Profile.GetBool("Net.NoNumericIP", false)) {
                 int val = (int)ip.Address;
-                return System.Net.IPAddress.HostToNetworkOrder(val).ToString();
+                return ((uint)System.Net.IPAddress.HostToNetworkOrder(val)).ToString();
             }
             return ip.ToString();
         }
 
         public static System.Net.EndPoint GetEndPoint(String addr, String port) {
-            int IP = 0;
+            uint IP = 0;
             // A non-numeric or out-of-range port throws FormatException or OverflowException; it
             // is not caught here.
             int nport = int.Parse(port);
 
-            // A decimal address from a direct transfer offer is read as a signed int; values above
-            // Int32.MaxValue fail the parse and go to IPAddress.Parse instead.
-            if(Int32.TryParse(addr, out IP)) {
+            // A decimal address from a direct transfer offer is read as an unsigned 32-bit number;
+            // anything else goes to IPAddress.Parse instead.
+            if(UInt32.TryParse(addr, out IP)) {
                 // This reverses IpToString: the number is put back into memory order so that new
                 // IPAddress(uint) yields the same octets.
-                IP = System.Net.IPAddress.NetworkToHostOrder(IP);
+                IP = (uint)System.Net.IPAddress.NetworkToHostOrder((int)IP);
                 return new System.Net.IPEndPoint(new System.Net.IPAddress((uint)IP), nport);
             } else
                 return new System.Net.IPEndPoint(System.Net.IPAddress.Parse(addr), nport);

@@ -83,6 +83,9 @@ namespace LannoDor.Forms
 		{
 			m_client = client;
 			Encoding encoding = MessageEncoder ?? Encoding.UTF8;
+			// Lines go out as the IRC client sends them, without a byte-order mark.
+			if (encoding is UTF8Encoding)
+				encoding = new UTF8Encoding(false);
 			m_writer = new StreamWriter(m_client.GetStream(), encoding);
 			m_writer.AutoFlush = true;
 			m_writer.NewLine = "\n";
@@ -101,8 +104,8 @@ namespace LannoDor.Forms
 				while ((line = reader.ReadLine()) != null)
 				{
 					line = line.TrimEnd('\r');
-					if (line.StartsWith("\x01ACTION ") && line.EndsWith("\x01"))
-						PrintMessage("* " + Target, line.Substring(8, line.Length - 9), false);
+					if (line.StartsWith("\u0001ACTION ") && line.EndsWith("\x01"))
+						PrintAction(new QueryActionEventArgs(null, Target, Target, line.Substring(8, line.Length - 9)), false);
 					else
 						PrintMessage(Target, line, false);
 				}
@@ -123,9 +126,9 @@ namespace LannoDor.Forms
 
 		public override void SendAction(string text, bool silent)
 		{
-			m_writer.WriteLine("\x01ACTION " + text + "\x01");
+			m_writer.WriteLine("\u0001ACTION " + text + "\x01");
 			if (!silent)
-				PrintMessage("* " + Server.IrcClient.Nickname, text, true);
+				PrintAction(new QueryActionEventArgs(null, Target, Server.IrcClient.Nickname, text), true);
 		}
 
 		#region IServerChildWindow Members

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using LannoDor.Forms;
 using LannoDor.Net;
 using LannoDor.Tests.App;
@@ -40,6 +41,14 @@ namespace LannoDor.Tests.Options
 				foreach (string key in new[] { "Net.UseCustomBindToIP", "DCC.Chat.AutoAccept", "DCC.FileTransfers.AutoAccept", "DCC.FileTransfers.AutoAcceptOnlyFriends" })
 					f.Form.Profile.SetString(key, false);
 			});
+		}
+
+		[Fact]
+		public void OfferedAddressIsAnUnsignedNumberThatParsesBack()
+		{
+			string number = f.Ui(() => Helper.IpToString(IPAddress.Parse("192.168.1.2")));
+			Assert.Equal("3232235778", number);
+			Assert.Equal(new IPEndPoint(IPAddress.Parse("192.168.1.2"), 5000), Helper.GetEndPoint(number, "5000"));
 		}
 
 		[Fact]

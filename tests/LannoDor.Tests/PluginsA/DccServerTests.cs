@@ -32,6 +32,8 @@ namespace LannoDor.Tests.PluginsA
 		{
 			string nick = Unique("dcc"), file = Path.GetTempFileName();
 			File.WriteAllText(file, "shared content");
+			f.Ui(() => f.Form.Profile.SetString("Net.UseCustomBindToIP", true));
+			f.Ui(() => f.Form.Profile.SetString("Net.CustomBindToIP", "127.0.0.1"));
 			ServerWindow server = f.Connect(nick);
 			MyIrcClient bob = Connect(Unique("bob"));
 			BuiltPlugins.Load(f, "DccServer");
@@ -57,6 +59,7 @@ namespace LannoDor.Tests.PluginsA
 			{
 				BuiltPlugins.Unload(f, "DccServer");
 				f.Ui(() => server.Close(true));
+				f.Ui(() => f.Form.Profile.SetString("Net.UseCustomBindToIP", false));
 				File.Delete(file);
 			}
 		}
