@@ -117,8 +117,8 @@ public class ChanMonExForm : System.Windows.Forms.Form {
 		f.Visible = true;
 		this.Refresh();
 		// Moves focus off the read-only text box onto the off-screen button so no caret shows in
-		// the monitor.
-		button.Focus();
+		// the monitor; posted, as Mono gives the focus back to the text box after Enter.
+		BeginInvoke((MethodInvoker)delegate { button.Focus(); });
 	}
 	
 	public void close_Click(object sender, object e){

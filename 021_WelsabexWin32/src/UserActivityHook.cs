@@ -1,3 +1,4 @@
+// Where user32 and kernel32 are absent (Mono on Linux) the hook installs nothing and raises no events.
 using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
@@ -54,7 +55,10 @@ namespace Welsabex.Win32
 
 		public UserActivityHook(bool installMouseHook, bool installKeyboardHook)
 		{
-			IntPtr module = GetModuleHandle(null);
+			IntPtr module;
+			try { module = GetModuleHandle(null); }
+			catch (DllNotFoundException) { return; }
+			catch (EntryPointNotFoundException) { return; }
 			if (installMouseHook)
 			{
 				m_mouseProc = new HookProc(MouseHookProc);

@@ -9,9 +9,7 @@ using Xunit;
 namespace LannoDor.Tests.PluginsA
 {
 	/// <summary>
-	/// SysInfo, ChanMonEx and TrayIcon against the running MainForm. ChanMonEx's monitor window
-	/// installs a Windows global hook in its field initializers (user32/kernel32), so under Mono
-	/// only its menu item and command are exercised.
+	/// SysInfo, ChanMonEx and TrayIcon against the running MainForm.
 	/// </summary>
 	[Collection("MainForm")]
 	public class MenuPluginTests : IrcTestServer
@@ -87,6 +85,37 @@ namespace LannoDor.Tests.PluginsA
 			}
 			finally
 			{
+				f.Ui(() => server.Close(true));
+			}
+		}
+
+		[Fact]
+		public void ChanMonExMonitorOpensAndShowsChannelLines()
+		{
+			string channel = "#" + Unique("mon");
+			ServerWindow server = f.Connect(Unique("cm"));
+			MyIrcClient bob = Connect(Unique("bob"));
+			Form monitor = null;
+			BuiltPlugins.Load(f, "ChanMonEx");
+			try
+			{
+				Join(bob, channel);
+				f.Ui(() => server.Join(channel));
+				f.WaitFor(() => server.GetChannelWindow(channel) != null);
+				f.Ui(() => server.OnInput("/ChanMonEx"));
+				// Its Load shows a modal readme first; the monitor then lists the channel's lines.
+				Form readme = null;
+				f.WaitFor(() => (readme = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == "IMPORTANT INFORMATION!")) != null);
+				f.Ui(() => readme.Close());
+				f.WaitFor(() => (monitor = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == "ChanMonEx")) != null);
+				bob.SendMessage(channel, "monitored");
+				f.WaitFor(() => monitor.Controls.OfType<IrcTextBox>().Single().Text.Contains("(" + bob.Nickname + ") monitored"));
+			}
+			finally
+			{
+				if (monitor != null)
+					f.Ui(() => monitor.Close());
+				BuiltPlugins.Unload(f, "ChanMonEx");
 				f.Ui(() => server.Close(true));
 			}
 		}
