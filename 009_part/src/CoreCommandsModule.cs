@@ -328,7 +328,7 @@ public sealed class CoreCommandsModule
 					}
 					else
 					{
-						scheduler.AddSchedule(sname, start, interval, repeats, new CmdArgs(e.Server, scmd));
+						scheduler.AddSchedule(sname, start, interval, repeats, e.Chat != null ? new CmdArgs(e.Chat, scmd) : new CmdArgs(e.Server, scmd));
 						e.Window.PrintNotice(
 							e.Name + ": Schedule " + sname + " added" +
 							", start=" + start.ToString() +
@@ -459,6 +459,9 @@ public sealed class CoreCommandsModule
 			// An empty Argv throws here and is reported like any playback error.
 			using (System.Media.SoundPlayer sp = new System.Media.SoundPlayer(e.Argv[0]))
 			{
+				// Loaded here: Play would load on another thread, where a missing file is no
+				// longer caught.
+				sp.Load();
 				sp.Play();
 			}
 		}

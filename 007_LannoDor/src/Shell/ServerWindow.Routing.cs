@@ -14,10 +14,17 @@ namespace LannoDor.Forms
 	public partial class ServerWindow
 	{
 		/// <summary>
-		/// Numerics that reach the windows through events (whois, topic, modes) or answer the
-		/// NAMES and WHO sent on every join; they are not printed as server lines.
+		/// Numerics that reach the windows through events (whois, topic, modes); they are not
+		/// printed as server lines.
 		/// </summary>
-		private static readonly int[] RoutedNumerics = { 311, 312, 313, 315, 317, 318, 319, 324, 329, 331, 332, 333, 352, 353, 366 };
+		private static readonly int[] RoutedNumerics = { 311, 312, 313, 317, 318, 319, 324, 329, 331, 332, 333 };
+
+		/// <summary>
+		/// NAMES and WHO replies, printed unless they answer a join: a joined channel's are
+		/// silent up to its end of WHO.
+		/// </summary>
+		private static readonly int[] JoinNumerics = { 315, 352, 353, 366 };
+		private HashSet<string> m_joining = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
 		private void HookIrcEvents()
 		{
@@ -136,6 +143,13 @@ namespace LannoDor.Forms
 			int numeric;
 			if (s[0].Length != 3 || !int.TryParse(s[0], out numeric) || Array.IndexOf(RoutedNumerics, numeric) >= 0)
 				return;
+			string[] p = rest.Split(' ');
+			if (Array.IndexOf(JoinNumerics, numeric) >= 0 && p.Length > 2 && m_joining.Contains(p[numeric == 353 ? 2 : 1]))
+			{
+				if (numeric == 315)
+					m_joining.Remove(p[1]);
+				return;
+			}
 			if (numeric >= 372 && numeric <= 376 && MainForm.Instance.Profile.GetBool("Activity.HideMOTD", false))
 				return;
 
@@ -154,6 +168,8 @@ namespace LannoDor.Forms
 		private void irc_ChannelJoin(object sender, JoinEventArgs e)
 		{
 			if (Marshal<JoinEventArgs>(irc_ChannelJoin, sender, e)) return;
+			if (m_ircClient.IsMe(e.Who))
+				m_joining.Add(e.Channel);
 			if (m_ircClient.IsMe(e.Who) && GetChannelWindow(e.Channel) == null)
 			{
 				ChannelWindow window = new ChannelWindow(this, e.Channel);

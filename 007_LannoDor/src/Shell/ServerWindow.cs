@@ -319,6 +319,8 @@ namespace LannoDor.Forms
 					return (QueryWindow)child;
 			if (!create)
 				return null;
+			if (nick.Length == 0)
+				throw new ArgumentException("nick");
 			QueryWindow window = new QueryWindow(this, nick);
 			AddChild(window);
 			MainForm.Instance.ShowDocument(window);

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using LannoDor.Forms;
 using LannoDor.Tests.App;
@@ -215,6 +216,75 @@ namespace LannoDor.Tests.Shell
 				Type(server, "/timer now 1 1 " + name + " /echo " + marker);
 				WaitForText(server, "Schedule " + name + " added");
 				WaitForText(server, marker);
+			}
+			finally
+			{
+				f.Ui(() => server.Close(true));
+			}
+		}
+
+		/// <summary>
+		/// A timer typed in a channel runs its command in that channel; /timer lists its command line.
+		/// </summary>
+		[Fact]
+		public void TimerInAChannelRunsThereAndIsListed()
+		{
+			string channel = "#" + Unique("tmr"), name = Unique("t"), marker = Unique("hi");
+			ServerWindow server = f.Connect(Unique("sw"));
+			try
+			{
+				f.Ui(() => server.Join(channel));
+				f.WaitFor(() => server.GetChannelWindow(channel) != null);
+				ChannelWindow window = f.Ui(() => server.GetChannelWindow(channel));
+				Type(window, "/timer now 60 2 " + name + " /say " + marker);
+				WaitForText(window, marker);
+				Type(window, "/timer");
+				WaitForText(window, "/say " + marker);
+			}
+			finally
+			{
+				f.Ui(delegate
+				{
+					f.Form.CmdScheduler.RemoveSchedule(name);
+					server.Close(true);
+				});
+			}
+		}
+
+		/// <summary>
+		/// Typed NAMES and WHO are answered in the server window; those of the join are not.
+		/// </summary>
+		[Fact]
+		public void NamesAndWhoArePrintedExceptOnJoin()
+		{
+			string channel = "#" + Unique("nw");
+			ServerWindow server = f.Connect(Unique("sw"));
+			try
+			{
+				f.Ui(() => server.Join(channel));
+				f.WaitFor(() => server.GetChannelWindow(channel) != null);
+				Type(f.Ui(() => server.GetChannelWindow(channel)), "/names " + channel);
+				Type(server, "WHO " + channel);
+				WaitForText(server, "End of WHO");
+				string text = f.Ui(() => server.TextBox.Text);
+				Assert.Single(Regex.Matches(text, "End of NAMES"));
+				Assert.Single(Regex.Matches(text, "End of WHO"));
+			}
+			finally
+			{
+				f.Ui(() => server.Close(true));
+			}
+		}
+
+		[Fact]
+		public void QueryWithoutANickPrintsItsUsage()
+		{
+			ServerWindow server = f.Connect(Unique("sw"));
+			try
+			{
+				Type(server, "/query");
+				WaitForText(server, "query: target");
+				Assert.Null(f.Ui(() => server.GetQueryWindow("", false)));
 			}
 			finally
 			{

@@ -48,5 +48,10 @@ namespace LannoDor
 		public ChatWindow Chat { get { return m_chat; } }
 		public IConsole Console { get { return m_window; } }
 		public IrcClient Irc { get { return m_server.IrcClient; } }
+
+		public override string ToString()
+		{
+			return "/" + m_name + " " + m_paramStr;
+		}
 	}
 }
