@@ -242,12 +242,14 @@ namespace LannoDor.Forms
 		{
 			Profile profile = MainForm.Instance.Profile;
 			// Reads Target and Server, so this only works on windows built with a server; a null
-			// channel keeps the current encodings.
+			// channel keeps the current encodings and UTF-8 detection.
 			LannoDor.Settings.Channel channel = profile.Channels.GetChannel(this.Target, Server.GetNetwork(), true);
 			if (channel != null)
 			{
 				this.MessageEncoder = channel.MessageEncoder;
 				this.MessageDecoder = channel.MessageDecoder;
+				if (channel.AutoDetectUTF8Set)
+					this.AutoDetectUTF8 = channel.AutoDetectUTF8;
 			}
 		}
 

@@ -219,9 +219,10 @@ namespace LannoDor.Forms
             // This exposes the window to scripts under the name "you".
             m_xScript.Export("you", this, new XScript_TargetDelegate(XScript_Target));
 
-            // A WHOIS is sent as soon as the window opens, so the partner's details are requested
-            // right away.
-            Server.IrcClient.Rfc.Whois(target);
+            // With Activity.WhoisOnQuery a WHOIS is sent as soon as the window opens, so the
+            // partner's details are requested right away.
+            if (MainForm.Instance.Profile.GetBool("Activity.WhoisOnQuery", true))
+                Server.IrcClient.Rfc.Whois(target);
         }
 
         #region IServerChildWindow Members

@@ -710,7 +710,7 @@ namespace LannoDor.Forms {
 		delegate void SetSplitEnabledDelegate(bool enabled);
 		#region HelperFunctions
 		protected string GetNickChanPrefix(string channel, string nick, IrcClient ircClient) {
-			if ( channel != null ) {
+			if ( channel != null && MainForm.Instance.Profile.GetBool("Activity.PrefixNicks", true) ) {
 				IrcChannelUser user = ircClient.GetChannelUser(channel, nick);
 				if ( user != null ) {
 					return user.Prefix;

@@ -98,6 +98,9 @@ namespace LannoDor
 		public string ChannelTypes { get; private set; }
 		/// <summary>ISUPPORT CHANMODES type D: flags without a parameter.</summary>
 		public string ChannelModesD { get { return chanModes[3]; } }
+		/// <summary>The socket's read and write timeouts in seconds (0 = none), from the next Connect.</summary>
+		public int ReadTimeout { get; set; }
+		public int WriteTimeout { get; set; }
 
 		/// <summary>
 		/// The stream encoding. Setting it also drops the identity's message encoder and decoder,
@@ -148,6 +151,8 @@ namespace LannoDor
 			try
 			{
 				s.Tcp = Open(server);
+				s.Tcp.ReceiveTimeout = ReadTimeout * 1000;
+				s.Tcp.SendTimeout = WriteTimeout * 1000;
 				s.Local = (IPEndPoint)s.Tcp.Client.LocalEndPoint;
 				s.Remote = (IPEndPoint)s.Tcp.Client.RemoteEndPoint;
 				s.Stream = s.Tcp.GetStream();
@@ -335,6 +340,7 @@ namespace LannoDor
 			Session s = session;
 			if (s == null)
 				throw new InvalidOperationException("Not connected");
+			line = AddMessage(line);
 			byte[] bytes = Encode(line + "\r\n");
 			lock (s.Stream)
 			{
@@ -342,6 +348,12 @@ namespace LannoDor
 				s.Stream.Flush();
 			}
 			Raise(LineWrite, new WriteLineEventArgs(line));
+		}
+
+		/// <summary>Lets a subclass give a QUIT or PART sent without a message one.</summary>
+		protected virtual string AddMessage(string line)
+		{
+			return line;
 		}
 
 		protected virtual byte[] Encode(string line)

@@ -7,8 +7,8 @@ namespace LannoDor
 {
 	/// <summary>
 	/// The client a ServerWindow holds: contact-based ignoring, CTCP answers and channel
-	/// operator commands. The part that needs the ServerWindow (Server, FindContacts) is written
-	/// next to it.
+	/// operator commands. The part that needs the ServerWindow (Server, FindContacts, flood
+	/// protection, quit and part messages) is written next to it.
 	/// </summary>
 	public partial class MyIrcClient : IrcClientEx
 	{
@@ -40,11 +40,12 @@ namespace LannoDor
 		partial void FindContacts(string hostmask, ref Settings.User[] contacts);
 
 		/// <summary>
-		/// Traffic from a contact with the IgnoreChannels option goes to the *Ignored events.
+		/// Traffic from a contact with the IgnoreChannels option, or from a user flood protection
+		/// ignores, goes to the *Ignored events.
 		/// </summary>
 		protected override void OnMessage(MessageEventArgs e)
 		{
-			if (!CheckUserOption(Settings.GroupOptions.IgnoreChannels, e.Data.Hostmask))
+			if (!CheckUserOption(Settings.GroupOptions.IgnoreChannels, e.Data.Hostmask) && !Flooding(IsChannel(e.Target) ? Settings.Strings.Flood.Incoming.EnableChannel : Settings.Strings.Flood.Incoming.EnablePrivate, e.Who, e.Message))
 				base.OnMessage(e);
 			else if (e is ChannelActionEventArgs)
 				Raise(ChannelActionIgnored, e);
@@ -88,10 +89,12 @@ namespace LannoDor
 
 		/// <summary>
 		/// A command with its own handlers goes to them; PING, TIME, VERSION and CLIENTINFO are
-		/// answered here.
+		/// answered here. A request from a user flood protection ignores is dropped.
 		/// </summary>
 		protected override void OnCtcpRequest(CtcpEventArgs e)
 		{
+			if (Flooding(Settings.Strings.Flood.Incoming.EnableCtcp, e.Who, e.Command + " " + e.Message))
+				return;
 			base.OnCtcpRequest(e);
 			CtcpEventHandler h;
 			string commands = "ACTION CLIENTINFO PING TIME VERSION";

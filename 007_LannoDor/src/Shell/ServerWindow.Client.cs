@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Text;
 using LannoDor.Forms;
+using LannoDor.Settings;
 
 namespace LannoDor
 {
@@ -8,6 +11,14 @@ namespace LannoDor
 	/// </summary>
 	public partial class MyIrcClient
 	{
+		private class Flood
+		{
+			public DateTime Start, IgnoredUntil;
+			public int Lines, Chars;
+		}
+
+		private readonly Dictionary<string, Flood> m_floods = new Dictionary<string, Flood>(StringComparer.OrdinalIgnoreCase);
+
 		public ServerWindow Server
 		{
 			get { return Tag as ServerWindow; }
@@ -46,6 +57,50 @@ namespace LannoDor
 			if (window == null || (window.MessageDecoder == window.Server.MessageDecoder && !window.AutoDetectUTF8Set))
 				return base.Decode(bytes);
 			return Decode(bytes, window.AutoDetectUTF8, window.MessageDecoder);
+		}
+
+		/// <summary>
+		/// A QUIT or PART sent without a message carries one of the profile's QuitMessages or
+		/// PartMessages, picked at random.
+		/// </summary>
+		protected override string AddMessage(string line)
+		{
+			string[] s = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			string key = s.Length == 1 && s[0].ToUpperInvariant() == "QUIT" ? Strings.QuitMessages : s.Length == 2 && s[0].ToUpperInvariant() == "PART" ? Strings.PartMessages : null;
+			string[] messages = key != null && Server != null ? MainForm.Instance.Profile.GetStringArray(key) : new string[0];
+			return messages.Length == 0 ? line : line + " :" + messages[Util.Random.Next(messages.Length)];
+		}
+
+		/// <summary>
+		/// Incoming flood protection (Flood.Incoming.*), on the reader thread: for the kinds ticked
+		/// (key), a user who passes TriggerAfterLines lines or TriggerAfterChars characters within
+		/// ResetAfter seconds is ignored for IgnoreFor seconds, which the server window says.
+		/// </summary>
+		private bool Flooding(string key, string nick, string text)
+		{
+			ServerWindow server = Server;
+			Profile profile = server == null ? null : MainForm.Instance.Profile;
+			if (profile == null || !profile.GetBool(Strings.Flood.Incoming.Enable, true) || !profile.GetBool(key, key == Strings.Flood.Incoming.EnableCtcp))
+				return false;
+			DateTime now = DateTime.Now;
+			int ignore = profile.GetInt(Strings.Flood.Incoming.IgnoreFor, 30);
+			Flood flood;
+			if (!m_floods.TryGetValue(nick, out flood))
+				m_floods[nick] = flood = new Flood();
+			if (flood.IgnoredUntil > now)
+				return true;
+			if (flood.Start.AddSeconds(profile.GetInt(Strings.Flood.Incoming.ResetAfter, 5)) < now)
+			{
+				flood.Start = now;
+				flood.Lines = flood.Chars = 0;
+			}
+			flood.Chars += text.Length;
+			if (++flood.Lines <= profile.GetInt(Strings.Flood.Incoming.TriggerAfterLines, 10) && flood.Chars <= profile.GetInt(Strings.Flood.Incoming.TriggerAfterChars, 300))
+				return false;
+			flood.Start = DateTime.MinValue;
+			flood.IgnoredUntil = now.AddSeconds(ignore);
+			server.PrintNotice(_L.Get("Flood protection: ignoring %1 for %2 seconds", nick, ignore));
+			return true;
 		}
 
 		private ChatWindow FindChat(string target)

@@ -128,6 +128,8 @@ namespace LannoDor.Forms
 				line = line.Substring(line.IndexOf(' ') + 1);
 			string[] s = line.Split(new char[] { ' ' }, 2);
 			string rest = s.Length > 1 ? s[1] : "";
+			if (s[0] == "PING" && !ActivityOptions.GetHidePing())
+				Print(line);
 			if (s[0] == "ERROR")
 			{
 				PrintError(rest.TrimStart(':'));

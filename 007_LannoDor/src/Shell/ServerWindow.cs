@@ -150,6 +150,8 @@ namespace LannoDor.Forms
 		{
 			m_reconnectTimer.Stop();
 			PrintNotice(_L.Get("Connecting to %1:%2", m_serverInfo.Address, m_serverInfo.Port));
+			m_ircClient.ReadTimeout = MainForm.Instance.Profile.GetInt(Strings.Net.SocketReadTimeout, 300);
+			m_ircClient.WriteTimeout = MainForm.Instance.Profile.GetInt(Strings.Net.SocketWriteTimeout, 120);
 			try
 			{
 				m_ircClient.Connect(m_serverInfo, m_identity);
