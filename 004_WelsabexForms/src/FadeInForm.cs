@@ -20,6 +20,7 @@ namespace Welsabex.Forms
 		public FadeInForm()
 		{
 			Opacity = 0;
+			StartPosition = FormStartPosition.Manual;
 			m_timer.Interval = 50;
 			m_timer.Tick += new EventHandler(Timer_Tick);
 		}

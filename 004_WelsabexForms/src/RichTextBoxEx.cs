@@ -13,7 +13,7 @@ namespace Welsabex.Forms
 	/// </summary>
 	public class RichTextBoxEx : RichTextBox
 	{
-		private static readonly Regex UrlRegex = new Regex("\\b(?:(?:https?|ftp)://|www\\.)[^\\s<>\"]*[^\\s<>\".,;:!?)\\]']", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+		private static readonly Regex UrlRegex = new Regex("\\b(?:(?:https?|ftp|irc)://|(?:www|ftp|irc)\\.)[^\\s<>\"]*[^\\s<>\".,;:!?)\\]']", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 		private static readonly Regex EmailRegex = new Regex("\\b[A-Z0-9._%+-]+@[A-Z0-9.-]+\\.[A-Z]{2,}\\b", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 		private static readonly RichTextBoxLink.TextStyle LinkStyle = new RichTextBoxLink.TextStyle(Color.Blue, Color.Transparent, FontStyle.Underline);
 		private RichTextBoxLink m_urlLink = new RichTextBoxLink("url", UrlRegex, LinkStyle, null);

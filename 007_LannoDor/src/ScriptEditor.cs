@@ -348,18 +348,10 @@ namespace LannoDor
                 MessageBoxIcon.Question) != DialogResult.Yes)
                 return;
 
-            // Delete file; a failure (Mono cannot send to the recycle bin) is shown and the
-            // script stays listed.
-            try
-            {
-                if (!IsOutsideScripts(selected.fileName))
-                    Welsabex.CSharp.MyServices.My.Computer.FileSystem.DeleteFile(selected.fileName, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
-            }
-            catch (Exception x)
-            {
-                MsgError(x.Message);
-                return;
-            }
+            // Delete file (the four-argument form: Mono's three-argument one deletes a directory;
+            // where there is no recycle bin the file is deleted)
+            if (!IsOutsideScripts(selected.fileName))
+                Welsabex.CSharp.MyServices.My.Computer.FileSystem.DeleteFile(selected.fileName, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin, Microsoft.VisualBasic.FileIO.UICancelOption.ThrowException);
 
 
 

@@ -267,7 +267,14 @@ namespace LannoDor
 			info.dwFlags = (uint)flags;
 			info.uCount = (uint)count;
 			info.dwTimeout = (uint)timeout;
-			FlashWindowEx(ref info);
+			// Where user32 (or its FlashWindowEx) is absent, as under Mono on Linux, nothing flashes.
+			try
+			{
+				FlashWindowEx(ref info);
+			}
+			catch (TypeLoadException)
+			{
+			}
 		}
 		#endregion
 	}

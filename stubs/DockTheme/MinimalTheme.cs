@@ -1,7 +1,8 @@
 // Stands in for a DockPanelSuite theme (the ThemeVS20xx packages are not served; DockPanelSuite 3.1.1 ships none):
-// plain document tabs that switch on a click, and captions on tool windows. Set it before any content is shown.
+// plain document tabs that switch on a click, inactive ones in the content's InactiveTabForeColor/BackColor, and captions on tool windows. Set it before any content is shown.
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Reflection;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -137,10 +138,20 @@ namespace DockTheme
                 {
                     Rectangle r = GetTabBounds(tab);
                     bool active = tab.Content == DockPane.ActiveContent;
-                    e.Graphics.FillRectangle(active ? SystemBrushes.Window : SystemBrushes.ControlLight, r);
+                    using (Brush back = new SolidBrush(active ? SystemColors.Window : TabColor(tab, "InactiveTabBackColor", SystemColors.ControlLight)))
+                        e.Graphics.FillRectangle(back, r);
                     e.Graphics.DrawRectangle(SystemPens.ControlDark, r.X, r.Y, r.Width - 1, r.Height - 1);
-                    TextRenderer.DrawText(e.Graphics, tab.Content.DockHandler.TabText, Font, r, SystemColors.ControlText);
+                    TextRenderer.DrawText(e.Graphics, tab.Content.DockHandler.TabText, Font, r,
+                        active ? SystemColors.ControlText : TabColor(tab, "InactiveTabForeColor", SystemColors.ControlText));
                 }
+            }
+
+            // The content's Color property of that name, where it has one that is set and not transparent.
+            static Color TabColor(Tab tab, string name, Color color)
+            {
+                PropertyInfo property = tab.Content.GetType().GetProperty(name, typeof(Color));
+                Color c = property == null ? Color.Empty : (Color)property.GetValue(tab.Content, null);
+                return c.A == 0 ? color : c;
             }
         }
     }

@@ -119,9 +119,18 @@ namespace LannoDor.Forms {
 		}
 
 		// The tab colours while the window is not in front, set from its activity by the server
-		// list (stock DockPanelSuite 3.1.1 has no such members).
-		public Color InactiveTabForeColor { get; set; }
-		public Color InactiveTabBackColor { get; set; }
+		// list (stock DockPanelSuite 3.1.1 has no such members; the theme's tab strip reads them).
+		private Color m_inactiveTabForeColor;
+		public Color InactiveTabForeColor {
+			get { return m_inactiveTabForeColor; }
+			set { m_inactiveTabForeColor = value; if ( Pane != null ) Pane.Invalidate(true); }
+		}
+
+		private Color m_inactiveTabBackColor;
+		public Color InactiveTabBackColor {
+			get { return m_inactiveTabBackColor; }
+			set { m_inactiveTabBackColor = value; if ( Pane != null ) Pane.Invalidate(true); }
+		}
 
 		private bool m_confirmClose = false;
 		protected bool ConfirmClose {

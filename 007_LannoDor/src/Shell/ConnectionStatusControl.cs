@@ -22,6 +22,7 @@ namespace LannoDor.Forms
 			set
 			{
 				m_status = value;
+				Visible = true;
 				Invalidate();
 			}
 		}

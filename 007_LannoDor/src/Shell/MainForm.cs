@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 using Welsabex.Common.Localization;
@@ -36,6 +37,7 @@ namespace LannoDor
 		private ToolStripMenuItem m_viewMenu;
 		private Timer m_titleTimer;
 		private int m_paneIndex;
+		private string m_findText = "";
 
 		public MainForm(Profile profile)
 		{
@@ -73,6 +75,8 @@ namespace LannoDor
 			m_menu = new MenuStrip();
 			ToolStripMenuItem file = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("File"));
 			file.DropDownItems.Add(_L.Get("New server"), null, delegate(object sender, EventArgs e) { NewServer(); });
+			ToolStripMenuItem edit = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("Edit"));
+			((ToolStripMenuItem)edit.DropDownItems.Add(_L.Get("Find") + "...", null, delegate(object sender, EventArgs e) { Find(); })).ShortcutKeys = Keys.Control | Keys.F;
 			m_viewMenu = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("View"));
 			ToolStripMenuItem tools = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("Tools"));
 			tools.DropDownItems.Add(_L.Get("Options") + "...", null, delegate(object sender, EventArgs e)
@@ -390,6 +394,25 @@ namespace LannoDor
 			IDockContent content = panes[m_paneIndex].ActiveContent;
 			content.DockHandler.Activate();
 			content.DockHandler.Form.Focus();
+		}
+
+		/// <summary>
+		/// Asks for the text (offering the last one) and selects its next match in the window in
+		/// front; each further Find steps on.
+		/// </summary>
+		private void Find()
+		{
+			ISearchable window = m_dockPanel.ActiveDocument as ISearchable;
+			if (window == null)
+				return;
+			using (InputDialog dialog = new InputDialog())
+			{
+				if (dialog.ShowDialog(this, m_findText, _L.Get("Find")) != DialogResult.OK || dialog.Input.Length == 0)
+					return;
+				m_findText = dialog.Input;
+			}
+			if (!window.SearchFor(new Regex(Regex.Escape(m_findText), RegexOptions.IgnoreCase)))
+				MessageBox.Show(this, _L.Get("No more matches of %1", m_findText), _L.Get("Find"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
 		private void DockPanel_ActiveContentChanged(object sender, EventArgs e)

@@ -17,6 +17,7 @@ namespace LannoDor.Forms
 			m_textBox = new IrcTextBox();
 			m_textBox.Dock = DockStyle.Fill;
 			m_textBox.ReadOnly = true;
+			m_textBox.EnableRichTextBoxLinks = true;
 			m_textBoxMenuStrip = new ContextMenuStrip();
 			m_clearMenuItem = new ToolStripMenuItem("Clear", null, delegate(object sender, EventArgs e) { m_textBox.Clear(); });
 			m_textBoxMenuStrip.Items.Add(m_clearMenuItem);
