@@ -77,6 +77,8 @@ namespace LannoDor.Tests.Options
 			Highlight hl = new Highlight(new[] { "gr[ae]ylag" });
 			hl.ForeColor = System.Drawing.Color.Lime;
 			hl.Command = "/echo highlight ran";
+			// No user32 here: the flash does nothing and the line is still printed.
+			hl.Flash = true;
 			f.Ui(() => f.Form.Profile.Highlights.Add(hl));
 			try
 			{
@@ -103,11 +105,14 @@ namespace LannoDor.Tests.Options
 		public void MonitorsCollectTheLineItsLinkAndAPrivateMessage()
 		{
 			JoinBoth();
-			bob.SendMessage(channel, "look at http://example.org/goose now");
+			bob.SendMessage(channel, "look at http://example.org/goose now, ftp.x.org irc.x.org");
 			ChannelMonitorPanel channels = Panel<ChannelMonitorPanel>();
 			URLMonitorPanel urls = Panel<URLMonitorPanel>();
 			f.WaitFor(() => channels.TextBox.Text.Contains("look at http://example.org/goose now"));
-			f.WaitFor(() => urls.TextBox.Text.Contains("http://example.org/goose"));
+			f.WaitFor(() => urls.TextBox.Text.Contains("http://example.org/goose") && urls.TextBox.Text.Contains("irc.x.org"));
+			// What the URL monitor lists is drawn as a link.
+			foreach (string host in new[] { "ftp.x.org", "irc.x.org" })
+				Assert.Equal(System.Drawing.Color.Blue, f.Ui(delegate { urls.TextBox.Select(urls.TextBox.Text.IndexOf(host) + 1, 0); return urls.TextBox.SelectionColor; }));
 			bob.SendMessage(nick, "psst");
 			QueryMonitorPanel queries = Panel<QueryMonitorPanel>();
 			f.WaitFor(() => queries.TextBox.Text.Contains("psst"));
