@@ -313,8 +313,9 @@ namespace LannoDor
 						}
 
 						// The preview is offset by the cursor size so it does not sit under the
-						// pointer.
-						containerForm.Location = this.PointToScreen(e.Location) + this.Cursor.Size;
+						// pointer (Mono gives every Cursor a size of 0 by 0; the system size is
+						// right everywhere).
+						containerForm.Location = this.PointToScreen(e.Location) + SystemInformation.CursorSize;
 						containerForm.Size = new Size(width, height);
 						containerForm.Show(this);
 						// Showing the form takes focus, so focus is handed back to the text box.
@@ -389,7 +390,7 @@ namespace LannoDor
 			{
 				if (containerForm != null && !containerForm.IsDisposed)
 				{
-					containerForm.Location = this.PointToScreen(e.Location) + this.Cursor.Size;
+					containerForm.Location = this.PointToScreen(e.Location) + SystemInformation.CursorSize;
 				}
 			}
 			catch (Exception x)

@@ -75,8 +75,10 @@ namespace LannoDor
 			m_menu = new MenuStrip();
 			ToolStripMenuItem file = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("File"));
 			file.DropDownItems.Add(_L.Get("New server"), null, delegate(object sender, EventArgs e) { NewServer(); });
-			ToolStripMenuItem edit = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("Edit"));
-			((ToolStripMenuItem)edit.DropDownItems.Add(_L.Get("Find") + "...", null, delegate(object sender, EventArgs e) { Find(); })).ShortcutKeys = Keys.Control | Keys.F;
+			// Mono only keeps the shortcut of an item that has it when it is added.
+			ToolStripMenuItem find = new ToolStripMenuItem(_L.Get("Find") + "...", null, delegate(object sender, EventArgs e) { Find(); });
+			find.ShortcutKeys = Keys.Control | Keys.F;
+			((ToolStripMenuItem)m_menu.Items.Add(_L.Get("Edit"))).DropDownItems.Add(find);
 			m_viewMenu = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("View"));
 			ToolStripMenuItem tools = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("Tools"));
 			tools.DropDownItems.Add(_L.Get("Options") + "...", null, delegate(object sender, EventArgs e)
@@ -309,6 +311,9 @@ namespace LannoDor
 		{
 			if (!m_profile.GetBool("Links.Enable", true))
 				return;
+			// A www., ftp. or irc. host without a scheme gets the one its name says.
+			if (url.IndexOf("://") < 0)
+				url = (url.StartsWith("www.", StringComparison.InvariantCultureIgnoreCase) ? "http" : url.Substring(0, 3).ToLower()) + "://" + url;
 			if (url.StartsWith("irc://", StringComparison.InvariantCultureIgnoreCase))
 				OpenIrcUri(url);
 			else
@@ -402,7 +407,7 @@ namespace LannoDor
 		/// </summary>
 		private void Find()
 		{
-			ISearchable window = m_dockPanel.ActiveDocument as ISearchable;
+			TextWindow window = m_dockPanel.ActiveDocument as TextWindow;
 			if (window == null)
 				return;
 			using (InputDialog dialog = new InputDialog())
@@ -411,6 +416,8 @@ namespace LannoDor
 					return;
 				m_findText = dialog.Input;
 			}
+			// The selected match shows only while the box has the focus.
+			window.TextBox.Focus();
 			if (!window.SearchFor(new Regex(Regex.Escape(m_findText), RegexOptions.IgnoreCase)))
 				MessageBox.Show(this, _L.Get("No more matches of %1", m_findText), _L.Get("Find"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
