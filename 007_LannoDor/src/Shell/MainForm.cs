@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 using Welsabex.Common.Localization;
@@ -38,6 +39,7 @@ namespace LannoDor
 		private Timer m_titleTimer;
 		private List<string> m_globalCommands = new List<string>();
 		private int m_paneIndex;
+		private string m_findText = "";
 
 		public MainForm(Profile profile)
 		{
@@ -66,6 +68,10 @@ namespace LannoDor
 			m_menu = new MenuStrip();
 			ToolStripMenuItem file = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("File"));
 			file.DropDownItems.Add(_L.Get("New server"), null, delegate(object sender, EventArgs e) { NewServer(); });
+			// Mono only keeps the shortcut of an item that has it when it is added.
+			ToolStripMenuItem find = new ToolStripMenuItem(_L.Get("Find") + "...", null, delegate(object sender, EventArgs e) { Find(); });
+			find.ShortcutKeys = Keys.Control | Keys.F;
+			((ToolStripMenuItem)m_menu.Items.Add(_L.Get("Edit"))).DropDownItems.Add(find);
 			m_viewMenu = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("View"));
 			ToolStripMenuItem tools = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("Tools"));
 			tools.DropDownItems.Add(_L.Get("Options") + "...", null, delegate(object sender, EventArgs e)
@@ -366,6 +372,9 @@ namespace LannoDor
 		{
 			if (!m_profile.GetBool("Links.Enable", true))
 				return;
+			// A www., ftp. or irc. host without a scheme gets the one its name says.
+			if (url.IndexOf("://") < 0)
+				url = (url.StartsWith("www.", StringComparison.InvariantCultureIgnoreCase) ? "http" : url.Substring(0, 3).ToLower()) + "://" + url;
 			if (url.StartsWith("irc://", StringComparison.InvariantCultureIgnoreCase))
 				OpenIrcUri(url);
 			else
@@ -451,6 +460,27 @@ namespace LannoDor
 			IDockContent content = panes[m_paneIndex].ActiveContent;
 			content.DockHandler.Activate();
 			content.DockHandler.Form.Focus();
+		}
+
+		/// <summary>
+		/// Asks for the text (offering the last one) and selects its next match in the window in
+		/// front; each further Find steps on.
+		/// </summary>
+		private void Find()
+		{
+			TextWindow window = m_dockPanel.ActiveDocument as TextWindow;
+			if (window == null)
+				return;
+			using (InputDialog dialog = new InputDialog())
+			{
+				if (dialog.ShowDialog(this, m_findText, _L.Get("Find")) != DialogResult.OK || dialog.Input.Length == 0)
+					return;
+				m_findText = dialog.Input;
+			}
+			// The selected match shows only while the box has the focus.
+			window.TextBox.Focus();
+			if (!window.SearchFor(new Regex(Regex.Escape(m_findText), RegexOptions.IgnoreCase)))
+				MessageBox.Show(this, _L.Get("No more matches of %1", m_findText), _L.Get("Find"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
 		private void DockPanel_ActiveContentChanged(object sender, EventArgs e)
