@@ -166,9 +166,8 @@ namespace LannoDor
 		protected override void WndProc(ref Message m)
 		{
 			const int WM_HOTKEY = 0x312;
-			int id = m.WParam.ToInt32();
-			if (m.Msg == WM_HOTKEY && id > 0 && id <= m_globalCommands.Count)
-				RunKeyBinding(m_globalCommands[id - 1]);
+			if (m.Msg == WM_HOTKEY && (long)m.WParam > 0 && (long)m.WParam <= m_globalCommands.Count)
+				RunKeyBinding(m_globalCommands[(int)m.WParam - 1]);
 			base.WndProc(ref m);
 		}
 
@@ -220,9 +219,6 @@ namespace LannoDor
 		#endregion
 
 		/// <summary>
-		/// subDir/fileName in the first of Paths that has it, else null.
-		/// </summary>
-		/// <summary>
 		/// Loads the profile's language file into Language.Instance; open windows re-localise on
 		/// its Loaded event.
 		/// </summary>
@@ -240,6 +236,9 @@ namespace LannoDor
 			}
 		}
 
+		/// <summary>
+		/// subDir/fileName in the first of Paths that has it, else null.
+		/// </summary>
 		public string FindFile(string fileName, string subDir)
 		{
 			foreach (string path in Paths)
