@@ -1,10 +1,13 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using LannoDor.Options;
 using LannoDor.Options.Connection;
 using LannoDor.Settings;
+using LannoDor.Forms;
 using LannoDor.Tests.App;
+using Welsabex.Common.Localization;
 using Xunit;
 
 namespace LannoDor.Tests.Options
@@ -125,6 +128,75 @@ namespace LannoDor.Tests.Options
 			FavoriteServer fav = f.Ui(() => f.Form.Profile.Servers.GetFavorites().Single(s => s.Name == name));
 			Assert.Equal(name, fav.Server.Name);
 			Assert.True(fav.AutoConnect);
+		}
+
+		/// <summary>
+		/// A language picked on the General page is loaded on OK; the profile's language is
+		/// loaded back afterwards.
+		/// </summary>
+		[Fact]
+		public void LanguagePickedIsLoadedOnOk()
+		{
+			string folder = Path.Combine(f.DataFolder, "Languages");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "de-DE.xml"), "<Language><Strings><String Key=\"Console\" Value=\"Konsole\" /></Strings></Language>");
+			File.WriteAllText(Path.Combine(folder, Language.DefaultLanguageName + ".xml"), "<Language />");
+			try
+			{
+				f.Ui(delegate
+				{
+					using (OptionsForm form = new OptionsForm())
+					{
+						form.Show();
+						Control page = (Control)Page(form, "Appearance", "General").Tag;
+						ComboBox language = (ComboBox)page.Controls.Find("m_language", true).Single();
+						language.SelectedItem = language.Items.Cast<string>().Single(l => l.StartsWith("Deutsch"));
+						Ok(form);
+					}
+				});
+				Assert.Equal("Konsole", f.Ui(() => Language.Instance.GetString("Console")));
+			}
+			finally
+			{
+				f.Ui(delegate
+				{
+					f.Form.Profile.SetString("Language", Language.DefaultLanguageName);
+					f.Form.LoadLanguage();
+				});
+				Directory.Delete(folder, true);
+			}
+		}
+
+		/// <summary>A key binding new in the profile works once OK is pressed, without a restart.</summary>
+		[Fact]
+		public void KeyBindingWorksAfterOk()
+		{
+			ServerWindow server = f.Ui(() => f.Form.NewServer());
+			KeyBinding binding = new KeyBinding("ptest", Keys.F9, AppHotKeyModifiers.None, "/PTEST bound", true);
+			try
+			{
+				f.Ui(delegate
+				{
+					f.Form.Profile.KeyBindings.Bindings.Add(binding);
+					using (OptionsForm form = new OptionsForm())
+					{
+						form.Show();
+						Ok(form);
+					}
+					Message key = Message.Create(IntPtr.Zero, 0x100, (IntPtr)Keys.F9, IntPtr.Zero);
+					Application.FilterMessage(ref key);
+				});
+				f.WaitFor(() => server.TextBox.Text.Contains("Argv[0] = bound"));
+			}
+			finally
+			{
+				f.Ui(delegate
+				{
+					f.Form.Profile.KeyBindings.Bindings.Remove(binding);
+					f.Form.RegisterKeyBindings();
+					server.Close(true);
+				});
+			}
 		}
 	}
 }
