@@ -214,8 +214,8 @@ namespace Welsabex.Forms
 		}
 
 		/// <summary>
-		/// Finds the link whose text lies under the point. Past the end of a line the nearest
-		/// character is not taken.
+		/// Finds the link whose text lies under the point. Past the end of a line, and above or below
+		/// the line's height, the nearest character is not taken.
 		/// </summary>
 		private RichTextBoxLink FindLink(Point pt, out int start, out string linkText)
 		{
@@ -224,7 +224,16 @@ namespace Welsabex.Forms
 			if (m_links.Count == 0 || TextLength == 0) { return null; }
 			int index = GetCharIndexFromPosition(pt);
 			Point charPos = GetPositionFromCharIndex(index);
-			if (pt.X < charPos.X || pt.Y < charPos.Y) { return null; }
+			// Mono gives the nearest caret position: on the right half of a character, the next one.
+			if (pt.X < charPos.X && index > 0)
+			{
+				Point prevPos = GetPositionFromCharIndex(index - 1);
+				if (prevPos.Y == charPos.Y) { --index; charPos = prevPos; }
+			}
+			// The line ends where the next one starts; the last line is one font height high.
+			int nextLine = GetFirstCharIndexFromLine(GetLineFromCharIndex(index) + 1);
+			int bottom = (nextLine > index) ? GetPositionFromCharIndex(nextLine).Y : charPos.Y + Font.Height;
+			if (pt.X < charPos.X || pt.Y < charPos.Y || pt.Y >= bottom) { return null; }
 			if (index + 1 < TextLength)
 			{
 				Point nextPos = GetPositionFromCharIndex(index + 1);

@@ -89,7 +89,7 @@ public sealed class CoreCommandsModule
 	{
 		try
 		{
-			e.Server.GetQueryWindow(e.ParamStr, true);
+			e.Server.GetQueryWindow(e.ParamStr, true).Show();
 		}
 		catch (Exception)
 		{

@@ -35,7 +35,13 @@ namespace LannoDor
 		private ConsolePanel m_consolePanel;
 		private CmdScheduler m_cmdScheduler;
 		private MenuStrip m_menu;
+		private ToolStripMenuItem m_fileMenu;
+		private ToolStripItem m_newServerItem;
+		private ToolStripMenuItem m_editMenu;
+		private ToolStripMenuItem m_findItem;
 		private ToolStripMenuItem m_viewMenu;
+		private ToolStripMenuItem m_toolsMenu;
+		private ToolStripItem m_optionsItem;
 		private Timer m_titleTimer;
 		private List<string> m_globalCommands = new List<string>();
 		private int m_paneIndex;
@@ -66,19 +72,22 @@ namespace LannoDor
 			Controls.Add(m_dockPanel);
 
 			m_menu = new MenuStrip();
-			ToolStripMenuItem file = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("File"));
-			file.DropDownItems.Add(_L.Get("New server"), null, delegate(object sender, EventArgs e) { NewServer(); });
+			m_fileMenu = (ToolStripMenuItem)m_menu.Items.Add("");
+			m_newServerItem = m_fileMenu.DropDownItems.Add("", null, delegate(object sender, EventArgs e) { NewServer(); });
 			// Mono only keeps the shortcut of an item that has it when it is added.
-			ToolStripMenuItem find = new ToolStripMenuItem(_L.Get("Find") + "...", null, delegate(object sender, EventArgs e) { Find(); });
-			find.ShortcutKeys = Keys.Control | Keys.F;
-			((ToolStripMenuItem)m_menu.Items.Add(_L.Get("Edit"))).DropDownItems.Add(find);
-			m_viewMenu = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("View"));
-			ToolStripMenuItem tools = (ToolStripMenuItem)m_menu.Items.Add(_L.Get("Tools"));
-			tools.DropDownItems.Add(_L.Get("Options") + "...", null, delegate(object sender, EventArgs e)
+			m_findItem = new ToolStripMenuItem("", null, delegate(object sender, EventArgs e) { Find(); });
+			m_findItem.ShortcutKeys = Keys.Control | Keys.F;
+			m_editMenu = (ToolStripMenuItem)m_menu.Items.Add("");
+			m_editMenu.DropDownItems.Add(m_findItem);
+			m_viewMenu = (ToolStripMenuItem)m_menu.Items.Add("");
+			m_toolsMenu = (ToolStripMenuItem)m_menu.Items.Add("");
+			m_optionsItem = m_toolsMenu.DropDownItems.Add("", null, delegate(object sender, EventArgs e)
 			{
 				using (LannoDor.Options.OptionsForm form = new LannoDor.Options.OptionsForm())
 					form.ShowDialog(this);
 			});
+			LoadMenuLanguage(null, EventArgs.Empty);
+			Language.Instance.Loaded += LoadMenuLanguage;
 			Controls.Add(m_menu);
 			MainMenuStrip = m_menu;
 
@@ -234,6 +243,21 @@ namespace LannoDor
 			{
 				Trace.WriteLine(ex);
 			}
+		}
+
+		/// <summary>
+		/// The main menu's own items in the current language; the View menu's items follow their
+		/// panels.
+		/// </summary>
+		private void LoadMenuLanguage(object sender, EventArgs e)
+		{
+			m_fileMenu.Text = _L.Get("File");
+			m_newServerItem.Text = _L.Get("New server");
+			m_editMenu.Text = _L.Get("Edit");
+			m_findItem.Text = _L.Get("Find") + "...";
+			m_viewMenu.Text = _L.Get("View");
+			m_toolsMenu.Text = _L.Get("Tools");
+			m_optionsItem.Text = _L.Get("Options") + "...";
 		}
 
 		/// <summary>
@@ -538,6 +562,7 @@ namespace LannoDor
 			foreach (string name in s_builtinCmds)
 				CmdManager.Instance.UnregisterCmd(name);
 			m_cmdScheduler.Dispose();
+			Language.Instance.Loaded -= LoadMenuLanguage;
 			try
 			{
 				m_profile.Save();

@@ -18,6 +18,8 @@ namespace LannoDor.Tests.Forms
                 OnMouseMove(e);
                 if (button != MouseButtons.None) OnMouseUp(e);
             }
+
+            public void MouseAt(Point p) { OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0)); }
         }
 
         static void WithBox(System.Action<Box, Form> test)
@@ -83,6 +85,30 @@ namespace LannoDor.Tests.Forms
                 box.MouseTo(1, MouseButtons.Left);
                 Assert.Equal(new[] { "enter ircChannel #dev-2.x", "click #dev-2.x", "leave #dev-2.x",
                     "enter url http://example.org/a", "leave http://example.org/a" }, events);
+            });
+        }
+
+        /// <summary>
+        /// Mono's GetCharIndexFromPosition gives the nearest caret position: the right half of a link's
+        /// last character still finds the link, and a point below the last line finds none.
+        /// </summary>
+        [Fact]
+        public void LinkIsFoundOverItsCharactersOnly()
+        {
+            WithBox((box, form) =>
+            {
+                box.DetectUrls = true;
+                box.EnableRichTextBoxLinks = true;
+                var events = new List<string>();
+                box.RichTextBoxLinkEnter += (s, e) => events.Add("enter " + e.Text);
+                box.RichTextBoxLinkLeave += (s, e) => events.Add("leave " + e.Text);
+                box.IrcAppendLine("hello");
+                box.IrcAppendLine("see http://example.org/page");
+
+                Point last = box.GetPositionFromCharIndex(box.TextLength - 1), end = box.GetPositionFromCharIndex(box.TextLength);
+                box.MouseAt(new Point(end.X - 1, last.Y + 2));
+                box.MouseAt(new Point(last.X + 1, last.Y + box.Font.Height + 2));
+                Assert.Equal(new[] { "enter http://example.org/page", "leave http://example.org/page" }, events);
             });
         }
 

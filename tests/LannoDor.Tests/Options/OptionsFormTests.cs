@@ -139,7 +139,7 @@ namespace LannoDor.Tests.Options
 		{
 			string folder = Path.Combine(f.DataFolder, "Languages");
 			Directory.CreateDirectory(folder);
-			File.WriteAllText(Path.Combine(folder, "de-DE.xml"), "<Language><Strings><String Key=\"Console\" Value=\"Konsole\" /></Strings></Language>");
+			File.WriteAllText(Path.Combine(folder, "de-DE.xml"), "<Language><Strings><String Key=\"Console\" Value=\"Konsole\" /><String Key=\"Tools\" Value=\"Extras\" /></Strings></Language>");
 			File.WriteAllText(Path.Combine(folder, Language.DefaultLanguageName + ".xml"), "<Language />");
 			try
 			{
@@ -155,6 +155,7 @@ namespace LannoDor.Tests.Options
 					}
 				});
 				Assert.Equal("Konsole", f.Ui(() => Language.Instance.GetString("Console")));
+				Assert.Contains("Extras", f.Ui(() => f.Form.MainMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray()));
 			}
 			finally
 			{
@@ -165,6 +166,25 @@ namespace LannoDor.Tests.Options
 				});
 				Directory.Delete(folder, true);
 			}
+		}
+
+		/// <summary>
+		/// A channel saved with an encoder and decoder keeps both when it is edited and OK is
+		/// pressed without a change.
+		/// </summary>
+		[Fact]
+		public void EditedChannelKeepsItsEncodings()
+		{
+			Channel channel = new Channel("#enc");
+			channel.MessageEncoder = System.Text.Encoding.GetEncoding(28591);
+			channel.MessageDecoder = System.Text.Encoding.GetEncoding(28591);
+			Channel edited = f.Ui(delegate
+			{
+				using (EditChannel edit = new EditChannel(new System.Collections.Generic.List<Channel> { channel }, channel, Language.Instance))
+					return edit.Channel;
+			});
+			Assert.Equal(28591, edited.MessageEncoder.CodePage);
+			Assert.Equal(28591, edited.MessageDecoder.CodePage);
 		}
 
 		/// <summary>A key binding new in the profile works once OK is pressed, without a restart.</summary>

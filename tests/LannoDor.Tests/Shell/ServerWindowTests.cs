@@ -276,8 +276,11 @@ namespace LannoDor.Tests.Shell
 			}
 		}
 
+		/// <summary>
+		/// /query opens the query in front, and brings it to the front when it is open already.
+		/// </summary>
 		[Fact]
-		public void QueryWithoutANickPrintsItsUsage()
+		public void QueryBringsItsWindowToTheFrontAndWithoutANickPrintsItsUsage()
 		{
 			ServerWindow server = f.Connect(Unique("sw"));
 			try
@@ -285,6 +288,13 @@ namespace LannoDor.Tests.Shell
 				Type(server, "/query");
 				WaitForText(server, "query: target");
 				Assert.Null(f.Ui(() => server.GetQueryWindow("", false)));
+				for (int i = 0; i < 2; i++)
+				{
+					f.Ui(() => server.Activate());
+					Assert.Same(server, f.Ui(() => f.Form.DockPanel.ActiveDocument));
+					Type(server, "/query bob");
+					Assert.Same(f.Ui(() => server.GetQueryWindow("bob", false)), f.Ui(() => f.Form.DockPanel.ActiveDocument));
+				}
 			}
 			finally
 			{
