@@ -145,7 +145,8 @@ namespace LannoDor
 						{
 							try
 							{
-								foreach ( KeyValuePair<int, EventHandler<AppHotKeyEventArgs>> kvp in el)
+								// A copy is walked, so a handler may add or remove handlers for this key.
+								foreach ( KeyValuePair<int, EventHandler<AppHotKeyEventArgs>> kvp in el.ToArray())
 								{
 									AppHotKeyEventArgs args = new AppHotKeyEventArgs(m_modifiers, key, kvp.Key);
 									kvp.Value(this, args);

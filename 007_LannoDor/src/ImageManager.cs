@@ -111,6 +111,7 @@ namespace LannoDor
 						oGraphic.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic ;
 						oGraphic.DrawImage(loadedImage, 0, 0, oBitmap.Width, oBitmap.Height);
 					}
+					loadedImage.Dispose();
 					// Add it to the image list
 					AddImage(ImageList, oBitmap);
 				

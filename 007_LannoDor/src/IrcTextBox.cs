@@ -36,23 +36,26 @@ namespace LannoDor
 		private static Profile s_profile = null;
 
 		/// <summary>
-		/// The profile is applied to each existing box under the lock, then stored. A box
-		/// constructed at the same time therefore either is in the list or sees the new value.
+		/// The profile is stored and the boxes are listed under the lock, then applied to each
+		/// listed box outside it, so a box's Invoke cannot wait on a thread that waits for the lock.
+		/// A box constructed at the same time therefore either is in the list or sees the new value.
 		/// </summary>
 		public static void LoadProfileForAll(Profile profile)
 		{
+			IrcTextBox[] boxes;
 			Monitor.Enter(s_instances);
 			try
 			{
-				foreach (IrcTextBox itb in s_instances)
-				{
-					itb.LoadProfile(profile);
-				}
+				boxes = s_instances.ToArray();
 				s_profile = profile;
 			}
 			finally
 			{
 				Monitor.Exit(s_instances);
+			}
+			foreach (IrcTextBox itb in boxes)
+			{
+				itb.LoadProfile(profile);
 			}
 		}
 
@@ -95,10 +98,10 @@ namespace LannoDor
 		}
 
 		/// <summary>
-		/// The finalizer is the only place a box leaves s_instances. The list holds a strong
-		/// reference, so this never runs while the box is still listed.
+		/// A box leaves s_instances when it is disposed, so the list does not keep it alive and it
+		/// gets no later profile loads.
 		/// </summary>
-		~IrcTextBox()
+		protected override void Dispose(bool disposing)
 		{
 			Monitor.Enter(s_instances);
 			try
@@ -109,6 +112,7 @@ namespace LannoDor
 			{
 				Monitor.Exit(s_instances);
 			}
+			base.Dispose(disposing);
 		}
 
 		/// <summary>
@@ -371,11 +375,11 @@ namespace LannoDor
 			{
 				if (containerForm != null)
 				{
-					// pictureBox is cleared before Close because Close raises FormClosed, which
-					// calls CancelAsync on pictureBox. That call then throws and is only traced.
-					pictureBox = null;
+					// pictureBox is cleared after Close because Close raises FormClosed, which
+					// calls CancelAsync on pictureBox to stop a download still running.
 					containerForm.Close();
 					containerForm = null;
+					pictureBox = null;
 				}
 			}
 			catch (Exception x)

@@ -128,6 +128,7 @@ namespace LannoDor {
                 foreach(KeyValuePair<ToolStripMenuItem, List<ToolStripItem>> item in m_toolStripItems) {
                     foreach(ToolStripItem menu in item.Value) {
                         item.Key.DropDownItems.Remove(menu);
+                        item.Key.Disposed -= menu_Disposed;
                     }
                 }
                 m_toolStripItems.Clear();

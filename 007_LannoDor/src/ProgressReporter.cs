@@ -131,8 +131,8 @@ namespace LannoDor
         public void Pop()
         {
             // Each Pop must match an earlier Push, because Stack.Pop throws
-            // InvalidOperationException when the stack is empty.
-            _Text = _Stack.Pop();
+            // InvalidOperationException when the stack is empty. Listeners hear the restored text.
+            Update(_Stack.Pop());
         }
 
         private void OnTextChanged()

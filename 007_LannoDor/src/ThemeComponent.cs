@@ -52,7 +52,8 @@ namespace LannoDor
         public void Save(XmlWriter xml, bool optimize)
         {
             xml.WriteAttributeString("Name", Name);
-            if (!optimize)
+            // A component loaded from optimized output has no Type, and none is written for it.
+            if (!optimize && Type != null)
                 xml.WriteAttributeString("Type", Type.AssemblyQualifiedName);
             foreach (ThemeProperty property in Properties.Values)
                 if (!optimize || (property.Value != null && property.Value.Trim().Length >= 1))

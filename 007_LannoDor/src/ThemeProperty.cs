@@ -74,7 +74,7 @@ namespace LannoDor
 
         /// <summary>
         /// A null value is written as IsNull="1" with no Value. Optimized output omits Recursive
-        /// and Type, so reloading it leaves Type null.
+        /// and Type, so reloading it leaves Type null; a null Type is left out of any output.
         /// </summary>
         public void Save(XmlWriter xml, bool optimize)
         {
@@ -86,7 +86,8 @@ namespace LannoDor
             if (!optimize)
             {
                 xml.WriteAttributeString("Recursive", Recursive.ToString());
-                xml.WriteAttributeString("Type", Type.AssemblyQualifiedName);
+                if (Type != null)
+                    xml.WriteAttributeString("Type", Type.AssemblyQualifiedName);
             }
         }
     }

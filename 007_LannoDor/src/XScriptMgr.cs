@@ -60,15 +60,14 @@ namespace LannoDor
         #endregion
 
 		/// <summary>
-		/// A text that parses as "true" (any case) returns ifTrue. Any other non-empty text,
-		/// "false" included, also returns ifTrue; only null or empty returns ifFalse.
+		/// A text that parses as "true" or "false" (any case) returns ifTrue or ifFalse. Any other
+		/// non-empty text also returns ifTrue; null or empty returns ifFalse.
 		/// </summary>
 		private static string _If(string text, string ifTrue, string ifFalse)
 		{
 			bool value;
 			if (bool.TryParse(text, out value))
-				if (value)
-					return ifTrue;
+				return value ? ifTrue : ifFalse;
 			if (String.IsNullOrEmpty(text))
 				return ifFalse;
 			return ifTrue;

@@ -16,7 +16,7 @@ namespace LannoDor.Net
 		/// error message.
 		/// </summary>
 		/// <param name="message">A <see cref="string"/> that describes the error.</param>
-		private FileTransferErrorException(string message) : base(message)
+		public FileTransferErrorException(string message) : base(message)
 		{
 		}
 		#endregion // Constructors

@@ -40,7 +40,7 @@ namespace LannoDor.Net {
 
             // Only the wildcard address, whether set in the profile or left unset, triggers a host
             // name lookup; any other bound address is returned as it is.
-            if(IP == System.Net.IPAddress.Any) {
+            if(IP.Equals(System.Net.IPAddress.Any)) {
                 string hostName = System.Net.Dns.GetHostName();
                 System.Net.IPHostEntry hostEntry = System.Net.Dns.GetHostEntry(hostName);
                 if(hostEntry.AddressList.Length < 1)
@@ -160,9 +160,12 @@ namespace LannoDor.Net {
         /// <returns>File system safe filename</returns>
         public static string MakeSafeFileName(String fileName) {
             // Backslashes are changed to slashes first, so both kinds of separator end up as
-            // underscores.
+            // underscores; a drive or stream colon does too.
             fileName = fileName.Replace('\\', '/');
-            fileName = fileName.Replace('/', '_');
+            fileName = fileName.Replace('/', '_').Replace(':', '_');
+            // A name of dots and spaces only (or none) would name the folder or its parent.
+            if(fileName.Trim('.', ' ').Length == 0)
+                fileName = "_" + fileName;
             return fileName;
         }
     }

@@ -14,6 +14,7 @@ namespace LannoDor.Tests.Common
             x.Export("upper", null, new Func<string, string>(s => s.ToUpper()));
             Assert.Equal("hi bob, HEY BOB!", x.Run("hi $nick, $upper(\"hey $nick\")!"));
             Assert.Equal("2 + 3", new XScript().Run("$a + $b", new[] { "a", "b" }, new object[] { 2, 3 }));
+            Assert.Equal("no yes", LannoDor.XScriptMgr.Instance.XScript.Run("$if(false yes no) $if(true yes no)"));
         }
 
         [Fact]

@@ -52,6 +52,14 @@ namespace LannoDor.Tests.Options
 		}
 
 		[Fact]
+		public void OfferedFileNameStaysInTheChosenFolder()
+		{
+			Assert.Equal("C__notes.txt", Helper.MakeSafeFileName("C:\\notes.txt"));
+			Assert.Equal("notes.txt_data", Helper.MakeSafeFileName("notes.txt:data"));
+			Assert.Equal("_..", Helper.MakeSafeFileName(".."));
+		}
+
+		[Fact]
 		public void ChatOfferedFromOneEndIsJoinedByTheOther()
 		{
 			f.Ui(() => f.Form.Profile.SetString("DCC.Chat.AutoAccept", true));

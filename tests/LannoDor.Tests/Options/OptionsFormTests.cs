@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using LannoDor.Options;
 using LannoDor.Options.Connection;
@@ -216,6 +217,63 @@ namespace LannoDor.Tests.Options
 					f.Form.RegisterKeyBindings();
 					server.Close(true);
 				});
+			}
+		}
+
+		/// <summary>
+		/// A profile pushed from a worker thread reaches the open text boxes while the UI thread
+		/// makes a new one; a disposed box gets it no more.
+		/// </summary>
+		[Fact]
+		public void ProfilePushedFromAWorkerReachesOpenTextBoxesOnly()
+		{
+			object list = typeof(LannoDor.IrcTextBox).GetField("s_instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			LannoDor.IrcTextBox open = null, closed = null;
+			System.Threading.Thread worker = null;
+			Exception error = null;
+			try
+			{
+				bool listFree = f.Ui(delegate
+				{
+					open = new LannoDor.IrcTextBox();
+					open.CreateControl();
+					closed = new LannoDor.IrcTextBox();
+					closed.Dispose();
+					f.Form.Profile.SetString("IrcTextBox.MaxLines", 77);
+					System.Threading.ManualResetEvent started = new System.Threading.ManualResetEvent(false);
+					worker = new System.Threading.Thread(delegate()
+					{
+						started.Set();
+						try { LannoDor.IrcTextBox.LoadProfileForAll(f.Form.Profile); }
+						catch (Exception e) { error = e; }
+					});
+					worker.Start();
+					started.WaitOne();
+					System.Threading.Thread.Sleep(500);
+					// The worker now waits in Invoke for this thread, which must still be able to
+					// make a text box.
+					if (!System.Threading.Monitor.TryEnter(list, 1000))
+						return false;
+					System.Threading.Monitor.Exit(list);
+					new LannoDor.IrcTextBox().Dispose();
+					return true;
+				});
+				Assert.True(listFree);
+				Assert.True(worker.Join(10000));
+				Assert.Null(error);
+				Assert.Equal(77, f.Ui(() => open.MaxLines));
+				Assert.Equal(512, f.Ui(() => closed.MaxLines));
+			}
+			finally
+			{
+				f.Ui(delegate
+				{
+					f.Form.Profile.SetString("IrcTextBox.MaxLines", 512);
+					if (open != null)
+						open.Dispose();
+				});
+				if (worker != null && worker.Join(10000))
+					LannoDor.IrcTextBox.LoadProfileForAll(f.Form.Profile);
 			}
 		}
 	}

@@ -45,5 +45,17 @@ namespace LannoDor.Tests.SettingsLayer
             Assert.Equal("Channel + Query", ActivityOptions.OptionToStr(ActivityOption.ChannelAndQueries));
             Assert.Equal(ActivityOption.Channel | ActivityOption.Query, ActivityOptions.StrToOption(" channel+QUERY+bogus "));
         }
+
+        [Fact]
+        public void FinishedNestedTaskShowsItsParentAgain()
+        {
+            var reporter = new ProgressReporter();
+            var texts = new System.Collections.Generic.List<string>();
+            reporter.TextChanged += (s, e) => texts.Add(reporter.Text);
+            reporter.Push("connecting");
+            reporter.Push("resolving");
+            reporter.Pop();
+            Assert.Equal(new[] { "connecting", "resolving", "connecting" }, texts);
+        }
     }
 }

@@ -55,6 +55,21 @@ namespace LannoDor.Tests.SettingsLayer
         }
 
         [Fact]
+        public void ComponentLoadedWithoutTypesSavesInFull()
+        {
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<Component Name='Window'><Property Name='UnreadTabForeColor' Value='Yellow' /></Component>");
+            var text = new StringWriter();
+            using (var xml = System.Xml.XmlWriter.Create(text))
+            {
+                xml.WriteStartElement("Component");
+                new ThemeComponent(doc.DocumentElement).Save(xml, false);
+                xml.WriteEndElement();
+            }
+            Assert.EndsWith("<Component Name=\"Window\"><Property Name=\"UnreadTabForeColor\" Value=\"Yellow\" Recursive=\"False\" /></Component>", text.ToString());
+        }
+
+        [Fact]
         public void EveryLineStyleHasADefault()
         {
             var theme = new Theme();
