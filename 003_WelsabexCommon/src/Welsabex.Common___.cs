@@ -166,7 +166,16 @@ namespace Welsabex.Common
         {
             if (_NextCall <= DateTime.Now)
             {
-                _Callback(this, _Data);
+                // A callback that throws still counts as a run; the exception is only traced, so
+                // it cannot end the scheduler thread.
+                try
+                {
+                    _Callback(this, _Data);
+                }
+                catch (Exception ex)
+                {
+                    System.Diagnostics.Trace.WriteLine(ex);
+                }
 
                 if (_Repeats > 0)
                 {
@@ -369,9 +378,13 @@ namespace Welsabex.Common
 
         public bool RemoveSchedule(string name)
         {
-            // Reads the dictionary outside the lock, and an unknown name throws
-            // KeyNotFoundException instead of returning false.
-            return RemoveSchedule(m_items[name]);
+            lock (m_syncRoot)
+            {
+                Task task;
+                if (!m_items.TryGetValue(name, out task))
+                    return false;
+                return RemoveSchedule(task);
+            }
         }
 
         public bool ScheduleExists(string name)

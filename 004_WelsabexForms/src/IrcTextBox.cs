@@ -46,7 +46,7 @@ namespace Welsabex.Forms
 		[DefaultValue(true)]
 		public new bool ReadOnly { get { return base.ReadOnly; } set { base.ReadOnly = value; } }
 
-		public IrcTextBox() { }
+		public IrcTextBox() { ReadOnly = true; DetectIrcChannels = true; }
 
 		#region IrcText
 
@@ -145,7 +145,7 @@ namespace Welsabex.Forms
 						lastPos = i + 1;
 						int cLen = 1;
 						// A doubled colour code is consumed as one code.
-						if (i + 1 < len && textStringPtr[i + 1] == 3) { ++i; }
+						if (i + 1 < len && textStringPtr[i + 1] == 3) { ++i; lastPos = i + 1; }
 						string colorText = string.Empty;
 						// Up to two digits are read, so "\x03" + "4,12" gives foreground 4 and
 						// background 12; a third digit stays as text.

@@ -64,8 +64,12 @@ namespace Welsabex.Plugins
             {
                 type = asm.GetType(module, false, true);
             }
+            if (type == null)
+                throw new TypeLoadException("No type " + module + ".Plugin or " + module + " in " + asm.FullName);
 
             ConstructorInfo ctor = type.GetConstructor(new Type[] { });
+            if (ctor == null)
+                throw new MissingMethodException(type.FullName, ".ctor");
             Object plugin = ctor.Invoke(new Object[] { });
 
             return (IPlugin)plugin;
@@ -400,7 +404,7 @@ namespace Welsabex.Plugins
                 {
                     // LoadFile loads the assembly into the current domain, where it stays until
                     // the process exits.
-                    assembly = Assembly.LoadFile(filePath);
+                    assembly = Assembly.LoadFile(Path.GetFullPath(filePath));
                     break;
                 }
             }

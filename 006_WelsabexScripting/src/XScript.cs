@@ -63,7 +63,8 @@ namespace Welsabex.Scripting {
                               // themselves hold placeholders.
                               args[i] = Run(args[i]);
                            }
-                            return m_f.DynamicInvoke((object[])args).ToString();
+                            object m_r = m_f.DynamicInvoke((object[])args);
+                            return m_r != null ? m_r.ToString() : null;
                         } catch (TargetParameterCountException) {
                             // A wrong argument count is returned as inline text in place of the
                             // placeholder rather than thrown.

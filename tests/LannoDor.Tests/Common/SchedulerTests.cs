@@ -28,11 +28,14 @@ namespace LannoDor.Tests.Common
                 Assert.Equal(2, runs.Count);
                 Assert.False(scheduler.ScheduleExists("tick"));
 
-                // the scheduler keeps working after its list ran empty
+                // the scheduler keeps working after its list ran empty, and after a task that throws
                 using (var again = new ManualResetEvent(false))
                 {
+                    scheduler.AddSchedule("fails", DateTime.Now, delegate { throw new InvalidOperationException("fails"); }, null);
+                    Thread.Sleep(1500);
                     scheduler.AddSchedule("once", DateTime.Now, delegate { again.Set(); }, null);
                     Assert.True(again.WaitOne(10000));
+                    Assert.False(scheduler.ScheduleExists("fails"));
                 }
             }
         }
@@ -44,6 +47,8 @@ namespace LannoDor.Tests.Common
             {
                 scheduler.AddSchedule("a", DateTime.Now.AddHours(1), delegate { }, null);
                 Assert.Throws<InvalidOperationException>(() => scheduler.AddSchedule("A", DateTime.Now.AddHours(1), delegate { }, null));
+                Assert.False(scheduler.RemoveSchedule("b"));
+                Assert.True(scheduler.RemoveSchedule("A"));
             }
         }
     }

@@ -22,6 +22,8 @@ namespace LannoDor.Tests.Common
             var x = new XScript();
             x.Export("upper", null, new Func<string, string>(s => s.ToUpper()));
             Assert.Equal("$missing(\"x\") stays", x.Run("$missing(\"x\") stays"));
+            x.Export("nothing", null, new Func<string>(() => null));
+            Assert.Equal("$nothing stays", x.Run("$nothing stays"));
             Assert.Contains("INVALID PARAMETER COUNT 2", x.Run("$upper(a b)"));
         }
     }

@@ -64,7 +64,7 @@ namespace LannoDor.Tests.Forms
         {
             WithBox((box, form) =>
             {
-                box.DetectIrcChannels = true;
+                // channels are detected by default
                 box.DetectUrls = true;
                 box.EnableRichTextBoxLinks = true;
                 var events = new List<string>();

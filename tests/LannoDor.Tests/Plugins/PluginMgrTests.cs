@@ -63,6 +63,10 @@ namespace LannoDor.Tests.Plugins
             Assert.Equal("2/2", reloaded.Description);
             Assert.False(m_mgr.IsLoaded("AsmPlug"));
             Assert.Empty(m_loadErrors);
+
+            // a RootPath relative to the current folder loads too
+            string relative = Uri.UnescapeDataString(new Uri(Environment.CurrentDirectory + Path.DirectorySeparatorChar).MakeRelativeUri(new Uri(m_dir + Path.DirectorySeparatorChar)).ToString());
+            Assert.NotNull(new AssemblyPluginLoader { RootPath = relative }.LoadPlugin(AppDomain.CurrentDomain, "AsmPlug", "AsmPlug"));
         }
 
         void WriteCodePlugin(string name, string source)
