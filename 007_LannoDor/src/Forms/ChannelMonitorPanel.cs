@@ -152,7 +152,7 @@ namespace LannoDor.Forms
 
         private void MonitorPanel_FormClosed(object sender, FormClosedEventArgs e)
         {
-            ServerMgr.Instance.RemoveServerEvents(new ServerEventHandler(Event_ServerAdded), new ServerEventHandler(Event_ServerRemoved), false);
+            ServerMgr.Instance.RemoveServerEvents(new ServerEventHandler(Event_ServerAdded), new ServerEventHandler(Event_ServerRemoved), true);
         }
 
 
@@ -196,8 +196,9 @@ namespace LannoDor.Forms
                 if (cw != null)
                 {
                     // Closing a channel window forgets its setting, so reopening it enables it
-                    // again.
-                    m_windows.Remove(cw.Target);
+                    // again; not while the same channel is still open on another server.
+                    if (Array.TrueForAll(ServerMgr.Instance.Servers, s => s.GetChannelWindow(cw.Target) == null))
+                        m_windows.Remove(cw.Target);
                 }
             }
             catch (Exception e)
@@ -208,9 +209,14 @@ namespace LannoDor.Forms
 
         private void Event_ServerRemoved(object sender, ServerWindow server)
         {
-            // Only the server's entry is removed; the client event handlers attached when it was
-            // added remain attached.
+            // The server's entry and the handlers attached when it was added are removed.
             m_servers.Remove(server);
+            server.IrcClient.ChannelMessage -= new ChannelMessageEventHandler(IrcClient_ChannelMessage);
+            server.IrcClient.ChannelAction -= new ChannelActionEventHandler(IrcClient_ChannelAction);
+            server.IrcClient.OutgoingChannelMessage -= IrcClient_OutgoingChannelMessage;
+            server.IrcClient.OutgoingChannelAction -= IrcClient_OutgoingChannelAction;
+            server.ChildWindowAdded -= new ServerChildWindowEventHandler(server_ChildWindowAdded);
+            server.ChildWindowRemoved -= new ServerChildWindowEventHandler(server_ChildWindowRemoved);
         }
 
         /// <summary>

@@ -264,10 +264,9 @@ namespace LannoDor.Forms
 			mnuSub = (ToolStripMenuItem)mnu.DropDownItems.Add(_L.Get("Send"));
 			mnuSub.Click += new EventHandler(DccSend_Click);
 
-			mnu.Image = theme.GetImage("Query.ico", null);
-
 			mnuSub = (ToolStripMenuItem)mnu.DropDownItems.Add(_L.Get("Chat"));
 			mnuSub.Click += new EventHandler(DccChat_Click);
+			mnuSub.Image = theme.GetImage("Query.ico", null);
 
 			mnu = (ToolStripMenuItem)menu.Items.Add("CTCP");
 			mnu.Image = theme.GetImage("Ctcp.ico", null);
@@ -826,6 +825,7 @@ namespace LannoDor.Forms
 
 
 		ToolTip m_toolTip = new ToolTip();
+		ContextMenuStrip m_userMenu;
 
 		Dictionary<string, IrcChannelUser> m_userDict = new Dictionary<string, IrcChannelUser>(StringComparer.InvariantCultureIgnoreCase);
 
@@ -941,6 +941,11 @@ namespace LannoDor.Forms
 		/// </summary>
 		private void irc_OnQuit(object sender, QuitEventArgs e)
 		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new QuitEventHandler(irc_OnQuit), sender, e);
+				return;
+			}
 			if (m_userDict.ContainsKey(e.Who))
 			{
 				RemoveUser(e.Who);
@@ -978,6 +983,11 @@ namespace LannoDor.Forms
 
 		private void irc_NickChanged(object sender, NickChangedEventArgs e)
 		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new NickChangedEventHandler(irc_NickChanged), sender, e);
+				return;
+			}
 			if (m_userDict.ContainsKey(e.OldNick))
 			{
 				UpdateUser(e.OldNick, e.NewNick);
@@ -1196,6 +1206,10 @@ namespace LannoDor.Forms
 
 				ContextMenuStrip ctxMenu = CreateUserMenu();
 
+				// The menu shown before is closed by now and is released.
+				if (m_userMenu != null)
+					m_userMenu.Dispose();
+				m_userMenu = ctxMenu;
 				if (ctxMenu != null)
 					ctxMenu.Show(m_userList, e.X, e.Y);
 			}

@@ -285,8 +285,8 @@ namespace LannoDor.Forms
 			try
 			{
 				IrcChannel c = m_server.IrcClient.GetChannel(Target);
-				ChannelProperties p = new ChannelProperties(Server.IrcClient, c);
-				p.ShowDialog();
+				using (ChannelProperties p = new ChannelProperties(Server.IrcClient, c))
+					p.ShowDialog();
 			}
 			catch (Exception ex)
 			{

@@ -211,7 +211,7 @@ namespace LannoDor.Forms
 			MainForm.Instance.Profile.ProfileLoaded += new EventHandler<EventArgs>(Profile_ProfileLoaded);
 			MainForm.Instance.Profile.ProfileReset += new EventHandler<EventArgs>(Profile_ProfileReset);
 			// Profile settings are loaded before logging starts. The profile handlers added just
-			// above are never removed in this class.
+			// above are removed when the window closes.
 			LoadProfileSettings();
 			
 			StartLogging();
@@ -226,6 +226,8 @@ namespace LannoDor.Forms
 		{
 			StopLogging();
 			if (m_server != null && m_server.IrcClient != null) UnHookIrcEvents();
+			MainForm.Instance.Profile.ProfileLoaded -= new EventHandler<EventArgs>(Profile_ProfileLoaded);
+			MainForm.Instance.Profile.ProfileReset -= new EventHandler<EventArgs>(Profile_ProfileReset);
 		}
 
 		private void Profile_ProfileReset(object sender, EventArgs e)
@@ -421,11 +423,11 @@ namespace LannoDor.Forms
 							String nick = nicks[0];
 
 							// The word ends at cursorPos, so it is removed at cursorPos - p.Length
-							// and the nick goes in at the same spot. The caret then moves by
-							// nick.Length from the old caret, not from the word start.
+							// and the nick goes in at the same spot. The caret then goes right
+							// after the nick.
 							tBox.Text = tBox.Text.Remove(cursorPos - p.Length, p.Length);
 							tBox.Text = tBox.Text.Insert(cursorPos - p.Length, nick);
-							tBox.SelectionStart = cursorPos + nick.Length;
+							tBox.SelectionStart = cursorPos - p.Length + nick.Length;
 							tBox.SelectionLength = 0;
 						}
 						else
@@ -473,7 +475,7 @@ namespace LannoDor.Forms
 				
 				InputBox.Text = InputBox.Text.Remove(cursorPos - p.Length, p.Length);
 				InputBox.Text = InputBox.Text.Insert(cursorPos - p.Length, nick);
-				InputBox.SelectionStart = cursorPos + nick.Length;
+				InputBox.SelectionStart = cursorPos - p.Length + nick.Length;
 				InputBox.SelectionLength = 0;
 			}
 			catch (Exception ex)

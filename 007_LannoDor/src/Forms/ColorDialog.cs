@@ -45,6 +45,7 @@ namespace LannoDor.Forms {
 															Color.DarkGray, Color.LightGray
 														};
 		private string result = "";
+		private Font m_font = new Font("Arial", 6);
 		
 		/// <summary>
 		/// Generates a colordialog.
@@ -75,7 +76,7 @@ namespace LannoDor.Forms {
 				newLabel.Tag = i;
 				newLabel.TextAlign = ContentAlignment.MiddleCenter;
 				newLabel.Text = i.ToString();
-				newLabel.Font = new Font("Arial", 6);
+				newLabel.Font = m_font;
 				Controls.Add(newLabel);
 
 				// Swatches are 16 pixels wide on a 20-pixel pitch and wrap after index 7, giving
@@ -101,6 +102,7 @@ namespace LannoDor.Forms {
 				if(components != null) {
 					components.Dispose();
 				}
+				m_font.Dispose();
 			}
 			base.Dispose(disposing);
 		}

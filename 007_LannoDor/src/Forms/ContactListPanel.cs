@@ -276,12 +276,12 @@ namespace LannoDor.Forms
             }
             try
             {
-                // Groups and users are found by display name, so a user node renamed to "(Online
-                // as ...)" no longer matches its plain name.
+                // The group is found by display name; the user by the name in its node's tag, since
+                // a node shown online reads "name (Online as ...)".
                 TreeNode tnGroup = FindNode(e.Group.Name, m_treeView.Nodes);
                 if (tnGroup == null)
                     return;
-                TreeNode tnUser = FindNode(e.User.Name, tnGroup.Nodes);
+                TreeNode tnUser = tnGroup.Nodes.Cast<TreeNode>().FirstOrDefault(tn => tn.Tag is UserState && String.Compare(((UserState)tn.Tag).User.Name, e.User.Name, true) == 0);
                 if (tnUser != null)
                 {
                     tnUser.Remove();
@@ -392,7 +392,8 @@ namespace LannoDor.Forms
             {
                 foreach (TreeNode group in m_treeView.Nodes)
                 {
-                    foreach (TreeNode tnUser in group.Nodes)
+                    // A copy is walked, since a node whose state flips moves to the end of its group.
+                    foreach (TreeNode tnUser in group.Nodes.Cast<TreeNode>().ToList())
                     {
                         // Group nodes are skipped here because they hold either no Tag or a Group,
                         // never a UserState.

@@ -51,7 +51,7 @@ namespace LannoDor.Forms
 
         private void MonitorPanel_FormClosed(object sender, FormClosedEventArgs e)
         {
-            ServerMgr.Instance.RemoveServerEvents(new ServerEventHandler(Event_ServerAdded), new ServerEventHandler(Event_ServerRemoved), false);
+            ServerMgr.Instance.RemoveServerEvents(new ServerEventHandler(Event_ServerAdded), new ServerEventHandler(Event_ServerRemoved), true);
         }
 
         
@@ -67,6 +67,8 @@ namespace LannoDor.Forms
 
         private void Event_ServerRemoved(object sender, ServerWindow server)
         {
+            server.IrcClient.QueryMessage -= new QueryMessageEventHandler(IrcQueryMessage);
+            server.IrcClient.QueryAction -= new QueryActionEventHandler(IrcQueryAction);
         }
 
         private void IrcQueryMessage(object sender, QueryMessageEventArgs e)

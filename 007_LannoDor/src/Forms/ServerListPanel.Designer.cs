@@ -86,13 +86,13 @@ namespace LannoDor.Forms {
         }
 
         public System.Drawing.Color UnreadNodeForeColor {
-            set { m_readNodeForeColor = value; }
-            get { return m_readNodeForeColor; }
+            set { m_unreadNodeForeColor = value; }
+            get { return m_unreadNodeForeColor; }
         }
 
         public System.Drawing.Color OldNodeBackColor {
-            set { m_unreadNodeBackColor = value; }
-            get { return m_unreadNodeBackColor; }
+            set { m_readNodeBackColor = value; }
+            get { return m_readNodeBackColor; }
         }
 
         public System.Drawing.Color UnreadNodeBackColor {

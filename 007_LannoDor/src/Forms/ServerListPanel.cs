@@ -19,6 +19,8 @@ namespace LannoDor.Forms {
         private Color m_nodeBackColor = Color.Transparent;
 
         private Color m_readNodeForeColor = Color.Blue;
+        private Color m_readNodeBackColor = Color.Transparent;
+        private Color m_unreadNodeForeColor = Color.Blue;
         private Color m_unreadNodeBackColor = Color.Transparent;
 
         private Color m_nodeHighlightForeColor = Color.Red;
@@ -286,7 +288,7 @@ namespace LannoDor.Forms {
                                         form.InactiveTabBackColor = form.UnreadTabBackColor;
                                     }
                                     SetNodeForeColor(entry.Key, m_readNodeForeColor);
-                                    SetNodeBackColor(entry.Key, m_unreadNodeBackColor);
+                                    SetNodeBackColor(entry.Key, m_readNodeBackColor);
                                     entry.Value.LastActivity = ActivityType.None;
                                 }
                             }
@@ -429,6 +431,7 @@ namespace LannoDor.Forms {
                 TreeNode node = m_nodes[window];
                 node.Remove();
                 m_nodes.Remove(window);
+                m_nodeInfo.Remove(node);
                 UpdateThreadState();
             }
             catch (Exception ex) {

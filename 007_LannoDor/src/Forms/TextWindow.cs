@@ -249,9 +249,9 @@ namespace LannoDor.Forms {
 				int height = lines * m_topIrcTextBox.Font.Height;
 
 				m_topIrcTextBoxPanel.Height = height + m_topIrcTextBoxPanel.Padding.Top + m_topIrcTextBoxPanel.Padding.Bottom;
-				// The main text box is scrolled after the panel height changes, because the change
-				// moves the top edge of the text box.
-				m_ircTextBox.ScrollToTop();
+				// The main text box is scrolled back to its newest line after the panel height
+				// changes, because the change moves the top edge of the text box.
+				m_ircTextBox.ScrollToBottom();
 			}
 		}
 

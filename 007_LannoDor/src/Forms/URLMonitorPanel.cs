@@ -56,22 +56,24 @@ namespace LannoDor.Forms
 
         private void URLMonitorPanel_Load(object sender, EventArgs e)
         {
-            // The final true argument is passed when subscribing, and false when unsubscribing on
-            // close.
+            // The final true argument reports the servers already open, here and when
+            // unsubscribing on close.
             ServerMgr.Instance.AddServerEvents(new ServerEventHandler(ServerAdded), new ServerEventHandler(ServerRemoved), true);
         }
 
         private void URLMonitorPanel_FormClosed(object sender, FormClosedEventArgs e)
         {
-            ServerMgr.Instance.RemoveServerEvents(new ServerEventHandler(ServerAdded), new ServerEventHandler(ServerRemoved), false);
+            ServerMgr.Instance.RemoveServerEvents(new ServerEventHandler(ServerAdded), new ServerEventHandler(ServerRemoved), true);
         }
 
         /// <summary>
-        /// Handlers added in ServerAdded are never detached here, so a removed server's client
-        /// still holds references to this panel.
+        /// Detaches the handlers added in ServerAdded; on close it runs for every open server.
         /// </summary>
         private void ServerRemoved(object sender, ServerWindow server)
         {
+            server.IrcClient.ChannelMessage -= new ChannelMessageEventHandler(IrcClient_OnChannelMessage);
+            server.IrcClient.ChannelAction -= new ChannelActionEventHandler(IrcClient_OnChannelAction);
+            server.IrcClient.ChannelNotice -= new ChannelNoticeEventHandler(IrcClient_OnChannelNotice);
         }
 
         private void ServerAdded(object sender, ServerWindow server)

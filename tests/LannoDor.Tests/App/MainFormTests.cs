@@ -41,6 +41,28 @@ namespace LannoDor.Tests.App
 			Assert.Same(f.Form, MainForm.Instance);
 		}
 
+		/// <summary>
+		/// A plug-in's window is listed at the root of the server list until it closes, and
+		/// then nothing of it is kept.
+		/// </summary>
+		[Fact]
+		public void CustomWindowIsListedUntilItCloses()
+		{
+			ServerListPanel panel = f.Ui(() => f.Form.DockPanel.Contents.OfType<ServerListPanel>().Single());
+			System.Collections.IDictionary infos = (System.Collections.IDictionary)typeof(ServerListPanel).GetField("m_nodeInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+			string title = MainFormFixture.Unique("custom");
+			CustomWindow window = f.Ui(delegate
+			{
+				CustomWindow w = new CustomWindow { Text = title };
+				f.Form.ShowDocument(w);
+				return w;
+			});
+			f.WaitFor(() => ServerTree().Nodes.Cast<TreeNode>().Any(n => n.Text == title));
+			f.Ui(() => window.Close(true));
+			Assert.False(f.Ui(() => ServerTree().Nodes.Cast<TreeNode>().Any(n => n.Text == title)));
+			Assert.DoesNotContain(window, f.Ui(() => infos.Values.Cast<object>().Select(i => i.GetType().GetProperty("Window").GetValue(i)).ToArray()));
+		}
+
 		[Fact]
 		public void NewServerConnectsAndComesToTheFront()
 		{

@@ -116,6 +116,16 @@ namespace LannoDor.Tests.Options
 			bob.SendMessage(nick, "psst");
 			QueryMonitorPanel queries = Panel<QueryMonitorPanel>();
 			f.WaitFor(() => queries.TextBox.Text.Contains("psst"));
+			// A monitor panel that closes takes its handlers off the clients.
+			QueryMonitorPanel closed = f.Ui(delegate
+			{
+				QueryMonitorPanel panel = new QueryMonitorPanel();
+				f.Form.ShowDocument(panel);
+				panel.Close();
+				return panel;
+			});
+			Delegate handlers = (Delegate)typeof(IrcClient).GetField("QueryMessage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server.IrcClient);
+			Assert.DoesNotContain(closed, handlers.GetInvocationList().Select(d => d.Target));
 		}
 
 		[Fact]
@@ -123,13 +133,15 @@ namespace LannoDor.Tests.Options
 		{
 			string name = Unique("friends");
 			server = f.Connect(nick);
+			GroupMgr groups = f.Form.Profile.GroupMgr;
+			Group group = new Group(null, name, Guid.NewGuid());
+			User user = null;
 			f.Ui(delegate
 			{
-				GroupMgr groups = f.Form.Profile.GroupMgr;
-				Group group = new Group(null, name, Guid.NewGuid());
 				group.Options[GroupOptions.IsFriend] = "True";
 				groups.AddGroup(group, false);
-				groups.AddUserToGroup(groups.CreateUser(bobNick, server.GetNetwork(), "^" + System.Text.RegularExpressions.Regex.Escape(bobNick) + "!"), group);
+				user = groups.CreateUser(bobNick, server.GetNetwork(), "^" + System.Text.RegularExpressions.Regex.Escape(bobNick) + "!");
+				groups.AddUserToGroup(user, group);
 			});
 			f.Ui(() => server.Join(channel));
 			f.WaitFor(() => server.IrcClient.GetChannelUser(channel, nick) != null);
@@ -137,6 +149,9 @@ namespace LannoDor.Tests.Options
 			Join(bob, channel);
 			TreeView tree = f.Ui(() => Panel<ContactListPanel>().Controls.OfType<TreeView>().Single());
 			f.WaitFor(() => tree.Nodes.Cast<TreeNode>().Single(n => n.Text == name).Nodes[0].Text == bobNick + " (Online as " + bobNick + ")");
+			// A contact shown online leaves the tree when it is taken out of its group.
+			f.Ui(() => groups.RemoveUserFromGroup(user, group));
+			f.WaitFor(() => tree.Nodes.Cast<TreeNode>().Single(n => n.Text == name).Nodes.Count == 0);
 		}
 
 		[Fact]

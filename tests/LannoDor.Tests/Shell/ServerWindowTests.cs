@@ -68,6 +68,29 @@ namespace LannoDor.Tests.Shell
 			}
 		}
 
+		/// <summary>
+		/// A topic set over a window full of lines keeps the newest line in view.
+		/// </summary>
+		[Fact]
+		public void TopicKeepsTheNewestLineInView()
+		{
+			ServerWindow server = f.Ui(() => f.Form.NewServer());
+			try
+			{
+				f.Ui(delegate
+				{
+					for (int i = 0; i < 200; i++)
+						server.TextBox.IrcAppendLine("line " + i);
+					server.SetTopText("a topic");
+				});
+				Assert.InRange(f.Ui(() => server.TextBox.GetPositionFromCharIndex(server.TextBox.Text.LastIndexOf("line 199")).Y), 0, f.Ui(() => server.TextBox.ClientSize.Height));
+			}
+			finally
+			{
+				f.Ui(() => server.Close(true));
+			}
+		}
+
 		[Fact]
 		public void JoinTypedInTheServerWindowOpensTheChannelWithItsUsers()
 		{
