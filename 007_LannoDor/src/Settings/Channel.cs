@@ -97,9 +97,9 @@ namespace LannoDor.Settings
 			xml.WriteAttributeString("AutoJoin", m_autoJoin.ToString());
 			xml.WriteAttributeString("HideOnJoin", m_hideOnJoin.ToString());
 			if (m_messageDecoder != null)
-				xml.WriteAttributeString("MessageDecoder", m_messageDecoder.BodyName);
+				xml.WriteAttributeString("MessageDecoder", m_messageDecoder.WebName);
 			if (m_messageEncoder != null)
-				xml.WriteAttributeString("MessageEncoder", m_messageEncoder.BodyName);
+				xml.WriteAttributeString("MessageEncoder", m_messageEncoder.WebName);
 			if (m_autoDetectUTF8Set)
 				xml.WriteAttributeString("AutoDetectUTF8", m_autoDetectUTF8.ToString());
 		}

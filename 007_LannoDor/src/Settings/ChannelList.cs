@@ -37,9 +37,8 @@ namespace LannoDor.Settings {
         private void ReadNode(XmlNode node) {
             switch(node.Name.ToLower()) {
             case "name":
-                // node.Value is set for an attribute but is null for an element, so a name given
-                // as an element leaves m_name null.
-                m_name = node.Value;
+                // InnerText serves both an attribute and an element.
+                m_name = node.InnerText;
                 break;
             case "channellist":
                 // A bad nested list or channel is traced and left out, so one broken entry does

@@ -161,11 +161,11 @@ namespace LannoDor.Settings
 			xml.WriteAttributeString("Username", m_username);
 			xml.WriteAttributeString("Realname", m_realname);
 			if(m_streamEncoding != null)
-				xml.WriteAttributeString("StreamEncoding", m_streamEncoding.BodyName);
+				xml.WriteAttributeString("StreamEncoding", m_streamEncoding.WebName);
 			if(m_messageDecoder != null)
-				xml.WriteAttributeString("MessageDecoder", m_messageDecoder.BodyName);
+				xml.WriteAttributeString("MessageDecoder", m_messageDecoder.WebName);
 			if(m_messageEncoder != null)
-				xml.WriteAttributeString("MessageEncoder", m_messageEncoder.BodyName);
+				xml.WriteAttributeString("MessageEncoder", m_messageEncoder.WebName);
 			if(m_autoDetectUTF8Set)
 				xml.WriteAttributeString("AutoDetectUTF8", m_autoDetectUTF8.ToString());
 			foreach(string s in m_nicknames)

@@ -313,7 +313,7 @@ namespace LannoDor.Settings
 				xml.WriteAttributeString("Network", network);
 
 			if (m_streamEncoding != null)
-				xml.WriteAttributeString("StreamEncoding", m_streamEncoding.BodyName);
+				xml.WriteAttributeString("StreamEncoding", m_streamEncoding.WebName);
 
 			if (m_autoDetectUTF8Set)
 				xml.WriteAttributeString("AutoDetectUTF8", m_autoDetectUTF8.ToString());
@@ -328,10 +328,10 @@ namespace LannoDor.Settings
 			// These two are written as elements while everything else is an attribute, so
 			// attributes must all precede them in the writer.
 			if (m_messageDecoder != null)
-				xml.WriteElementString("MessageDecoder", m_messageDecoder.BodyName);
+				xml.WriteElementString("MessageDecoder", m_messageDecoder.WebName);
 
 			if (m_messageEncoder != null)
-				xml.WriteElementString("MessageEncoder", m_messageEncoder.BodyName);
+				xml.WriteElementString("MessageEncoder", m_messageEncoder.WebName);
 		}
 
 		/// <summary>

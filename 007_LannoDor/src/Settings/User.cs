@@ -86,8 +86,9 @@ namespace LannoDor.Settings
 				if (m_network == value)
 					return;
 
-				// Unlike the Guid setter, this indexes the target network's map directly, so that
-				// network must already have a map.
+				// Like the Guid setter, a network with no contacts yet gets its map here.
+				if (!m_groupMgr.UserNetworks.ContainsKey(value))
+					m_groupMgr.UserNetworks[value] = new Dictionary<Guid, User>();
 				if (m_groupMgr.UserNetworks[value].ContainsKey(m_guid))
 					throw new Exception("Contact Guid already exists");
 
@@ -142,7 +143,7 @@ namespace LannoDor.Settings
 			}
 			set
 			{
-				m_description = value;
+				m_description = value ?? "";
 			}
 		}
 
@@ -194,9 +195,15 @@ namespace LannoDor.Settings
 			set
 			{
 				Guid tempGuid = m_guid;
-				// Clearing the id first removes this contact from the old manager's maps; setting
-				// it back then registers it in the new manager's maps.
+				// Clearing the id first files this contact under the empty id in the old manager's
+				// maps, where it is then dropped; setting it back registers it in the new manager's
+				// maps.
 				Guid = Guid.Empty;
+				if (m_groupMgr != null)
+				{
+					m_groupMgr.Users.Remove(Guid.Empty);
+					m_groupMgr.UserNetworks[m_network].Remove(Guid.Empty);
+				}
 
 				m_groupMgr = value;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -131,6 +132,85 @@ namespace LannoDor.Tests.Options
 		}
 
 		/// <summary>
+		/// Answers the dialogs (and message boxes) in the order they open.
+		/// </summary>
+		static void OnDialogs(params Action<Form>[] answers)
+		{
+			Queue<Action<Form>> queue = new Queue<Action<Form>>(answers);
+			Form last = null;
+			Timer timer = new Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				Form dlg = Application.OpenForms.Cast<Form>().LastOrDefault(d => d.Visible && (d.Modal || d.GetType().Name == "MessageBoxForm"));
+				if (dlg == null || dlg == last)
+					return;
+				last = dlg;
+				queue.Dequeue()(dlg);
+				if (queue.Count == 0)
+					timer.Stop();
+			};
+			timer.Start();
+		}
+
+		static void Fill(Form dlg, string name, string text, string ok)
+		{
+			dlg.Controls.Find("m_name", true).Single().Text = name;
+			if (text != null)
+				dlg.Controls.Find("m_hostmask", true).Single().Text = text;
+			((Button)dlg.Controls.Find(ok, true).Single()).PerformClick();
+		}
+
+		/// <summary>Clicks the row whose tag has that name.</summary>
+		static void Select(ListControl3 list, string name)
+		{
+			int index = list.Rows.Cast<XPTable.Models.Row>().ToList().FindIndex(r => r.Tag.ToString().EndsWith(name));
+			int rowHeight = Math.Max(list.Table.Font.Height + 4, 18);
+			typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list.Table,
+				new object[] { new MouseEventArgs(MouseButtons.Left, 1, 2, list.Table.Font.Height + 6 + index * rowHeight + rowHeight / 2, 0) });
+		}
+
+		/// <summary>
+		/// A group made in a cancelled options window is not saved by the next one; a user made
+		/// and then edited, and a group made and then deleted, before OK: the profile gets the
+		/// edited user once and no group.
+		/// </summary>
+		[Fact]
+		public void ContactsChangedBeforeOkAreSavedAsLastSeen()
+		{
+			string name = MainFormFixture.Unique("contact");
+			f.Ui(delegate
+			{
+				using (OptionsForm form = new OptionsForm())
+				{
+					form.Show();
+					ListControl3 groups = ((Control)Page(form, "Contact list", "Groups").Tag).Controls.OfType<ListControl3>().Single();
+					OnDialogs(d => Fill(d, name + "c", null, "m_okBtn"));
+					groups.NewBtn.PerformClick();
+				}
+				using (OptionsForm form = new OptionsForm())
+				{
+					form.Show();
+					ListControl3 users = ((Control)Page(form, "Contact list", "Users").Tag).Controls.OfType<ListControl3>().Single();
+					OnDialogs(d => Fill(d, name, name + "!.*", "m_okButton"), d => Fill(d, name + "e", null, "m_okButton"));
+					users.NewBtn.PerformClick();
+					Select(users, name);
+					users.EditBtn.PerformClick();
+					ListControl3 groups = ((Control)Page(form, "Contact list", "Groups").Tag).Controls.OfType<ListControl3>().Single();
+					OnDialogs(d => Fill(d, name, null, "m_okBtn"), d => d.DialogResult = DialogResult.Yes);
+					groups.NewBtn.PerformClick();
+					Select(groups, name);
+					groups.DeleteBtn.PerformClick();
+					Ok(form);
+				}
+			});
+			User user = f.Ui(() => f.Form.Profile.GroupMgr.GetUsers()).Single(u => u.Name.StartsWith(name));
+			f.Ui(() => f.Form.Profile.GroupMgr.RemoveUser(user));
+			Assert.Equal(name + "e", user.Name);
+			Assert.DoesNotContain(f.Ui(() => f.Form.Profile.GroupMgr.GetGroups()), g => g.Name.StartsWith(name));
+		}
+
+		/// <summary>
 		/// A language picked on the General page is loaded on OK; the profile's language is
 		/// loaded back afterwards.
 		/// </summary>
@@ -192,7 +272,18 @@ namespace LannoDor.Tests.Options
 		public void KeyBindingWorksAfterOk()
 		{
 			ServerWindow server = f.Ui(() => f.Form.NewServer());
-			KeyBinding binding = new KeyBinding("ptest", Keys.F9, AppHotKeyModifiers.None, "/PTEST bound", true);
+			// made in the dialog with a command typed in, none picked from the list
+			KeyBinding binding = f.Ui(delegate
+			{
+				using (LannoDor.Options.Other.EditKeyBinding dlg = new LannoDor.Options.Other.EditKeyBinding(Language.Instance))
+				{
+					((ComboBox)dlg.Controls.Find("m_key", true).Single()).SelectedItem = Keys.F9;
+					((CheckBox)dlg.Controls.Find("m_enabled", true).Single()).Checked = true;
+					dlg.Controls.Find("m_name", true).Single().Text = "ptest";
+					dlg.Controls.Find("m_cmdEx", true).Single().Text = "/PTEST bound";
+					return (KeyBinding)dlg.CreateBinding();
+				}
+			});
 			try
 			{
 				f.Ui(delegate

@@ -104,6 +104,14 @@ namespace LannoDor.Tests.SettingsLayer
             Assert.Same(edited, group.Users.Single());
             Assert.True(edited.IsMemberOf(group));
             Assert.Same(edited, mgr.GetUserByHostmask("Net", "carol!x@y").Single());
+
+            // to a network with no contacts yet, then to another manager; no description
+            edited.Network = "Other";
+            Assert.Same(edited, mgr.GetUserByName("Other", "Carol2"));
+            new GroupMgr().AddUser(edited);
+            Assert.Empty(mgr.GetUsers());
+            edited.Description = null;
+            Assert.Null(Saved("User", edited.Save).Attributes["Description"]);
         }
     }
 }

@@ -441,8 +441,7 @@ namespace LannoDor.Options.Apperance
             m_whoisQuery.Checked = profile.GetBool("Activity.WhoisOnQuery", true);
             m_hideMotd.Checked = profile.GetBool("Activity.HideMOTD", false);
 
-            // Unlike the other switches, the ping setting is read without the profile.
-            m_hidePing.Checked = ActivityOptions.GetHidePing();
+            m_hidePing.Checked = ActivityOptions.GetHidePing(profile);
             m_hideAway.Checked = ActivityOptions.GetHideAwayMessages(profile);
             m_hideAwayRegex.Text = ActivityOptions.GetHideAwayRegex(profile);
         }

@@ -71,8 +71,9 @@ namespace LannoDor.Options.Connection
 						{
 							// A file that fails to load throws into the catch below, so files
 							// after it in the same selection are skipped while earlier ones stay
-							// queued.
-							X509Certificate2 newCert = new X509Certificate2(file);
+							// queued. The key of a file that holds one is kept with the stored
+							// certificate.
+							X509Certificate2 newCert = new X509Certificate2(file, (string)null, X509KeyStorageFlags.PersistKeySet);
 							m_newCerts.Add(newCert);
 							AddCert(newCert);
 						}

@@ -77,10 +77,9 @@ namespace LannoDor.Options.Connection
                 ReadChannels(l, node.Nodes, ref counter);
             }
 
+            // The total keeps everything this subtree added, so the caller's own subtraction
+            // counts the deeper lists too.
             int childcount = counter - count;
-            // Restores the total so the caller's own subtraction sees only what this subtree
-            // added. Without this the parent's "below" count would be wrong.
-            counter = count;
             // Name must stay the bare list name, because Save uses Name (not the decorated Text)
             // for the ChannelList name, and the category edit relies on Text starting with Name.
             node.Name = list.Name;

@@ -111,6 +111,7 @@ namespace LannoDor.Options.Connection
 		{
 			// clear old list, if any
 			m_listControl.Rows.Clear();
+			m_identities.Clear();
 
 			// load list
 			foreach (Identity ident in profile.Identities.GetAll())

@@ -208,7 +208,7 @@ namespace LannoDor.Options.Connection
 	    m_serverList.CategoryBox.Sorted = true;
 	    int selected_index = -1;
 	    if (select != null)
-		selected_index = m_serverList.CategoryBox.Items.IndexOf(select);
+		selected_index = m_serverList.CategoryBox.FindStringExact(select);
 	    // If the requested category is gone, fall back to the first one. An index of -1 is used
 	    // only when no category has any servers.
 	    if (selected_index < 0 && m_serverList.CategoryBox.Items.Count > 0)
@@ -336,6 +336,7 @@ namespace LannoDor.Options.Connection
 
 	    FavoriteServer[] favs = profile.Servers.GetFavorites();
 	    m_favoriteList.Rows.Clear();
+	    m_favorites.Clear();
 	    foreach (FavoriteServer fav in favs)
 	    {
 		// Work on clones so that edits and deletes do not touch the profile until SaveInternal
@@ -350,6 +351,7 @@ namespace LannoDor.Options.Connection
 	    m_favoriteList.Table.Sort(0);
 
 	    m_serverList.Rows.Clear();
+	    m_servers.Clear();
 	    foreach (Server server in profile.Servers.GetAllServers())
 	    {
 		// Servers are cloned for the same reason and filed by category. Rows appear once

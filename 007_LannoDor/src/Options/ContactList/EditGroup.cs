@@ -54,13 +54,14 @@ namespace LannoDor.Options.ContactList
             InitStuff();
 
             AddUsers(users);
-            InitLang();
 
             // Reusing the group's GUID keeps its identity on edit; a new group keeps the GUID made
             // when the dialog was created.
             m_guid = group.Guid;
             m_name.Text = group.Name;
             m_desc.Text = group.Description;
+            // After the name is filled, because InitLang puts it in the window title.
+            InitLang();
 
             foreach (User user in group.Users)
             {

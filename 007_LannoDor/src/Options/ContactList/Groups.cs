@@ -92,10 +92,12 @@ namespace LannoDor.Options.ContactList
                     }
                     
                     // An edit is stored as a removal of the old group plus an addition of the new
-                    // one, so saving removes then re-adds rather than updating in place.
+                    // one, so saving removes then re-adds rather than updating in place. An unsaved
+                    // group is only dropped from the pending additions.
                     Group group = edit.CreateGroup();
 
-                    m_removedGroups.Add(oldGroup);
+                    if (!m_newGroups.Remove(oldGroup))
+                        m_removedGroups.Add(oldGroup);
                     m_listControl.RemoveRow(row);
 
                     m_newGroups.Add(group);
@@ -129,7 +131,10 @@ namespace LannoDor.Options.ContactList
                     Row row = m_listControl.Table.SelectedItems[0];
                     Group oldGroup = row.Tag as Group;
 
-                    m_removedGroups.Add(oldGroup);
+                    // An unsaved group is dropped from the pending additions; a group already in
+                    // the profile is queued for removal on save instead.
+                    if (!m_newGroups.Remove(oldGroup))
+                        m_removedGroups.Add(oldGroup);
                     m_listControl.RemoveRow(row);
                 }
             }
@@ -140,11 +145,13 @@ namespace LannoDor.Options.ContactList
         }
 
         /// <summary>
-        /// Only rebuilds the table from the profile; the static pending lists are not cleared here,
-        /// so unsaved changes stay queued.
+        /// Pending changes are discarded before reloading, so the table and the lists start out
+        /// consistent with the profile.
         /// </summary>
         protected override void LoadInternal(Profile profile)
         {
+            m_removedGroups.Clear();
+            m_newGroups.Clear();
             Users.LoadUsers(profile);
             m_listControl.Rows.Clear();
             foreach (Group group in profile.GroupMgr.GetGroups())

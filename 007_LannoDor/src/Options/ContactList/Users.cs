@@ -131,8 +131,10 @@ namespace LannoDor.Options.ContactList
           user = dlg.Value;
 
           // An edit is saved as a removal of the old user plus an addition of the dialog's value,
-          // so SaveInternal can apply it with RemoveUser and AddUser alone.
-          m_removedUsers.Add(r.Tag as User);
+          // so SaveInternal can apply it with RemoveUser and AddUser alone. An unsaved user is
+          // only dropped from the pending additions.
+          if (!m_newUsers.Remove(r.Tag as User))
+            m_removedUsers.Add(r.Tag as User);
           m_listControl.RemoveRow(r);
 
           m_newUsers.Add(user);

@@ -302,6 +302,7 @@ namespace LannoDor.Options.Other
 			m_cmd.Items.Add("/PrevDocument");
 			m_cmd.Items.Add("/NextPane");
 			m_cmd.Items.Add("/PrevPane");
+			m_cmd.SelectedIndex = 0;
 
 			// Fills m_mod for the starting unchecked state.
 			m_globalCheck_CheckedChanged(null, null);

@@ -35,12 +35,12 @@ namespace LannoDor.Options.Other
 			m_partMsgList.Text = "";
 			m_quitMsgList.Text = "";
 
-			foreach (string str in MainForm.Instance.Profile.GetStringArray("PartMessages"))
+			foreach (string str in profile.GetStringArray("PartMessages"))
 			{
 				m_partMsgList.AppendText(str + System.Environment.NewLine);
 			}
 
-			foreach (string str in MainForm.Instance.Profile.GetStringArray("QuitMessages"))
+			foreach (string str in profile.GetStringArray("QuitMessages"))
 			{
 				m_quitMsgList.AppendText(str + System.Environment.NewLine);
 			}
