@@ -30,8 +30,10 @@ public class AutoRejoin : BooPlugin {
 			IrcClient cl = e.IrcClient;
 			ServerWindow window = cl.Tag as ServerWindow;
 
-			// Upper bound is exclusive, so the wait is 3 to 6 seconds.
-			int num = rand.Next(3, 7);
+			// Upper bound is exclusive, so the wait is 3 to 6 seconds. Kicks are handled on pool
+			// threads, so the shared generator is used under its lock.
+			int num;
+			lock (rand) num = rand.Next(3, 7);
 			window.Print("Kicked from " + e.Channel + ", Rejoining in " + num + " seconds...");
 			Thread.Sleep(num * 1000);
 			window.Join(e.Channel);

@@ -40,10 +40,10 @@ public sealed class KickBanModule
 		string channel = e.Chat.Target;
 		string ban = "?";
 		int tempban = 0;
-		// The user is looked up in the current window's channel, before any channel argument is
-		// read; if found, a mask is built from the profile's BanmaskId, otherwise the argument is
-		// used as the mask itself.
-		IrcChannelUser ircuser = e.Server.IrcClient.GetChannelUser(channel, e.Argv[0]);
+		// The user is looked up in the channel argument, else in the current window's channel; if
+		// found, a mask is built from the profile's BanmaskId, otherwise the argument is used as
+		// the mask itself.
+		IrcChannelUser ircuser = e.Server.IrcClient.GetChannelUser(e.Argv.Length > 1 ? e.Argv[1] : channel, e.Argv[0]);
 		if (ircuser != null)
 		{
 			int banmaskid = MainForm.Instance.Profile.GetInt("BanmaskId", 0);

@@ -54,6 +54,7 @@ public class SysInfo : BooPlugin
 		PerformanceCounter tPC = new PerformanceCounter("System", "System Up Time");
 		tPC.NextValue();
 		TimeSpan tTS = TimeSpan.FromSeconds(((double) tPC.NextValue()));
+		tPC.Dispose();
 		string tUtime = (("Uptime: " + tTS.Days) 
 					+ (" days, " 
 					+ (tTS.Hours + (" hours and " + (tTS.Minutes + " minutes")))));
@@ -171,11 +172,13 @@ public class SysInfo : BooPlugin
 		foreach (DriveInfo drive in My.Computer.FileSystem.Drives)
 		{
 			// Any drive that throws, such as one that is not ready, is skipped and adds nothing to
-			// the totals.
+			// the list or the totals.
 			try
 			{
 				if ((drive.DriveType == System.IO.DriveType.Fixed))
 				{
+					long frStorage = drive.TotalFreeSpace;
+					long tStorage = drive.TotalSize;
 					foo = foo + " [" + drive.Name + " ";
 					// A failure reading the label drops only the label, not the drive.
 					try
@@ -188,8 +191,6 @@ public class SysInfo : BooPlugin
 					catch
 					{
 					}
-					long frStorage = drive.TotalFreeSpace;
-					long tStorage = drive.TotalSize;
 					foo = foo + LannoDor.Util.FormatSize(frStorage) + "/" + LannoDor.Util.FormatSize(tStorage) + " free";
 					foo = foo + "]";
 					// The checked conversion throws on overflow; the outer catch then skips this

@@ -19,6 +19,7 @@ public class CloneScanner : BooPlugin {
 		CloneScannerForm frm = new CloneScannerForm();
 		frm.SelectChannel(irc, channel);
 		frm.ShowDialog();
+		frm.Dispose();
 	}
 
 	// Clone scanner command

@@ -25,10 +25,12 @@ public class ListViewItemComparer: IComparer {
 			return 0;
 		}
 
-		int result = string.Compare(x.SubItems[col].Text, y.SubItems[col].Text);
+		// Counts such as the Clones column compare as numbers, so 9 sorts before 10.
+		int a, b;
+		int result = int.TryParse(x.SubItems[col].Text, out a) && int.TryParse(y.SubItems[col].Text, out b) ? a.CompareTo(b) : string.Compare(x.SubItems[col].Text, y.SubItems[col].Text);
 
 		if (order == SortOrder.Descending) {
-			// Descending only flips the sign of the ordinal-culture comparison result.
+			// Descending only flips the sign of the comparison result.
 			return checked(result * -1);
 		} else {
 			return result;

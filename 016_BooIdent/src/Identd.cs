@@ -36,7 +36,13 @@ public class Identd : BooPlugin
       using( BooIdent.Server serv = new BooIdent.Server( "FooBar", "UNIX" ) ) {
         serv.Start();
         while( true ) {
-          serv.ListenOnce();
+          try {
+            serv.ListenOnce();
+          }
+          catch( System.IO.IOException x ) {
+            // A client that timed out is dropped; the server goes on answering.
+            Trace( x );
+          }
           // Polling once a second means a waiting client may be answered up to a second late.
           Thread.Sleep( 1000 );
         }

@@ -50,7 +50,7 @@ namespace TextToSpeech
       Defaults.Set( "Replace.Strings", new string[] {
         @":\)|:D|=\)|=D", "Happy smiley.",
         @":\(|=\(", "Sad smiley.",
-        @"#|`|´|^", ""
+        @"#|`|´|\^", ""
       } );
 
       Defaults.Set( "FloodProt.Enable", true );

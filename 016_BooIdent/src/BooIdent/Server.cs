@@ -77,6 +77,9 @@ namespace BooIdent
         return;
       
       using( TcpClient cli = socket.AcceptTcpClient() ) {
+        // A client that sends no full line makes ReadLine throw after 10 seconds instead of
+        // holding the only server thread.
+        cli.ReceiveTimeout = 10000;
         String remote = cli.Client.RemoteEndPoint.ToString();
         Trace( "Accepted client "+remote );
         using( StreamReader rd = new StreamReader( cli.GetStream(), Encoding.ASCII ) ) {

@@ -48,6 +48,15 @@ namespace LannoDor.Tests.PluginsB
 
 				f.Ui(() => lists[0].Items[0].Selected = true);
 				Assert.Equal(3, f.Ui(() => lists[1].Items.Count));
+
+				// Clicking the Clones header sorts the counts as numbers, 9 before 10.
+				f.Ui(delegate
+				{
+					lists[0].Items.Add("x").SubItems.AddRange(new[] { "", "", "10" });
+					lists[0].Items.Add("y").SubItems.AddRange(new[] { "", "", "9" });
+					scanner.GetType().GetMethod("listView_ColumnClick").Invoke(scanner, new object[] { lists[0], new ColumnClickEventArgs(3) });
+				});
+				Assert.Equal(new[] { "3", "3", "3", "9", "10" }, f.Ui(() => lists[0].Items.Cast<ListViewItem>().Select(i => i.SubItems[3].Text).ToArray()));
 			}
 			finally
 			{
