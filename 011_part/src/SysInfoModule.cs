@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using System;
+using System.Text;
 using Welsabex.Win32;
 
 /// <summary>
@@ -26,7 +27,7 @@ public sealed class SysInfoModule
 		return result;
 	}
 	
-	public static int GetWindowText(IntPtr hWnd, string lpString, int nMaxCount)
+	public static int GetWindowText(IntPtr hWnd, StringBuilder lpString, int nMaxCount)
 	{
 		int result = Welsabex.Win32.User32.GetWindowText(hWnd, lpString, nMaxCount);
 		return result;

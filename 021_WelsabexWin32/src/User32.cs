@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace Welsabex.Win32 {
 /// <summary>
@@ -19,7 +20,7 @@ public class User32
 	public static extern IntPtr FindWindow(string lpClassName,string lpWindowName);
 
 	[DllImport("user32.dll")]
-	public static extern int GetWindowText(IntPtr hWnd,string lpString,int nMaxCount);
+	public static extern int GetWindowText(IntPtr hWnd,StringBuilder lpString,int nMaxCount);
 
 	[DllImport("user32.dll")]
 	public static extern int GetWindowThreadProcessId(IntPtr hWnd,ref IntPtr lpdwProcessId);
