@@ -63,7 +63,7 @@ namespace LannoDor.Tests.App
 		static void InstallCorePlugin([CallerFilePath] string source = "")
 		{
 			string config = Path.GetFileName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
-			string core = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "../../../007_LannoDor/bin", config, "Plugins/Core.plugin"));
+			string core = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "../../../LannoDor/bin", config, "Plugins/Core.plugin"));
 			string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins");
 			if (File.Exists(core))
 			{

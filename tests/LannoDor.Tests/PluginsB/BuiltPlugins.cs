@@ -10,7 +10,7 @@ using LannoDor.Tests.App;
 namespace LannoDor.Tests.PluginsB
 {
 	/// <summary>
-	/// Puts the built plug-ins (007_LannoDor/bin/&lt;configuration&gt;/Plugins) where the program's
+	/// Puts the built plug-ins (LannoDor/bin/&lt;configuration&gt;/Plugins) where the program's
 	/// PluginMgr looks (RootPath + PluginDir), and loads them through it.
 	/// </summary>
 	static class BuiltPlugins
@@ -20,7 +20,7 @@ namespace LannoDor.Tests.PluginsB
 		static string ProgramFolder([CallerFilePath] string source = "")
 		{
 			string config = Path.GetFileName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
-			return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "../../../007_LannoDor/bin", config));
+			return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "../../../LannoDor/bin", config));
 		}
 
 		/// <summary>Copied once per run, before anything from that file is loaded.</summary>
