@@ -9,7 +9,6 @@ using Welsabex.CSharp.MyServices;
 using Boo.Lang.Runtime;
 using LannoDor;
 using LannoDor.Forms;
-using LannoDor;
 
 /// <summary>
 /// Plugin that adds a "System Info" submenu to chat windows; every handler reads the target
@@ -29,7 +28,7 @@ public class SysInfo : BooPlugin
 	/// </summary>
 	public void Send(ChatWindow chat, object text)
 	{
-		((IrcClient) chat.Server.IrcClient).SendMessage(chat.Target, ((string) text));
+		chat.Server.IrcClient.SendMessage(chat.Target, ((string) text));
 	}
 	
 	/// <summary>
@@ -53,7 +52,7 @@ public class SysInfo : BooPlugin
 		// since boot, e.g. 93784 becomes 1 days, 2 hours and 4 minutes.
 		PerformanceCounter tPC = new PerformanceCounter("System", "System Up Time");
 		tPC.NextValue();
-		TimeSpan tTS = TimeSpan.FromSeconds(((double) tPC.NextValue()));
+		TimeSpan tTS = TimeSpan.FromSeconds(tPC.NextValue());
 		tPC.Dispose();
 		string tUtime = (("Uptime: " + tTS.Days) 
 					+ (" days, " 
@@ -275,7 +274,7 @@ public class SysInfo : BooPlugin
 			int n = 1;
 			NetworkInterface[] interfaces = NetworkInterface.GetAllNetworkInterfaces();
 			int i = 0;
-			for (int icnt = ((Array) (interfaces)).Length; i < icnt; i++)
+			for (int icnt = interfaces.Length; i < icnt; i++)
 			{
 				// Loopback adapters are skipped and do not use up a number, so n counts only the
 				// adapters shown.

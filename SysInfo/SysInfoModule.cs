@@ -17,19 +17,16 @@ public sealed class SysInfoModule
 	
 	public static int SendMessage(IntPtr hWnd, int wMsg, int wParam, uint lParam)
 	{
-		int result = Welsabex.Win32.User32.SendMessage(hWnd, wMsg, wParam, lParam);
-		return result;
+		return Welsabex.Win32.User32.SendMessage(hWnd, wMsg, wParam, lParam);
 	}
 	
 	public static IntPtr FindWindow(string lpClassName, string lpWindowName)
 	{
-		IntPtr result = Welsabex.Win32.User32.FindWindow(lpClassName, lpWindowName);
-		return result;
+		return Welsabex.Win32.User32.FindWindow(lpClassName, lpWindowName);
 	}
 	
 	public static int GetWindowText(IntPtr hWnd, StringBuilder lpString, int nMaxCount)
 	{
-		int result = Welsabex.Win32.User32.GetWindowText(hWnd, lpString, nMaxCount);
-		return result;
+		return Welsabex.Win32.User32.GetWindowText(hWnd, lpString, nMaxCount);
 	}
 }
