@@ -74,97 +74,97 @@ public class SysInfo : BooPlugin
 		ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_Processor");
 		if ((searcher != null))
 		{
-			int num = 1;
+			int cpuNumber = 1;
 			// One message per processor, numbered from 1; each WMI property is added only when it
 			// is not null.
-			foreach (ManagementObject obj in searcher.Get())
+			foreach (ManagementObject cpu in searcher.Get())
 			{
-				string st = (("[CPU] #" + num) + ": ");
-				if ((RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+				string st = (("[CPU] #" + cpuNumber) + ": ");
+				if ((RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 							"Manufacturer"}) != null))
 				{
-					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 									"Manufacturer"}), " "))));
 				}
-				if ((RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+				if ((RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 							"Name"}) != null))
 				{
-					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 									"Name"}), " "))));
 				}
-				if ((RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+				if ((RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 							"CurrentClockSpeed"}) != null))
 				{
-					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "@ ", RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "@ ", RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 										"CurrentClockSpeed"})), "MHz, "))));
 				}
 				if ((dSpeed.Length > 0))
 				{
 					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, "(" + dSpeed + ")")));
 				}
-				if ((RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+				if ((RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 							"SocketDesignation"}) != null))
 				{
-					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 									"SocketDesignation"}), ", "))));
 				}
-				if ((RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+				if ((RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 							"ExtClock"}) != null))
 				{
-					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "FSB: ", RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "FSB: ", RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 										"ExtClock"})), "MHz, "))));
 				}
 				// The L2 part and its speed are added only when the reported size is greater than
 				// zero.
-				if (((RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+				if (((RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 								"L2CacheSize"}) != null) 
-							&& RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+							&& RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 										"L2CacheSize"}), 0))))
 				{
-					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "L2: ", RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "L2: ", RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 										"L2CacheSize"})), "kB @ "))));
-					if ((RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+					if ((RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 								"L2CacheSpeed"}) != null))
 					{
-						st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+						st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 										"L2CacheSpeed"}), "MHz, "))));
 					}
 				}
-				if ((RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+				if ((RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 							"Revision"}) != null))
 				{
-					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "Rev: ", RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "Rev: ", RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 										"Revision"})), ", "))));
 				}
-				if ((RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+				if ((RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 							"Stepping"}) != null))
 				{
-					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "Stepping: ", RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "Stepping: ", RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 										"Stepping"})), ", "))));
 				}
-				if ((RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+				if ((RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 							"Family"}) != null))
 				{
-					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "Family: ", RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", "Family: ", RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 										"Family"})), ", "))));
 				}
-				if ((RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+				if ((RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 							"LoadPercentage"}) != null))
 				{
-					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", " (", RuntimeServices.GetSlice(obj, string.Empty, new object[] {
+					st = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", st, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Addition", " (", RuntimeServices.GetSlice(cpu, string.Empty, new object[] {
 										"LoadPercentage"})), "% Load)"))));
 				}
 				// Sent inside the loop, so each processor gets a separate chat line.
 				ChatWindow chat = (ChatWindow) RuntimeServices.GetProperty(sender, "Tag");
 				Send(chat, st);
-				num++;
+				cpuNumber++;
 			}
 		}
 	}
 	
 	public void HDD_Click(object sender, object e)
 	{
-		string foo = "[HDD]";
+		string line = "[HDD]";
 		ulong total = 0;
 		ulong free = 0;
 		// Only fixed drives are listed; removable, network and optical drives are skipped.
@@ -178,20 +178,20 @@ public class SysInfo : BooPlugin
 				{
 					long frStorage = drive.TotalFreeSpace;
 					long tStorage = drive.TotalSize;
-					foo = foo + " [" + drive.Name + " ";
+					line = line + " [" + drive.Name + " ";
 					// A failure reading the label drops only the label, not the drive.
 					try
 					{
 						if (drive.VolumeLabel != null && drive.VolumeLabel.Length > 0)
 						{
-							foo = foo + "(" + drive.VolumeLabel + ") ";
+							line = line + "(" + drive.VolumeLabel + ") ";
 						}
 					}
 					catch
 					{
 					}
-					foo = foo + LannoDor.Util.FormatSize(frStorage) + "/" + LannoDor.Util.FormatSize(tStorage) + " free";
-					foo = foo + "]";
+					line = line + LannoDor.Util.FormatSize(frStorage) + "/" + LannoDor.Util.FormatSize(tStorage) + " free";
+					line = line + "]";
 					// The checked conversion throws on overflow; the outer catch then skips this
 					// drive, and total is skipped too because free is added first.
 					free = checked((ulong) ((long) free + frStorage));
@@ -204,9 +204,9 @@ public class SysInfo : BooPlugin
 		}
 		// Two lines are sent: the per-drive list, then the sums of the drives that succeeded.
 		ChatWindow chat = (ChatWindow) RuntimeServices.GetProperty(sender, "Tag");
-		Send(chat, foo);
-		foo = "[HDD] Total: " + LannoDor.Util.FormatSize(total) + " - Free: " + LannoDor.Util.FormatSize(free);
-		Send(chat, foo);
+		Send(chat, line);
+		line = "[HDD] Total: " + LannoDor.Util.FormatSize(total) + " - Free: " + LannoDor.Util.FormatSize(free);
+		Send(chat, line);
 	}
 	
 	public void RAM_Click(object sender, object e)
@@ -214,7 +214,7 @@ public class SysInfo : BooPlugin
 		ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMemory");
 		if ((searcher != null))
 		{
-			var foo = "[RAM] ";
+			var line = "[RAM] ";
 			ulong total = 0;
 			// Adds a "BankLabel: size, " part for each module, then sums Capacity for the total; a
 			// module without a label shows only its size.
@@ -225,30 +225,30 @@ public class SysInfo : BooPlugin
 							&& RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.GetProperty(RuntimeServices.GetSlice(mo, string.Empty, new object[] {
 										"BankLabel"}), "Length"), 0))))
 				{
-					foo = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", foo, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(mo, string.Empty, new object[] {
+					line = ((string) (RuntimeServices.InvokeBinaryOperator("op_Addition", line, RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.GetSlice(mo, string.Empty, new object[] {
 									"BankLabel"}), ": "))));
 				}
-				foo = foo + LannoDor.Util.FormatSize(RuntimeServices.GetSlice(mo, string.Empty, new object[] {
+				line = line + LannoDor.Util.FormatSize(RuntimeServices.GetSlice(mo, string.Empty, new object[] {
 								"Capacity"})) + ", ";
 				total = RuntimeServices.UnboxUInt64(RuntimeServices.InvokeBinaryOperator("op_Addition", total, RuntimeServices.GetSlice(mo, string.Empty, new object[] {
 								"Capacity"})));
 			}
-			foo = foo + "Total: " + LannoDor.Util.FormatSize(total);
+			line = line + "Total: " + LannoDor.Util.FormatSize(total);
 			// Free memory comes from the framework, not WMI, so the total and free figures have
 			// different sources.
-			foo = foo + " (" + LannoDor.Util.FormatSize(My.Computer.Info.AvailablePhysicalMemory) + " free)";
+			line = line + " (" + LannoDor.Util.FormatSize(My.Computer.Info.AvailablePhysicalMemory) + " free)";
 			ChatWindow chat = (ChatWindow) RuntimeServices.GetProperty(sender, "Tag");
-			Send(chat, foo);
+			Send(chat, line);
 		}
 		else
 		{
 			// Fallback that reports only framework totals.
-			var foo = "[RAM] ";
-			ulong txtTMem = My.Computer.Info.TotalPhysicalMemory;
-			ulong txtMemory = My.Computer.Info.AvailablePhysicalMemory;
-			foo = foo + LannoDor.Util.FormatSize(txtMemory) + "/" + LannoDor.Util.FormatSize(txtTMem) + " free";
+			var line = "[RAM] ";
+			ulong totalMemory = My.Computer.Info.TotalPhysicalMemory;
+			ulong freeMemory = My.Computer.Info.AvailablePhysicalMemory;
+			line = line + LannoDor.Util.FormatSize(freeMemory) + "/" + LannoDor.Util.FormatSize(totalMemory) + " free";
 			ChatWindow chat = (ChatWindow) RuntimeServices.GetProperty(sender, "Tag");
-			Send(chat, foo);
+			Send(chat, line);
 		}
 	}
 	
@@ -322,16 +322,16 @@ public class SysInfo : BooPlugin
 			string s;
 			// Only the first video controller is reported because of the break at the end of the
 			// body.
-			foreach (ManagementObject os in searcher.Get())
+			foreach (ManagementObject controller in searcher.Get())
 			{
-				s = "[GFX] " + os["Name"] + " ";
-				if ((os["AdapterRAM"] != null))
+				s = "[GFX] " + controller["Name"] + " ";
+				if ((controller["AdapterRAM"] != null))
 				{
-					s = s + LannoDor.Util.FormatSize(os["AdapterRAM"]) + ", ";
+					s = s + LannoDor.Util.FormatSize(controller["AdapterRAM"]) + ", ";
 				}
 				// Missing mode values are concatenated as empty text, giving output like "xx" with
 				// no numbers.
-				s = s + "Mode: " + os["CurrentHorizontalResolution"] + "x" + os["CurrentVerticalResolution"] + "x" + os["CurrentBitsPerPixel"] + "bpp @ " + os["CurrentRefreshRate"] + "Hz ";
+				s = s + "Mode: " + controller["CurrentHorizontalResolution"] + "x" + controller["CurrentVerticalResolution"] + "x" + controller["CurrentBitsPerPixel"] + "bpp @ " + controller["CurrentRefreshRate"] + "Hz ";
 				ChatWindow chat = (ChatWindow) RuntimeServices.GetProperty(sender, "Tag");
 				Send(chat, s);
 				break;
@@ -346,10 +346,10 @@ public class SysInfo : BooPlugin
 		{
 			string s = string.Empty;
 			// Builds "Name: reading, " for each probe; with no probes nothing is sent.
-			foreach (ManagementObject os in searcher.Get())
+			foreach (ManagementObject probe in searcher.Get())
 			{
-				s += os["Name"] + ": ";
-				s += os["CurrentReading"] + ", ";
+				s += probe["Name"] + ": ";
+				s += probe["CurrentReading"] + ", ";
 			}
 			if ((s.Length > 0))
 			{
