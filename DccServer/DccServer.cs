@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Xml;
 using LannoDor;
-using LannoDor;
 using LannoDor.Net;
 using LannoDor.Forms;
 using System.Text.RegularExpressions;
