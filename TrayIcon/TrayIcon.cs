@@ -1,6 +1,5 @@
 using Welsabex.Plugins;
 using LannoDor;
-using LannoDor;
 using LannoDor.Forms;
 using System;
 using System.Windows.Forms;
@@ -253,7 +252,7 @@ public class TrayIcon : LannoDor.BooPlugin
 
 	public void ShowMainForm()
 	{
-		Form form = MainForm.Instance as Form;
+		Form form = MainForm.Instance;
 
 		form.ShowInTaskbar = true;
 		form.Show();
