@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using LannoDor;
 using LannoDor.Forms;
 using Boo.Lang.Runtime;
-using LannoDor;
 
 [Serializable()]
 public class CloneScanner : BooPlugin {

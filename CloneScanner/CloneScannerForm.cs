@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Boo.Lang.Runtime;
 using LannoDor;
-using LannoDor;
 using LannoDor.Forms;
 
 [Serializable]
@@ -97,10 +96,10 @@ public class CloneScannerForm : Form {
 
 		if (channel != null) {
 			// Auto-scan happens only when the requested channel appears in the list just built.
-			int item = channelSelect.Items.IndexOf(channel);
+			int index = channelSelect.Items.IndexOf(channel);
 
-			if (item > -1) {
-				channelSelect.SelectedIndex = item;
+			if (index > -1) {
+				channelSelect.SelectedIndex = index;
 				this.scanButton_Click(null, null);
 			}
 		}
@@ -150,9 +149,9 @@ public class CloneScannerForm : Form {
 
 			// GetChannel receives the combo box text, so the name must match a channel key
 			// exactly.
-			IrcChannel channel = ((IrcClient)ircClient).GetChannel(channelSelect.Text);
+			IrcChannel channel = ircClient.GetChannel(channelSelect.Text);
 
-			foreach (IrcChannelUser user in (IEnumerable)channel.Users.Values) {
+			foreach (IrcChannelUser user in channel.Users.Values) {
 				string nick = user.Nick;
 				string ident = "?";
 				string host = "?";

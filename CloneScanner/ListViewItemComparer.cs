@@ -15,10 +15,10 @@ public class ListViewItemComparer: IComparer {
 	}
 
 	public virtual int Compare(object x, object y) {
-		return this.Compare2((ListViewItem)x, (ListViewItem)y);
+		return this.CompareItems((ListViewItem)x, (ListViewItem)y);
 	}
 
-	public int Compare2(ListViewItem x, ListViewItem y) {
+	public int CompareItems(ListViewItem x, ListViewItem y) {
 		// A column index past either row's sub-items makes the pair compare equal rather than
 		// throw.
 		if (col >= x.SubItems.Count || col >= y.SubItems.Count) {
