@@ -286,24 +286,24 @@ namespace LannoDor.Forms
 			{
 				try
 				{
-					String stack = s.Trim();
-					if (stack.Length < 1) continue;
+					String line = s.Trim();
+					if (line.Length < 1) continue;
 
 					// "/cmd" runs a command. "//text" first goes through RunScript, and its result
 					// is run as the command. Anything else is sent as a message.
-					if (stack.StartsWith("/"))
+					if (line.StartsWith("/"))
 					{
-						stack = stack.Substring(1);
-						if (stack.StartsWith("/"))
+						line = line.Substring(1);
+						if (line.StartsWith("/"))
 						{
-							stack = stack.Substring(1);
-							stack = RunScript(stack);
+							line = line.Substring(1);
+							line = RunScript(line);
 						}
-						CmdManager.Instance.RunCmd(new CmdArgs(this, stack));
+						CmdManager.Instance.RunCmd(new CmdArgs(this, line));
 					}
 					else
 					{
-						SendMessage((stack));
+						SendMessage(line);
 					}
 				}
 				catch (CmdErrorException c)

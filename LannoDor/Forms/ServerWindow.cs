@@ -271,19 +271,19 @@ namespace LannoDor.Forms
 			{
 				try
 				{
-					string stack = s.Trim();
-					if (stack.Length < 1) continue;
+					string line = s.Trim();
+					if (line.Length < 1) continue;
 
-					if (stack.StartsWith("/"))
+					if (line.StartsWith("/"))
 					{
-						stack = stack.Substring(1);
-						if (stack.StartsWith("/"))
-							stack = RunScript(stack.Substring(1));
-						CmdManager.Instance.RunCmd(new CmdArgs(this, stack));
+						line = line.Substring(1);
+						if (line.StartsWith("/"))
+							line = RunScript(line.Substring(1));
+						CmdManager.Instance.RunCmd(new CmdArgs(this, line));
 					}
 					else
 					{
-						m_ircClient.WriteLine(stack);
+						m_ircClient.WriteLine(line);
 					}
 				}
 				catch (CmdErrorException c)
