@@ -76,18 +76,18 @@ namespace LannoDor.Forms {
 			set { m_unreadTabBackColor = value; }
 		}
 
-		private Color m_nodeHighlightForeColor = Color.Black;
+		private Color m_highlightTabForeColor = Color.Black;
 		[Theme("HighlightTabForeColor")]
 		public Color HighlightTabForeColor {
-			get { return m_nodeHighlightForeColor; }
-			set { m_nodeHighlightForeColor = value; }
+			get { return m_highlightTabForeColor; }
+			set { m_highlightTabForeColor = value; }
 		}
 
-		private Color m_nodeHighlightBackColor = Color.Red;
+		private Color m_highlightTabBackColor = Color.Red;
 		[Theme("HighlightTabBackColor")]
 		public Color HighlightTabBackColor {
-			get { return m_nodeHighlightBackColor; }
-			set { m_nodeHighlightBackColor = value; }
+			get { return m_highlightTabBackColor; }
+			set { m_highlightTabBackColor = value; }
 		}
 
 		private Color m_messageTabForeColor = Color.Red;
@@ -97,11 +97,11 @@ namespace LannoDor.Forms {
 			set { m_messageTabForeColor = value; }
 		}
 
-		private Color _MessageTabBackColor = Color.Transparent;
+		private Color m_messageTabBackColor = Color.Transparent;
 		[Theme("MessageTabBackColor")]
 		public Color MessageTabBackColor {
-			get { return (_MessageTabBackColor); }
-			set { (_MessageTabBackColor) = value; }
+			get { return m_messageTabBackColor; }
+			set { m_messageTabBackColor = value; }
 		}
 
 		private Color m_actionTabForeColor = Color.Red;
