@@ -158,8 +158,7 @@ namespace LannoDor.Forms
 				mnuSub.Font = new Font(mnuSub.Font, FontStyle.Bold);
 				mnuSub.Enabled = false;
 
-				var u2 = p.GroupMgr.GetGroups();
-				foreach (Settings.Group g in u2)
+				foreach (Settings.Group g in p.GroupMgr.GetGroups())
 				{
 					if (!groups.Contains(g))
 					{
@@ -1238,21 +1237,21 @@ namespace LannoDor.Forms
 			// Keeps one entry per nick. If a different object is already stored under the same
 			// nick (the comparison is case-insensitive), the old one is removed from both the
 			// dictionary and the list before the new one is added.
-			IrcChannelUser o;
+			IrcChannelUser existing;
 
 			if (m_userDict.ContainsKey(user.Nick))
 			{
-				o = m_userDict[user.Nick];
+				existing = m_userDict[user.Nick];
 
-				if (user != o)
+				if (user != existing)
 				{
 					Trace.WriteLine("ChannelWindow.AddUser: Duplicate User " + user.Nick + " found in UserDict, removing old.");
 					m_userDict.Remove(user.Nick);
 
-					if (m_userList.Items.Contains(o))
+					if (m_userList.Items.Contains(existing))
 					{
 						Trace.WriteLine("ChannelWindow.AddUser: Duplicate User " + user.Nick + " found in UserList, removing old.");
-						m_userList.RemoveItem(o);
+						m_userList.RemoveItem(existing);
 					}
 				}
 

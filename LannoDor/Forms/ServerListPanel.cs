@@ -161,8 +161,8 @@ namespace LannoDor.Forms {
                             // Topics of 100 characters or more are cut to their first 97
                             // characters plus "...", which gives 100 characters in total. A
                             // 99-character topic is shown whole.
-                            string Topic = channel.Topic.Length < 100 ? channel.Topic : channel.Topic.Substring(0, 97) + "...";
-                            builder.AppendLine(Topic);
+                            string topic = channel.Topic.Length < 100 ? channel.Topic : channel.Topic.Substring(0, 97) + "...";
+                            builder.AppendLine(topic);
                         }
                         // The user count is taken from the channel's user list at the moment of
                         // hovering.
