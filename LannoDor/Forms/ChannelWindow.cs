@@ -28,7 +28,7 @@ namespace LannoDor.Forms
 			base.Dispose(disposing);
 		}
 		
-		#region Desinger Code
+		#region Designer Code
 		private void InitializeComponent()
 		{
 			this.SuspendLayout();

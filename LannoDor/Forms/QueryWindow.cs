@@ -179,7 +179,7 @@ namespace LannoDor.Forms
 
         private void QueryClear_Click(object sender, EventArgs e)
         {
-            ((RichTextBoxEx)TextBox).Clear();
+            TextBox.Clear();
         }
 
         private void Ctcp_Click(object sender, EventArgs e)
