@@ -9,8 +9,6 @@ using LannoDor;
 using LannoDor.Forms;
 using LannoDor.Options;
 
-using LannoDor;
-
 #endregion
 
 [Serializable]
