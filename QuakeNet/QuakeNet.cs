@@ -32,8 +32,7 @@ public class QuakeNet : BooPlugin
     {
         get
         {
-            bool enable = Profile.GetBool(KeyEnableAuth, false);
-            return enable;
+            return Profile.GetBool(KeyEnableAuth, false);
         }
         // Stored as "True"/"False" text, which GetBool reads back; unset reads as false.
         set { Profile.SetString(KeyEnableAuth, value.ToString()); }
@@ -43,8 +42,7 @@ public class QuakeNet : BooPlugin
     {
         get
         {
-            string username = Profile.GetString(KeyAuthUsername);
-            return username;
+            return Profile.GetString(KeyAuthUsername);
         }
         set { Profile.SetString(KeyAuthUsername, value); }
     }
