@@ -8,7 +8,7 @@ public class SlapReply : LannoDor.BooPlugin
         LannoDor.Settings.Profile profile = LannoDor.MainForm.Instance.Profile;
         // Matching is case-insensitive and needs a space after the nickname, so an action that
         // ends right at the nickname never triggers a reply.
-        if (action.IndexOf((Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("slaps ", e.Data.IrcClient.Nickname.ToLower()), " "))) >= 0)
+        if (action.IndexOf(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("slaps ", e.Data.IrcClient.Nickname.ToLower()), " ")) >= 0)
         {
             Boo.Lang.List englishWords = new Boo.Lang.List(new object[]
             {
@@ -29,17 +29,17 @@ public class SlapReply : LannoDor.BooPlugin
                 englishWords,
                 swedishWords
             }, true);
-            System.Collections.IEnumerator languageEnumerator = ((System.Collections.IEnumerable)(languages)).GetEnumerator();
+            System.Collections.IEnumerator languageEnumerator = languages.GetEnumerator();
             while (languageEnumerator.MoveNext())
             {
-                object words = ((object)((languageEnumerator).Current));
+                object words = languageEnumerator.Current;
                 // Element 0 of each word list is the word that introduces the object; the elements
                 // after it are articles to strip.
                 object withWord = Boo.Lang.Runtime.RuntimeServices.GetSlice(words, "", (new object[]
                 {
                     0
                 }));
-                int withIndex = (action).IndexOf(((string)(withWord)));
+                int withIndex = action.IndexOf((string)withWord);
                 if (withIndex > -1)
                 {
                     // The object is cut from the original-case action so the reply keeps the
@@ -69,18 +69,18 @@ public class SlapReply : LannoDor.BooPlugin
                         {
                             current
                         }));
-                        if ((item).StartsWith(((string)article)))
+                        if (item.StartsWith((string)article))
                         {
                             item = (item.Substring(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.GetProperty(article, "Length")))).Trim();
                             break;
                         }
                     }
-                    string owner = ((string)((e).Who));
+                    string owner = e.Who;
                     // Makes the possessive form: "Bob" becomes "Bob's", but a name ending in "s"
                     // stays as it is.
                     if (!owner.EndsWith("s"))
                     {
-                        owner = (Boo.Lang.Runtime.RuntimeServices.op_Addition(owner, "'s"));
+                        owner = Boo.Lang.Runtime.RuntimeServices.op_Addition(owner, "'s");
                     }
                     // The key is lowercased and has its spaces removed, so "Rubber Duck" and
                     // "rubberduck" share the key "Scripts.SlapReply.rubberduck" and one count.
@@ -91,15 +91,15 @@ public class SlapReply : LannoDor.BooPlugin
                     // The count is stored before the channel window is looked up, so it still goes
                     // up when no reply can be sent.
                     profile.SetString(settingKey, System.Convert.ToString(savedCount));
-                    string reply = Boo.Lang.Runtime.RuntimeServices.op_Addition(((Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("takes the ", item), " out of "), owner)) + " hands and puts it back where it belongs."), ((Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(" (", item), "\'s saved: "), (object)savedCount)) + ")"));
+                    string reply = Boo.Lang.Runtime.RuntimeServices.op_Addition(((Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("takes the ", item), " out of "), owner)) + " hands and puts it back where it belongs."), ((Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(" (", item), "\'s saved: "), savedCount)) + ")"));
                     if (reply.Length > 0)
                     {
-                        LannoDor.Forms.ServerWindow serverWindow = ((LannoDor.Forms.ServerWindow)((e).Data.IrcClient.Tag));
-                        LannoDor.Forms.ChannelWindow channelWindow = serverWindow.GetChannelWindow(((LannoDor.ChannelMessageEventArgs)(e)).Channel);
+                        LannoDor.Forms.ServerWindow serverWindow = (LannoDor.Forms.ServerWindow)e.Data.IrcClient.Tag;
+                        LannoDor.Forms.ChannelWindow channelWindow = serverWindow.GetChannelWindow(e.Channel);
                         // The reply goes only to a channel that has an open window.
                         if (channelWindow != null)
                         {
-                            ((LannoDor.IrcClient)((LannoDor.Forms.ChatWindow)(channelWindow)).Server.IrcClient).SendAction(((LannoDor.ChannelMessageEventArgs)(e)).Channel, reply);
+                            channelWindow.Server.IrcClient.SendAction(e.Channel, reply);
                         }
                         // Stops after the first language that produces a reply, so one slap gets
                         // at most one answer.
@@ -116,13 +116,13 @@ public class SlapReply : LannoDor.BooPlugin
     /// </summary>
     public void OnServerAdded(object sender, LannoDor.Forms.ServerWindow server)
     {
-        ((LannoDor.IrcClient)(server.IrcClient)).ChannelAction += new LannoDor.ChannelActionEventHandler(ChannelAction);
+        server.IrcClient.ChannelAction += new LannoDor.ChannelActionEventHandler(ChannelAction);
         servers.Add(server);
     }
 
     public void OnServerRemoved(object sender, LannoDor.Forms.ServerWindow server)
     {
-        ((LannoDor.IrcClient)(server.IrcClient)).ChannelAction -= new LannoDor.ChannelActionEventHandler(ChannelAction);
+        server.IrcClient.ChannelAction -= new LannoDor.ChannelActionEventHandler(ChannelAction);
         servers.Remove(server);
     }
 
