@@ -140,19 +140,19 @@ namespace TextToSpeech
 
     void Cmd_Volume( LannoDor.CmdArgs e )
     {
-      int tmp;
-      if( Int32.TryParse( e.ParamStr, out tmp ) )
+      int volume;
+      if( Int32.TryParse( e.ParamStr, out volume ) )
       {
         // Out-of-range numbers are clamped to 0..100; non-numeric input leaves the volume
         // unchanged and just reports it.
-        if( tmp < 0 )
-          tmp = 0;
-        else if( tmp > 100 )
-          tmp = 100;
+        if( volume < 0 )
+          volume = 0;
+        else if( volume > 100 )
+          volume = 100;
 
         // Only the live voice changes; the stored "Volume" setting is not written here, so
         // LoadImpl restores the saved value on the next load.
-        voice.Volume = tmp;
+        voice.Volume = volume;
       }
 
       e.Window.PrintNotice( "TTS Volume: " + voice.Volume );
