@@ -128,8 +128,7 @@ namespace TextToSpeech
       Trace( "Speak: " + text );
       // Async so speaking never blocks the calling thread; successive calls are queued by the
       // voice.
-      SpeechVoiceSpeakFlags flags = SpeechVoiceSpeakFlags.SVSFlagsAsync;
-      voice.Speak( text, flags );
+      voice.Speak( text, SpeechVoiceSpeakFlags.SVSFlagsAsync );
     }
 
     void Cmd_Speak( LannoDor.CmdArgs e )
