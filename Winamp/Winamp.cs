@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Welsabex.Win32;
 using LannoDor;
 using Welsabex.Plugins;
-using LannoDor;
 using LannoDor.Forms;
 using LannoDor.Settings;
 using LannoDor.Options;
