@@ -187,8 +187,7 @@ public partial class Winamp : LannoDor.BooPlugin
     public int GetTime(int mode)
     {
         IntPtr hWnd  = User32.FindWindow(windowName, null);
-        int length   = User32.SendMessage(hWnd, WM_WA_IPC, mode, IPC_GETOUTPUTTIME);
-        return length;
+        return User32.SendMessage(hWnd, WM_WA_IPC, mode, IPC_GETOUTPUTTIME);
     }
 
     public int GetPosition()
@@ -208,8 +207,7 @@ public partial class Winamp : LannoDor.BooPlugin
     public int GetInfo(int mode)
     {
         IntPtr hWnd  = User32.FindWindow(windowName, null);
-        int length   = User32.SendMessage(hWnd, WM_WA_IPC, mode, IPC_GETINFO);
-        return length;
+        return User32.SendMessage(hWnd, WM_WA_IPC, mode, IPC_GETINFO);
     }
 
     public int GetSampleRate()
