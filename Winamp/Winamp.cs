@@ -309,9 +309,9 @@ public partial class Winamp : LannoDor.BooPlugin
 		return GetWinampString(ref title, IPC_GETPLAYLISTTITLE);
 	}
 
-	public bool GetSongFilename(ref string title)
+	public bool GetSongFilename(ref string filename)
 	{
-		return GetWinampString(ref title, IPC_GETPLAYLISTFILE);
+		return GetWinampString(ref filename, IPC_GETPLAYLISTFILE);
 	}
 
 	/// <summary>
