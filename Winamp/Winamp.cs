@@ -427,9 +427,9 @@ public partial class Winamp : LannoDor.BooPlugin
                             dynamic server = LannoDor.PluginMgr.Instance.GetPlugin("DccServer");
                             dynamic share = server.CreateShare(filePath);
                             string guid = share.Guid.ToString();
-                            // The second line starts with "//me" too, so OnInput presumably sends
-                            // it as its own action; the receiver requests the file by guid via
-                            // CTCP.
+                            // The second line starts with "//me" too, and OnInput runs each line
+                            // on its own, so it goes out as its own action; the receiver requests
+                            // the file by guid via CTCP.
                             text += Environment.NewLine + "//me type /ctcp " + irc.Nickname + " DCC GET " + guid + " to download.";
                             ch.PrintNotice("Sharing " + filePath + ", guid=" + guid + ", type /DccServer.Remove " + guid + " to remove share");
                         }
