@@ -26,17 +26,17 @@ namespace Welsabex.Common.Localization
       set { m_cultureInfo = value; }
     }
 
-    private EventHandler Loaded_Object;
+    private EventHandler m_loaded;
     public event EventHandler Loaded 
     {
-      add { Loaded_Object += value; }
-      remove { Loaded_Object -= value; }
+      add { m_loaded += value; }
+      remove { m_loaded -= value; }
     }
-    private EventHandler Saved_Object;
+    private EventHandler m_saved;
     public event EventHandler Saved
     {
-      add { Saved_Object += value; }
-      remove { Saved_Object -= value; }
+      add { m_saved += value; }
+      remove { m_saved -= value; }
     }
 
     /// <summary>
@@ -47,8 +47,8 @@ namespace Welsabex.Common.Localization
     {
       try
       {
-        if (Loaded_Object != null)
-          Loaded_Object(this, e);
+        if (m_loaded != null)
+          m_loaded(this, e);
       }
       catch (Exception ex)
       {
@@ -60,8 +60,8 @@ namespace Welsabex.Common.Localization
     {
       try
       {
-        if (Saved_Object != null)
-          Saved_Object(this, e);
+        if (m_saved != null)
+          m_saved(this, e);
       }
       catch (Exception ex)
       {
