@@ -11,12 +11,12 @@ namespace Welsabex.Scripting {
         /// many entries as names.
         /// </summary>
         public string Run(string script, string[] names, object[] objects) {
-            XScript m_x = new XScript();
+            XScript engine = new XScript();
             for (int i = 0; i < names.Length; i++) {
-                m_x.Export(names[i], objects[i]);
+                engine.Export(names[i], objects[i]);
             }
 
-            return m_x.Run(script);
+            return engine.Run(script);
         }
 
         /// <summary>
@@ -56,19 +56,19 @@ namespace Welsabex.Scripting {
                 if (m_exports.ContainsKey(key)) {
                     KeyValuePair<object, object> o = m_exports[key];
                     if (o.Value is Delegate) {
-                        Delegate m_f = o.Value as Delegate;
+                        Delegate function = o.Value as Delegate;
                         try {
                            for (int i = 0; i < args.Length; i++) {
                               // Each argument is expanded before the call, so arguments can
                               // themselves hold placeholders.
                               args[i] = Run(args[i]);
                            }
-                            object m_r = m_f.DynamicInvoke((object[])args);
-                            return m_r != null ? m_r.ToString() : null;
+                            object result = function.DynamicInvoke((object[])args);
+                            return result != null ? result.ToString() : null;
                         } catch (TargetParameterCountException) {
                             // A wrong argument count is returned as inline text in place of the
                             // placeholder rather than thrown.
-                            return key + "[INVALID PARAMETER COUNT " + args.Length + " should be " + m_f.Method.GetParameters().Length + "]";
+                            return key + "[INVALID PARAMETER COUNT " + args.Length + " should be " + function.Method.GetParameters().Length + "]";
                         }
                     } else {
                         if (o.Key != null) {
@@ -83,40 +83,40 @@ namespace Welsabex.Scripting {
         }
 
         public string Run(string script) {
-            int m_offset = 0;
-            string m_output = script;
+            int offset = 0;
+            string output = script;
             MatchCollection commands = regex.Matches(script);
 
             lock (m_syncRoot) {
                 foreach (Match command in commands) {
-                    string[] loc = command.Groups["name"].ToString().Split('.');
-                    string loc_params = command.Groups["params"].ToString().Trim();
-                    string[] loc_args;
-                    if (loc_params.Length > 0) {
-                       loc_args = Text.SplitString(loc_params);
+                    string[] nameParts = command.Groups["name"].ToString().Split('.');
+                    string paramText = command.Groups["params"].ToString().Trim();
+                    string[] args;
+                    if (paramText.Length > 0) {
+                       args = Text.SplitString(paramText);
                     } else {
-                       loc_args = new string[0];
+                       args = new string[0];
                     }
-                    string loc_result = null;
+                    string result = null;
 
                     // Only the part before the first dot, minus the "$", is looked up, so "$a.b"
                     // resolves to the export "a".
-                    string key = loc[0].Substring(1);
-                    loc_result = GetResult(key, loc_args);
+                    string key = nameParts[0].Substring(1);
+                    result = GetResult(key, args);
 
-                    if (loc_result != null) {
-                        int m_length = m_output.Length;
-                        m_output = m_output.Remove(command.Index + m_offset, command.Length);
-                        m_output = m_output.Insert(command.Index + m_offset, loc_result);
+                    if (result != null) {
+                        int oldLength = output.Length;
+                        output = output.Remove(command.Index + offset, command.Length);
+                        output = output.Insert(command.Index + offset, result);
                         // Records how much earlier replacements have shifted the text, since match
                         // indexes refer to the original script. Example: replacing a 5-character
                         // match with 2 characters subtracts 3 from later indexes.
-                        m_offset += m_output.Length - m_length;
+                        offset += output.Length - oldLength;
                     }
                 }
             }
 
-            return m_output;
+            return output;
         }
     }
 }
