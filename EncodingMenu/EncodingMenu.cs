@@ -4,8 +4,7 @@ using Boo.Lang.Runtime;
 public class EncodingMenu : LannoDor.BooPlugin {
     protected System.Collections.ArrayList encodings;
     public EncodingMenu() {
-        EncodingMenu __self__ = this;
-        __self__.___initializer();
+        this.InitializeFields();
     }
     /// <summary>
     /// Applies the encoding picked from a submenu item to its chat window. type 0 sets the send
@@ -37,14 +36,12 @@ public class EncodingMenu : LannoDor.BooPlugin {
         }
     }
     public void Encoder_Click(object sender, object e) {
-        EncodingMenu __self__ = this;
         // The second argument is passed through but never used by Set; only the sender's Tag and
         // the type code matter.
-        __self__.Set(sender, typeof(object), 0);
+        this.Set(sender, typeof(object), 0);
     }
     public void Decoder_Click(object sender, object e) {
-        EncodingMenu __self__ = this;
-        __self__.Set(sender, typeof(object), 1);
+        this.Set(sender, typeof(object), 1);
     }
     public void DefaultSettings_Click(object sender, object e) {
         // The Tag here is the chat window itself, so the window reloads its encodings from the
@@ -83,7 +80,6 @@ public class EncodingMenu : LannoDor.BooPlugin {
     /// window to change.
     /// </summary>
     public void WindowContextMenuCreated(object sender, LannoDor.Forms.ContextMenuCreatedEventArgs e) {
-        EncodingMenu __self__ = this;
         {
             try {
                 LannoDor.Forms.ChatWindow window;
@@ -111,8 +107,8 @@ public class EncodingMenu : LannoDor.BooPlugin {
                 profileMenu.Checked = false;
                 profileMenu.Enabled = false;
                 decoder.DropDownItems.Add("-");
-                __self__.AddStuff(encoder, CompilerGenerated.___adaptor0.Adapt(new CompilerGenerated.___callable0(Encoder_Click)), window.MessageEncoder, window);
-                __self__.AddStuff(decoder, CompilerGenerated.___adaptor0.Adapt(new CompilerGenerated.___callable0(Decoder_Click)), window.MessageDecoder, window);
+                this.AddStuff(encoder, CompilerGenerated.___adaptor0.Adapt(new CompilerGenerated.___callable0(Encoder_Click)), window.MessageEncoder, window);
+                this.AddStuff(decoder, CompilerGenerated.___adaptor0.Adapt(new CompilerGenerated.___callable0(Decoder_Click)), window.MessageDecoder, window);
                 // Saving to the profile is offered only for channels, since Save_Click stores
                 // settings per channel.
                 if (window.IsChannel) {
@@ -123,7 +119,7 @@ public class EncodingMenu : LannoDor.BooPlugin {
                 }
             }
             catch (System.Exception _L_ex) {
-                __self__.Trace(_L_ex);
+                this.Trace(_L_ex);
             }
         }
     }
@@ -170,7 +166,7 @@ public class EncodingMenu : LannoDor.BooPlugin {
         // twice.
         encodings.Clear();
     }
-    internal void ___initializer() {
+    internal void InitializeFields() {
         encodings = (new System.Collections.ArrayList());
     }
 }
@@ -179,15 +175,11 @@ public sealed class CompilerGeneratedExtensions {
     }
     [Boo.Lang.ExtensionAttribute()]
     public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable0 self, object sender, object e, System.AsyncCallback callback) {
-        System.IAsyncResult returnValue;
-        returnValue = self.BeginInvoke(sender, e, callback, null);
-        return returnValue;
+        return self.BeginInvoke(sender, e, callback, null);
     }
     [Boo.Lang.ExtensionAttribute()]
     public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable0 self, object sender, object e) {
-        System.IAsyncResult returnValue;
-        returnValue = self.BeginInvoke(sender, e, null, null);
-        return returnValue;
+        return self.BeginInvoke(sender, e, null, null);
     }
 }
 namespace CompilerGenerated {
@@ -205,9 +197,7 @@ namespace CompilerGenerated {
             __callable(sender, e);
         }
         public static System.EventHandler Adapt(___callable0 from_) {
-            System.EventHandler returnValue;
-            returnValue = (new System.EventHandler(new ___adaptor0(from_).Invoke));
-            return returnValue;
+            return new System.EventHandler(new ___adaptor0(from_).Invoke);
         }
     }
 }
