@@ -15,12 +15,12 @@ public class EncodingMenu : LannoDor.BooPlugin {
         try {
             LannoDor.Forms.ChatWindow window;
             System.Text.Encoding encoding;
-            // The menu item's Tag is an object[] of { chat window, encoding } built by AddStuff;
+            // The menu item's Tag is an object[] of { chat window, encoding } built by AddEncodingItems;
             // the two MoveNext calls unpack it in that order, so swapping the array order would
             // cast the wrong element and fail.
-            System.Collections.IEnumerator tag201_enumerator = (RuntimeServices.GetEnumerable(RuntimeServices.GetProperty(sender, "Tag"))).GetEnumerator();
-            window = (LannoDor.Forms.ChatWindow)(RuntimeServices.MoveNext(tag201_enumerator));
-            encoding = (System.Text.Encoding)(RuntimeServices.MoveNext(tag201_enumerator));
+            System.Collections.IEnumerator tagEnumerator = (RuntimeServices.GetEnumerable(RuntimeServices.GetProperty(sender, "Tag"))).GetEnumerator();
+            window = (LannoDor.Forms.ChatWindow)(RuntimeServices.MoveNext(tagEnumerator));
+            encoding = (System.Text.Encoding)(RuntimeServices.MoveNext(tagEnumerator));
             if (type == 0) {
                 window.MessageEncoder = encoding;
             }
@@ -31,8 +31,8 @@ public class EncodingMenu : LannoDor.BooPlugin {
                 throw new System.ApplicationException("Unknown Type / Internal Error");
             }
         }
-        catch (System.Exception _L_ex) {
-            System.Windows.Forms.MessageBox.Show(((System.Windows.Forms.IWin32Window)null), _L_ex.Message, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+        catch (System.Exception ex) {
+            System.Windows.Forms.MessageBox.Show(((System.Windows.Forms.IWin32Window)null), ex.Message, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
         }
     }
     public void Encoder_Click(object sender, object e) {
@@ -70,8 +70,8 @@ public class EncodingMenu : LannoDor.BooPlugin {
             channelSettings.MessageDecoder = window.MessageDecoder;
             channelSettings.MessageEncoder = window.MessageEncoder;
         }
-        catch (System.Exception _L_ex) {
-            System.Windows.Forms.MessageBox.Show(_L_ex.Message, LannoDor._L.Get("Error"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+        catch (System.Exception ex) {
+            System.Windows.Forms.MessageBox.Show(ex.Message, LannoDor._L.Get("Error"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
         }
     }
     /// <summary>
@@ -92,7 +92,7 @@ public class EncodingMenu : LannoDor.BooPlugin {
                 System.Windows.Forms.ToolStripMenuItem profileMenu;
                 profileMenu = ((System.Windows.Forms.ToolStripMenuItem)((encodingMenu.DropDownItems.Add("Profile Default"))));
                 profileMenu.Tag = window;
-                profileMenu.Click += CompilerGenerated.___adaptor0.Adapt(new CompilerGenerated.___callable0(DefaultSettings_Click));
+                profileMenu.Click += CompilerGenerated.ClickCallableAdaptor.Adapt(new CompilerGenerated.ClickCallable(DefaultSettings_Click));
                 encodingMenu.DropDownItems.Add("-");
                 System.Windows.Forms.ToolStripMenuItem encoder;
                 encoder = ((encodingMenu.DropDownItems.Add("Encoder")) as System.Windows.Forms.ToolStripMenuItem);
@@ -107,19 +107,19 @@ public class EncodingMenu : LannoDor.BooPlugin {
                 profileMenu.Checked = false;
                 profileMenu.Enabled = false;
                 decoder.DropDownItems.Add("-");
-                this.AddStuff(encoder, CompilerGenerated.___adaptor0.Adapt(new CompilerGenerated.___callable0(Encoder_Click)), window.MessageEncoder, window);
-                this.AddStuff(decoder, CompilerGenerated.___adaptor0.Adapt(new CompilerGenerated.___callable0(Decoder_Click)), window.MessageDecoder, window);
+                this.AddEncodingItems(encoder, CompilerGenerated.ClickCallableAdaptor.Adapt(new CompilerGenerated.ClickCallable(Encoder_Click)), window.MessageEncoder, window);
+                this.AddEncodingItems(decoder, CompilerGenerated.ClickCallableAdaptor.Adapt(new CompilerGenerated.ClickCallable(Decoder_Click)), window.MessageDecoder, window);
                 // Saving to the profile is offered only for channels, since Save_Click stores
                 // settings per channel.
                 if (window.IsChannel) {
                     encodingMenu.DropDownItems.Add("-");
                     profileMenu = ((System.Windows.Forms.ToolStripMenuItem)((encodingMenu.DropDownItems.Add("Save To Profile"))));
                     profileMenu.Tag = window;
-                    profileMenu.Click += CompilerGenerated.___adaptor0.Adapt(new CompilerGenerated.___callable0(Save_Click));
+                    profileMenu.Click += CompilerGenerated.ClickCallableAdaptor.Adapt(new CompilerGenerated.ClickCallable(Save_Click));
                 }
             }
-            catch (System.Exception _L_ex) {
-                this.Trace(_L_ex);
+            catch (System.Exception ex) {
+                this.Trace(ex);
             }
         }
     }
@@ -128,12 +128,12 @@ public class EncodingMenu : LannoDor.BooPlugin {
     /// one equal to the window's current encoding. If Load failed, the list may be short or empty
     /// and the submenu gets fewer or no items.
     /// </summary>
-    public void AddStuff(object menu, System.EventHandler onClick, object @default, object chat) {
-        System.Collections.IEnumerator tag213_enumerator;
-        tag213_enumerator = (((System.Collections.IEnumerable)encodings).GetEnumerator());
-        while (tag213_enumerator.MoveNext()) {
+    public void AddEncodingItems(object menu, System.EventHandler onClick, object @default, object chat) {
+        System.Collections.IEnumerator encodingEnumerator;
+        encodingEnumerator = (((System.Collections.IEnumerable)encodings).GetEnumerator());
+        while (encodingEnumerator.MoveNext()) {
             object encoding;
-            encoding = (tag213_enumerator.Current);
+            encoding = (encodingEnumerator.Current);
             System.Windows.Forms.ToolStripMenuItem encoderMenu;
             encoderMenu = ((RuntimeServices.Invoke(RuntimeServices.GetProperty(menu, "DropDownItems"), "Add", new object[] {RuntimeServices.GetProperty(encoding, "EncodingName")})) as System.Windows.Forms.ToolStripMenuItem);
             encoderMenu.Tag = new object[] { chat, encoding };
@@ -152,8 +152,8 @@ public class EncodingMenu : LannoDor.BooPlugin {
             encodings.Add(System.Text.Encoding.ASCII);
             encodings.Add(System.Text.Encoding.UTF7);
         }
-        catch (System.Exception _L_ex) {
-            this.Trace(_L_ex);
+        catch (System.Exception ex) {
+            this.Trace(ex);
         }
         LannoDor.Forms.BaseWindow.WindowContextMenuCreated += new LannoDor.Forms.ContextMenuCreatedEventHandler(WindowContextMenuCreated);
     }
@@ -174,30 +174,30 @@ public sealed class CompilerGeneratedExtensions {
     private CompilerGeneratedExtensions() {
     }
     [Boo.Lang.ExtensionAttribute()]
-    public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable0 self, object sender, object e, System.AsyncCallback callback) {
+    public static System.IAsyncResult BeginInvoke(CompilerGenerated.ClickCallable self, object sender, object e, System.AsyncCallback callback) {
         return self.BeginInvoke(sender, e, callback, null);
     }
     [Boo.Lang.ExtensionAttribute()]
-    public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable0 self, object sender, object e) {
+    public static System.IAsyncResult BeginInvoke(CompilerGenerated.ClickCallable self, object sender, object e) {
         return self.BeginInvoke(sender, e, null, null);
     }
 }
 namespace CompilerGenerated {
     [System.Serializable()]
-    internal sealed class ___adaptor0 {
-        protected ___callable0 __callable;
-        public ___adaptor0(___callable0 from_) {
-            __callable = from_;
+    internal sealed class ClickCallableAdaptor {
+        protected ClickCallable callable;
+        public ClickCallableAdaptor(ClickCallable source) {
+            callable = source;
         }
         /// <summary>
         /// Wraps a (object, object) callable as a standard EventHandler so it can be attached to
         /// ToolStrip Click events.
         /// </summary>
         public void Invoke(object sender, System.EventArgs e) {
-            __callable(sender, e);
+            callable(sender, e);
         }
-        public static System.EventHandler Adapt(___callable0 from_) {
-            return new System.EventHandler(new ___adaptor0(from_).Invoke);
+        public static System.EventHandler Adapt(ClickCallable source) {
+            return new System.EventHandler(new ClickCallableAdaptor(source).Invoke);
         }
     }
 }

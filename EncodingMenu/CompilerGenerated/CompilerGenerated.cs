@@ -1,3 +1,3 @@
 namespace CompilerGenerated {
-    public delegate void ___callable0(object sender, object e);
+    public delegate void ClickCallable(object sender, object e);
 }
