@@ -18,9 +18,9 @@ public class EncodingMenu : LannoDor.BooPlugin {
             // The menu item's Tag is an object[] of { chat window, encoding } built by AddEncodingItems;
             // the two MoveNext calls unpack it in that order, so swapping the array order would
             // cast the wrong element and fail.
-            System.Collections.IEnumerator tagEnumerator = (RuntimeServices.GetEnumerable(RuntimeServices.GetProperty(sender, "Tag"))).GetEnumerator();
-            window = (LannoDor.Forms.ChatWindow)(RuntimeServices.MoveNext(tagEnumerator));
-            encoding = (System.Text.Encoding)(RuntimeServices.MoveNext(tagEnumerator));
+            System.Collections.IEnumerator tagEnumerator = RuntimeServices.GetEnumerable(RuntimeServices.GetProperty(sender, "Tag")).GetEnumerator();
+            window = (LannoDor.Forms.ChatWindow)RuntimeServices.MoveNext(tagEnumerator);
+            encoding = (System.Text.Encoding)RuntimeServices.MoveNext(tagEnumerator);
             if (type == 0) {
                 window.MessageEncoder = encoding;
             }
@@ -32,7 +32,7 @@ public class EncodingMenu : LannoDor.BooPlugin {
             }
         }
         catch (System.Exception ex) {
-            System.Windows.Forms.MessageBox.Show(((System.Windows.Forms.IWin32Window)null), ex.Message, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+            System.Windows.Forms.MessageBox.Show(null, ex.Message, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
         }
     }
     public void Encoder_Click(object sender, object e) {
@@ -53,7 +53,7 @@ public class EncodingMenu : LannoDor.BooPlugin {
             LannoDor.Forms.ChatWindow window;
             // A Tag that is not a ChatWindow gives null here, and the following member access
             // throws into the catch below.
-            window = ((RuntimeServices.GetProperty(sender, "Tag")) as LannoDor.Forms.ChatWindow);
+            window = RuntimeServices.GetProperty(sender, "Tag") as LannoDor.Forms.ChatWindow;
             string network;
             network= window.Server.GetNetwork();
             LannoDor.Settings.Channel channelSettings;
@@ -62,7 +62,7 @@ public class EncodingMenu : LannoDor.BooPlugin {
             // copied in.
             channelSettings = LannoDor.Plugin.Profile.Channels.GetChannel(window.Target, network, true);
             if (channelSettings == null) {
-                channelSettings = (new LannoDor.Settings.Channel(window.Target));
+                channelSettings = new LannoDor.Settings.Channel(window.Target);
                 LannoDor.Settings.ChannelList list;
                 list = LannoDor.Plugin.Profile.Channels.GetChannelList(network, true);
                 list.AddChannel(channelSettings);
@@ -83,27 +83,27 @@ public class EncodingMenu : LannoDor.BooPlugin {
         {
             try {
                 LannoDor.Forms.ChatWindow window;
-                window = ((e.Window) as LannoDor.Forms.ChatWindow);
+                window = e.Window as LannoDor.Forms.ChatWindow;
                 if (window == null) {
                     return;
                 }
                 System.Windows.Forms.ToolStripMenuItem encodingMenu;
-                encodingMenu = ((e.Tools.DropDownItems.Add("Encoding")) as System.Windows.Forms.ToolStripMenuItem);
+                encodingMenu = e.Tools.DropDownItems.Add("Encoding") as System.Windows.Forms.ToolStripMenuItem;
                 System.Windows.Forms.ToolStripMenuItem profileMenu;
-                profileMenu = ((System.Windows.Forms.ToolStripMenuItem)((encodingMenu.DropDownItems.Add("Profile Default"))));
+                profileMenu = (System.Windows.Forms.ToolStripMenuItem)encodingMenu.DropDownItems.Add("Profile Default");
                 profileMenu.Tag = window;
                 profileMenu.Click += CompilerGenerated.ClickCallableAdaptor.Adapt(new CompilerGenerated.ClickCallable(DefaultSettings_Click));
                 encodingMenu.DropDownItems.Add("-");
                 System.Windows.Forms.ToolStripMenuItem encoder;
-                encoder = ((encodingMenu.DropDownItems.Add("Encoder")) as System.Windows.Forms.ToolStripMenuItem);
+                encoder = encodingMenu.DropDownItems.Add("Encoder") as System.Windows.Forms.ToolStripMenuItem;
                 System.Windows.Forms.ToolStripMenuItem decoder;
-                decoder = ((encodingMenu.DropDownItems.Add("Decoder")) as System.Windows.Forms.ToolStripMenuItem);
+                decoder = encodingMenu.DropDownItems.Add("Decoder") as System.Windows.Forms.ToolStripMenuItem;
                 // The AutoDetect entries only show state and are disabled, so they take no clicks;
                 // profileMenu is reused as a scratch variable.
-                profileMenu = ((System.Windows.Forms.ToolStripMenuItem)((decoder.DropDownItems.Add("AutoDetect UTF-8"))));
+                profileMenu = (System.Windows.Forms.ToolStripMenuItem)decoder.DropDownItems.Add("AutoDetect UTF-8");
                 profileMenu.Checked = window.AutoDetectUTF8;
                 profileMenu.Enabled = false;
-                profileMenu = ((System.Windows.Forms.ToolStripMenuItem)((decoder.DropDownItems.Add("AutoDetect UTF-7"))));
+                profileMenu = (System.Windows.Forms.ToolStripMenuItem)decoder.DropDownItems.Add("AutoDetect UTF-7");
                 profileMenu.Checked = false;
                 profileMenu.Enabled = false;
                 decoder.DropDownItems.Add("-");
@@ -113,7 +113,7 @@ public class EncodingMenu : LannoDor.BooPlugin {
                 // settings per channel.
                 if (window.IsChannel) {
                     encodingMenu.DropDownItems.Add("-");
-                    profileMenu = ((System.Windows.Forms.ToolStripMenuItem)((encodingMenu.DropDownItems.Add("Save To Profile"))));
+                    profileMenu = (System.Windows.Forms.ToolStripMenuItem)encodingMenu.DropDownItems.Add("Save To Profile");
                     profileMenu.Tag = window;
                     profileMenu.Click += CompilerGenerated.ClickCallableAdaptor.Adapt(new CompilerGenerated.ClickCallable(Save_Click));
                 }
@@ -130,15 +130,15 @@ public class EncodingMenu : LannoDor.BooPlugin {
     /// </summary>
     public void AddEncodingItems(object menu, System.EventHandler onClick, object @default, object chat) {
         System.Collections.IEnumerator encodingEnumerator;
-        encodingEnumerator = (((System.Collections.IEnumerable)encodings).GetEnumerator());
+        encodingEnumerator = encodings.GetEnumerator();
         while (encodingEnumerator.MoveNext()) {
             object encoding;
-            encoding = (encodingEnumerator.Current);
+            encoding = encodingEnumerator.Current;
             System.Windows.Forms.ToolStripMenuItem encoderMenu;
-            encoderMenu = ((RuntimeServices.Invoke(RuntimeServices.GetProperty(menu, "DropDownItems"), "Add", new object[] {RuntimeServices.GetProperty(encoding, "EncodingName")})) as System.Windows.Forms.ToolStripMenuItem);
+            encoderMenu = RuntimeServices.Invoke(RuntimeServices.GetProperty(menu, "DropDownItems"), "Add", new object[] {RuntimeServices.GetProperty(encoding, "EncodingName")}) as System.Windows.Forms.ToolStripMenuItem;
             encoderMenu.Tag = new object[] { chat, encoding };
             encoderMenu.Click += onClick;
-            if ((RuntimeServices.EqualityOperator(encoding, @default))) {
+            if (RuntimeServices.EqualityOperator(encoding, @default)) {
                 encoderMenu.Checked = true;
             }
         }
@@ -167,7 +167,7 @@ public class EncodingMenu : LannoDor.BooPlugin {
         encodings.Clear();
     }
     internal void InitializeFields() {
-        encodings = (new System.Collections.ArrayList());
+        encodings = new System.Collections.ArrayList();
     }
 }
 public sealed class CompilerGeneratedExtensions {
