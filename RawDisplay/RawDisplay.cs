@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using LannoDor;
 using LannoDor.Forms;
-using LannoDor;
 using Boo.Lang;
 using System.Windows.Forms;
 [System.Serializable()]
@@ -14,7 +13,7 @@ public class RawDisplay : LannoDor.BooPlugin
         RawDisplayForm form = new RawDisplayForm();
         // The main form is passed as owner; together with CenterParent this places the window
         // relative to the client.
-        form.Show((IWin32Window) LannoDor.MainForm.Instance);
+        form.Show(LannoDor.MainForm.Instance);
     }
     public void Cmd_RawDisplay(CmdArgs e)
     {
@@ -22,7 +21,7 @@ public class RawDisplay : LannoDor.BooPlugin
         // command can return before the window opens.
         LannoDor.MainForm.Instance.BeginInvoke((CompilerGenerated.___callable0) delegate()
         {
-            ((RawDisplay) this).CreateForm();
+            this.CreateForm();
         })
         ;
     }
@@ -45,10 +44,7 @@ public class RawDisplayForm : System.Windows.Forms.Form
     protected LannoDor.Forms.ServerWindow server;
     public RawDisplayForm()
     {
-        RawDisplayForm that = this;
-        {
-            that.InitializeFields();
-        }
+        this.InitializeFields();
         serverList.Dock = System.Windows.Forms.DockStyle.Fill;
         serverList.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         serverList.SelectedIndexChanged += new EventHandler(this.serverSelect_SelectedIndexChanged);
@@ -65,16 +61,16 @@ public class RawDisplayForm : System.Windows.Forms.Form
         textBox.Multiline = true;
         textBox.ScrollBars = System.Windows.Forms.ScrollBars.Both;
         textBox.WordWrap = false;
-        that.Width = 500;
-        that.Height = 300;
-        that.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+        this.Width = 500;
+        this.Height = 300;
+        this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
         this.Text = "RawDisplay";
-        that.Name = "RawDisplayForm";
+        this.Name = "RawDisplayForm";
         this.Closed += new EventHandler(this.self_Closed);
         // The text box is added before the top panel so the top-docked panel takes its strip first
         // and the text box fills the rest.
-        that.Controls.Add(textBox);
-        that.Controls.Add(topPanel);
+        this.Controls.Add(textBox);
+        this.Controls.Add(topPanel);
         // This comes after the controls are built, because ServerAdded writes into serverList and
         // may run while this call is still in progress.
         LannoDor.ServerMgr.Instance.AddServerEvents(new ServerEventHandler(this.ServerAdded), new ServerEventHandler(this.ServerRemoved), true);
@@ -85,8 +81,8 @@ public class RawDisplayForm : System.Windows.Forms.Form
         // form.
         if (server != null)
         {
-            ((LannoDor.IrcClient) server.IrcClient).LineRead -= new ReadLineEventHandler(this.irc_LineRead);
-            ((LannoDor.IrcClient) server.IrcClient).LineWrite -= new WriteLineEventHandler(this.irc_LineWrite);
+            server.IrcClient.LineRead -= new ReadLineEventHandler(this.irc_LineRead);
+            server.IrcClient.LineWrite -= new WriteLineEventHandler(this.irc_LineWrite);
         }
         // This must mirror the AddServerEvents registration, using the same handler methods and
         // flag, so the manager stops adding to this form's list after it closes.
@@ -99,16 +95,16 @@ public class RawDisplayForm : System.Windows.Forms.Form
         // traffic from several connections.
         if (server != null)
         {
-            ((LannoDor.IrcClient) server.IrcClient).LineRead -= new ReadLineEventHandler(this.irc_LineRead);
-            ((LannoDor.IrcClient) server.IrcClient).LineWrite -= new WriteLineEventHandler(this.irc_LineWrite);
+            server.IrcClient.LineRead -= new ReadLineEventHandler(this.irc_LineRead);
+            server.IrcClient.LineWrite -= new WriteLineEventHandler(this.irc_LineWrite);
         }
         // SelectedIndex is -1 when nothing is selected, for example after the selected item is
         // removed; in that case no connection is attached.
         if (serverList.SelectedIndex > -1)
         {
             server = serverList.SelectedItem as LannoDor.Forms.ServerWindow;
-            ((LannoDor.IrcClient) server.IrcClient).LineRead += new ReadLineEventHandler(this.irc_LineRead);
-            ((LannoDor.IrcClient) server.IrcClient).LineWrite += new WriteLineEventHandler(this.irc_LineWrite);
+            server.IrcClient.LineRead += new ReadLineEventHandler(this.irc_LineRead);
+            server.IrcClient.LineWrite += new WriteLineEventHandler(this.irc_LineWrite);
         }
     }
     public void ServerAdded(object sender, LannoDor.Forms.ServerWindow e)
@@ -177,37 +173,31 @@ public sealed class CompilerGeneratedExtensions
     [Boo.Lang.Extension()]
     public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable0 self, System.AsyncCallback callback)
     {
-        System.IAsyncResult returnValue = self.BeginInvoke(callback, null);
-        return returnValue;
+        return self.BeginInvoke(callback, null);
     }
     [Boo.Lang.Extension()]
     public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable0 self)
     {
-        System.IAsyncResult returnValue = self.BeginInvoke(null, null);
-        return returnValue;
+        return self.BeginInvoke(null, null);
     }
     [Boo.Lang.Extension()]
     public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable1 self, object sender, LannoDor.ReadLineEventArgs e, System.AsyncCallback callback)
     {
-        System.IAsyncResult returnValue = self.BeginInvoke(sender, e, callback, null);
-        return returnValue;
+        return self.BeginInvoke(sender, e, callback, null);
     }
     [Boo.Lang.Extension()]
     public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable1 self, object sender, LannoDor.ReadLineEventArgs e)
     {
-        System.IAsyncResult returnValue = self.BeginInvoke(sender, e, null, null);
-        return returnValue;
+        return self.BeginInvoke(sender, e, null, null);
     }
     [Boo.Lang.Extension()]
     public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable2 self, object sender, LannoDor.WriteLineEventArgs e, System.AsyncCallback callback)
     {
-        System.IAsyncResult returnValue = self.BeginInvoke(sender, e, callback, null);
-        return returnValue;
+        return self.BeginInvoke(sender, e, callback, null);
     }
     [Boo.Lang.Extension()]
     public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable2 self, object sender, LannoDor.WriteLineEventArgs e)
     {
-        System.IAsyncResult returnValue = self.BeginInvoke(sender, e, null, null);
-        return returnValue;
+        return self.BeginInvoke(sender, e, null, null);
     }
 }
