@@ -19,7 +19,7 @@ public class RawDisplay : LannoDor.BooPlugin
     {
         // The form is created and shown by a call posted to the main window's thread, so the
         // command can return before the window opens.
-        LannoDor.MainForm.Instance.BeginInvoke((CompilerGenerated.___callable0) delegate()
+        LannoDor.MainForm.Instance.BeginInvoke((CompilerGenerated.VoidCallable) delegate()
         {
             this.CreateForm();
         })
@@ -127,7 +127,7 @@ public class RawDisplayForm : System.Windows.Forms.Form
         // TextBox is only touched on the form's thread, and it returns without waiting.
         if (this.InvokeRequired)
         {
-            this.BeginInvoke(new CompilerGenerated.___callable1(this.irc_LineRead), new object[] { sender, e});
+            this.BeginInvoke(new CompilerGenerated.LineReadCallable(this.irc_LineRead), new object[] { sender, e});
         }
         else
         {
@@ -141,7 +141,7 @@ public class RawDisplayForm : System.Windows.Forms.Form
     {
         if (this.InvokeRequired)
         {
-            this.BeginInvoke(new CompilerGenerated.___callable2(this.irc_LineWrite), new object[] { sender, e});
+            this.BeginInvoke(new CompilerGenerated.LineWriteCallable(this.irc_LineWrite), new object[] { sender, e});
         }
         else
         {
@@ -171,32 +171,32 @@ public sealed class CompilerGeneratedExtensions
     {
     }
     [Boo.Lang.Extension()]
-    public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable0 self, System.AsyncCallback callback)
+    public static System.IAsyncResult BeginInvoke(CompilerGenerated.VoidCallable self, System.AsyncCallback callback)
     {
         return self.BeginInvoke(callback, null);
     }
     [Boo.Lang.Extension()]
-    public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable0 self)
+    public static System.IAsyncResult BeginInvoke(CompilerGenerated.VoidCallable self)
     {
         return self.BeginInvoke(null, null);
     }
     [Boo.Lang.Extension()]
-    public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable1 self, object sender, LannoDor.ReadLineEventArgs e, System.AsyncCallback callback)
+    public static System.IAsyncResult BeginInvoke(CompilerGenerated.LineReadCallable self, object sender, LannoDor.ReadLineEventArgs e, System.AsyncCallback callback)
     {
         return self.BeginInvoke(sender, e, callback, null);
     }
     [Boo.Lang.Extension()]
-    public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable1 self, object sender, LannoDor.ReadLineEventArgs e)
+    public static System.IAsyncResult BeginInvoke(CompilerGenerated.LineReadCallable self, object sender, LannoDor.ReadLineEventArgs e)
     {
         return self.BeginInvoke(sender, e, null, null);
     }
     [Boo.Lang.Extension()]
-    public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable2 self, object sender, LannoDor.WriteLineEventArgs e, System.AsyncCallback callback)
+    public static System.IAsyncResult BeginInvoke(CompilerGenerated.LineWriteCallable self, object sender, LannoDor.WriteLineEventArgs e, System.AsyncCallback callback)
     {
         return self.BeginInvoke(sender, e, callback, null);
     }
     [Boo.Lang.Extension()]
-    public static System.IAsyncResult BeginInvoke(CompilerGenerated.___callable2 self, object sender, LannoDor.WriteLineEventArgs e)
+    public static System.IAsyncResult BeginInvoke(CompilerGenerated.LineWriteCallable self, object sender, LannoDor.WriteLineEventArgs e)
     {
         return self.BeginInvoke(sender, e, null, null);
     }
