@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using Welsabex.Common;
 using LannoDor;
 
-using LannoDor;
 using LannoDor.Forms;
 
 public sealed class CoreCommandsModule
@@ -264,12 +263,12 @@ public sealed class CoreCommandsModule
 			IrcChannel ircchannel = e.Server.IrcClient.GetChannel(e.Chat.Target);
 			if (ircchannel != null)
 			{
-				((TextWindow)e.Chat).PrintNotice("Resyncing...");
+				e.Chat.PrintNotice("Resyncing...");
 				ircchannel.Resync();
 			}
 			else
 			{
-				((TextWindow)e.Chat).PrintError("Cannot get IrcChannel " + e.Chat.Target);
+				e.Chat.PrintError("Cannot get IrcChannel " + e.Chat.Target);
 			}
 		}
 		catch (Exception ex)

@@ -1,6 +1,4 @@
 using LannoDor;
-
-using LannoDor;
 using LannoDor.Forms;
 
 public sealed class KickBanModule
@@ -13,7 +11,7 @@ public sealed class KickBanModule
 	{
 		if (e.Argv.Length < 1)
 		{
-			((TextWindow)e.Chat).PrintError(e.Name + ": <nickname> [message] [channel]");
+			e.Chat.PrintError(e.Name + ": <nickname> [message] [channel]");
 			return;
 		}
 		string channel = e.Chat.Target;
@@ -27,14 +25,14 @@ public sealed class KickBanModule
 			// third position.
 			if (e.Argv.Length > 2) channel = e.Argv[2];
 		}
-		((IrcClientEx)e.Server.IrcClient).Kick(channel, nickname, message);
+		e.Server.IrcClient.Kick(channel, nickname, message);
 	}
 
 	public static void Ban(CmdArgs e)
 	{
 		if (e.Argv.Length < 1)
 		{
-			((TextWindow)e.Chat).PrintError(e.Name + ": <hostmask / nickname> [channel] [tempban=0]");
+			e.Chat.PrintError(e.Name + ": <hostmask / nickname> [channel] [tempban=0]");
 			return;
 		}
 		string channel = e.Chat.Target;
@@ -59,7 +57,7 @@ public sealed class KickBanModule
 		if (tempban > 0)
 		{
 			e.Server.IrcClient.TempBan(channel, ban, tempban);
-			((TextWindow)e.Chat).PrintNotice("Tempban for hostmask " + ban + " added (" + tempban + " seconds)");
+			e.Chat.PrintNotice("Tempban for hostmask " + ban + " added (" + tempban + " seconds)");
 		}
 		else
 		{
