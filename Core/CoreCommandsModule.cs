@@ -14,12 +14,12 @@ public sealed class CoreCommandsModule
 	/// Each regex splits on a single space; Split with a count of 2 keeps the rest of the line,
 	/// spaces included, as the last element.
 	/// </summary>
-	private static Regex re1 = new Regex(" ");
-	private static Regex re2 = new Regex(" ");
-	private static Regex re3 = new Regex(" ");
-	private static Regex re4 = new Regex(" ");
-	private static Regex re5 = new Regex(" ");
-	private static Regex re6 = new Regex(" ");
+	private static Regex joinSplitter = new Regex(" ");
+	private static Regex noticeSplitter = new Regex(" ");
+	private static Regex msgSplitter = new Regex(" ");
+	private static Regex actionSplitter = new Regex(" ");
+	private static Regex ctcpSplitter = new Regex(" ");
+	private static Regex scheduleSplitter = new Regex(" ");
 
 	private CoreCommandsModule()
 	{
@@ -45,7 +45,7 @@ public sealed class CoreCommandsModule
 	{
 		// Split always returns at least one element, so s[0] exists even for empty input; the key
 		// stays empty unless a second part was given.
-		string[] s = re1.Split(e.ParamStr, 2);
+		string[] s = joinSplitter.Split(e.ParamStr, 2);
 		string channel = s[0];
 		string key = string.Empty;
 		if (s.Length > 1) key = s[1];
@@ -56,7 +56,7 @@ public sealed class CoreCommandsModule
 	{
 		try
 		{
-			string[] s = re2.Split(e.ParamStr, 2);
+			string[] s = noticeSplitter.Split(e.ParamStr, 2);
 			string target = s[0];
 			// With no space in the input, s has one element and s[1] throws; the catch turns that
 			// into the usage notice.
@@ -73,7 +73,7 @@ public sealed class CoreCommandsModule
 	{
 		try
 		{
-			string[] s = re3.Split(e.ParamStr, 2);
+			string[] s = msgSplitter.Split(e.ParamStr, 2);
 			string target = s[0];
 			string text = s[1];
 			e.Server.IrcClient.SendMessage(target, text);
@@ -100,7 +100,7 @@ public sealed class CoreCommandsModule
 	{
 		try
 		{
-			string[] s = re4.Split(e.ParamStr, 2);
+			string[] s = actionSplitter.Split(e.ParamStr, 2);
 			string target = s[0];
 			string text = s[1];
 			e.Server.IrcClient.SendAction(target, text);
@@ -128,7 +128,7 @@ public sealed class CoreCommandsModule
 
 	public static void Ctcp(CmdArgs e)
 	{
-		string[] s = re5.Split(e.ParamStr, 2);
+		string[] s = ctcpSplitter.Split(e.ParamStr, 2);
 		if (s.Length == 2)
 		{
 			e.Server.IrcClient.SendCtcpRequest(s[0], s[1]);
@@ -301,7 +301,7 @@ public sealed class CoreCommandsModule
 					// Splitting into at most 5 parts keeps the scheduled command's own spaces
 					// intact. Example: "now 60 3 ping /say hi there" gives start "now", interval
 					// 60 s, 3 repeats, name "ping", command "/say hi there".
-					string[] s = re6.Split(e.ParamStr, 5);
+					string[] s = scheduleSplitter.Split(e.ParamStr, 5);
 					string sstart = s[0];
 					string sinterval = s[1];
 					string srepeats = s[2];
