@@ -3,7 +3,6 @@ using System.Collections;
 using System.Threading;
 using LannoDor;
 using LannoDor.Forms;
-using LannoDor;
 
 [Serializable]
 public class AutoRejoin : BooPlugin {
@@ -32,10 +31,10 @@ public class AutoRejoin : BooPlugin {
 
 			// Upper bound is exclusive, so the wait is 3 to 6 seconds. Kicks are handled on pool
 			// threads, so the shared generator is used under its lock.
-			int num;
-			lock (rand) num = rand.Next(3, 7);
-			window.Print("Kicked from " + e.Channel + ", Rejoining in " + num + " seconds...");
-			Thread.Sleep(num * 1000);
+			int seconds;
+			lock (rand) seconds = rand.Next(3, 7);
+			window.Print("Kicked from " + e.Channel + ", Rejoining in " + seconds + " seconds...");
+			Thread.Sleep(seconds * 1000);
 			window.Join(e.Channel);
 		} catch (Exception ex) {
 			Trace(ex);
