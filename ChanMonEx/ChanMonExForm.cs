@@ -8,7 +8,6 @@ using System.Diagnostics;
 
 using LannoDor;
 using Welsabex.Win32;
-using LannoDor;
 using LannoDor.Forms;
 
 [Serializable]
@@ -93,12 +92,11 @@ public class ChanMonExForm : System.Windows.Forms.Form {
 	}
 	
 	public void self_Load(object sender, object e) {
-		Form scm = this;
-		Rectangle desktop = Screen.GetWorkingArea(scm.Location);
+		Rectangle desktop = Screen.GetWorkingArea(Location);
 		
 		// Docks to the bottom-right corner of the working area of the screen the form starts on.
-		scm.Left = desktop.Right - scm.Width;
-		scm.Top = desktop.Bottom - scm.Height;
+		Left = desktop.Right - Width;
+		Top = desktop.Bottom - Height;
 		
 		MessageBox.Show(MainForm.Instance,
 			"ChanMonEx Readme\n\n" +
@@ -113,8 +111,7 @@ public class ChanMonExForm : System.Windows.Forms.Form {
 	}
 	
 	public void textBox_Enter(object sender, object e) {
-		Form f = this;
-		f.Visible = true;
+		Visible = true;
 		this.Refresh();
 		// Moves focus off the read-only text box onto the off-screen button so no caret shows in
 		// the monitor; posted, as Mono gives the focus back to the text box after Enter.
@@ -122,8 +119,7 @@ public class ChanMonExForm : System.Windows.Forms.Form {
 	}
 	
 	public void close_Click(object sender, object e){
-		Form f = this;
-		f.Close();
+		Close();
 	}
 	
 	protected override void Dispose( bool disposing) {
@@ -137,19 +133,17 @@ public class ChanMonExForm : System.Windows.Forms.Form {
 	}
 	
 	public void self_LocationChanged(object sender, object e) {
-		Form f = this;
 		// Only normal-state bounds are remembered so the hover test does not use minimized
 		// coordinates.
-		if (f.WindowState == FormWindowState.Normal) {
-			location = f.Location;
-			size = f.Size;
+		if (WindowState == FormWindowState.Normal) {
+			location = Location;
+			size = Size;
 		}
 	}
 	
 	public void self_SizeChanged(object sender, object e) {
-		Form f = this;
-		if (f.WindowState == FormWindowState.Normal) {
-			size = f.Size;
+		if (WindowState == FormWindowState.Normal) {
+			size = Size;
 		}
 	}
 	
@@ -204,13 +198,12 @@ public class ChanMonExForm : System.Windows.Forms.Form {
 	}
 	
 	public void AutoClear() {
-		IrcTextBox myTextBox = this.textBox as IrcTextBox;
 		// Keeps at most lineCount + 1 lines; the extra one allows for an empty first line.
-		while (myTextBox.LineCount > lineCount + 1)
+		while (textBox.LineCount > lineCount + 1)
 			// ignore empty first line... it's there if the event
 			// have been called since we don't have a left hand flush
 		{
-			int pos = myTextBox.Text.IndexOf("\n");
+			int pos = textBox.Text.IndexOf("\n");
 			// A newline at position 0 or none at all stops the loop, so it cannot spin forever on
 			// a leading empty line.
 			if (pos < 1) {
@@ -218,24 +211,22 @@ public class ChanMonExForm : System.Windows.Forms.Form {
 			}
 			// Substring(pos) keeps the newline, so each pass removes the first line's text and
 			// leaves its line break as the new first line.
-			myTextBox.Text = myTextBox.Text.Substring(pos).TrimStart(new char[] {});
+			textBox.Text = textBox.Text.Substring(pos).TrimStart(new char[] {});
 		}
 	}
 	
 	public void userActivityHook_KeyDown(object sender, KeyEventArgs e) {
-		Form f = this;
 		// Holding the override key stops hiding and fading until the key is released.
 		if (e.KeyData == autoHideOverrideKey) {
 			autoHide = false;
-			f.TransparencyKey = Color.Transparent;
+			TransparencyKey = Color.Transparent;
 		}
 	}
 	
 	public void userActivityHook_KeyUp(object sender, KeyEventArgs e) {
-		Form f = this;
 		if (e.KeyData == autoHideOverrideKey) {
 			autoHide = true;
-			f.TransparencyKey = transparencyKey;
+			TransparencyKey = transparencyKey;
 		}
 	}
 	
@@ -244,25 +235,23 @@ public class ChanMonExForm : System.Windows.Forms.Form {
 	public double Distance(Point a, Point b) {
 		int deltaX = b.X - a.X;
 		int deltaY = b.Y - a.Y;
-		double distance = Math.Sqrt((deltaX * deltaX) + (deltaY * deltaY));
-		return distance;
+		return Math.Sqrt((deltaX * deltaX) + (deltaY * deltaY));
 	}
 
 	
 	public void userActivityHook_MouseActivity(System.Object sender, MouseEventArgs e) {
-		Form f = this;
 		// Uses the remembered location and size, not the live bounds, so the test still works
 		// while the form is hidden.
 		if ((e.X >= location.X) && (e.X <= location.X + size.Width) && (e.Y >= location.Y) &&
 		    (e.Y <= location.Y + size.Height)) {
 			if (autoHide) {
-				if ((f.WindowState != FormWindowState.Minimized) ||
-				    f.Visible) {
-					f.Hide();
+				if ((WindowState != FormWindowState.Minimized) ||
+				    Visible) {
+					Hide();
 				}
 			} else {
-				f.Show();
-				f.WindowState = FormWindowState.Normal;
+				Show();
+				WindowState = FormWindowState.Normal;
 			}
 		} else {
 			if (autoHide) {
@@ -312,16 +301,16 @@ public class ChanMonExForm : System.Windows.Forms.Form {
 				if (newOpacity > defaultOpacity) {
 					newOpacity = defaultOpacity;
 				}
-				f.Opacity = newOpacity;
+				Opacity = newOpacity;
 			} else {
-				f.Opacity = defaultOpacity;
+				Opacity = defaultOpacity;
 			}
 			// may be overkill but ensures we don't receive the
 			// message and reappear for no reason
-			if ((f.WindowState != FormWindowState.Normal) ||
-			    !f.Visible) {
-				f.Show();
-				f.WindowState = FormWindowState.Normal;
+			if ((WindowState != FormWindowState.Normal) ||
+			    !Visible) {
+				Show();
+				WindowState = FormWindowState.Normal;
 			}
 		}
 	}
