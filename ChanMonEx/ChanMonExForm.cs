@@ -285,12 +285,12 @@ public class ChanMonExForm : System.Windows.Forms.Form {
 					// Diagonal case: distance from the mouse to the window centre minus half the
 					// window's diagonal. For 600x200 the half diagonal is about 316, so a mouse
 					// 416 px from the centre gives 100.
-					Point window = new Point((int)(size.Width * 0.5), (int)(size.Height * 0.5));
-					Point window2 = location;
-					window2.X += window.X;
-					window2.Y += window.Y;
-					double pixelDistanceToMouse = Distance(e.Location, window2);
-					double pixelDistanceToMin = Distance(new Point(0, 0), window);
+					Point halfSize = new Point((int)(size.Width * 0.5), (int)(size.Height * 0.5));
+					Point centre = location;
+					centre.X += halfSize.X;
+					centre.Y += halfSize.Y;
+					double pixelDistanceToMouse = Distance(e.Location, centre);
+					double pixelDistanceToMin = Distance(new Point(0, 0), halfSize);
 					distance = (int)(pixelDistanceToMouse - pixelDistanceToMin);
 				}
 				distance = Math.Abs(distance);
