@@ -46,10 +46,10 @@ namespace LannoDor.Options
 			CancelButton = cancel;
 
 			TreeNode node = GetNode("Appearance");
-			AddControl(node, new Apperance.General(this));
-			AddControl(node, new Apperance.Activity(this));
-			AddControl(node, new Apperance.Logging(this));
-			AddControl(node, new Apperance.Highlights(this));
+			AddControl(node, new Appearance.General(this));
+			AddControl(node, new Appearance.Activity(this));
+			AddControl(node, new Appearance.Logging(this));
+			AddControl(node, new Appearance.Highlights(this));
 			node = GetNode("Connection");
 			AddControl(node, new Connection.General(this));
 			AddControl(node, new Connection.Connection(this));

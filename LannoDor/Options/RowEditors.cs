@@ -161,7 +161,7 @@ namespace LannoDor.Options
 
 		public object EditRow(IWin32Window owner, object data, Language lang)
 		{
-			using (Apperance.EditHighlight dlg = data == null ? new Apperance.EditHighlight(lang) : new Apperance.EditHighlight((Highlight)data, lang))
+			using (Appearance.EditHighlight dlg = data == null ? new Appearance.EditHighlight(lang) : new Appearance.EditHighlight((Highlight)data, lang))
 			{
 				if (dlg.ShowDialog(owner) != DialogResult.OK)
 					return null;

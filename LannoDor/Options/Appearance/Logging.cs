@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using LannoDor.Settings;
 
-namespace LannoDor.Options.Apperance {
+namespace LannoDor.Options.Appearance {
 	public partial class Logging : OptionsControl {
 		public Logging( OptionsForm form ) : base( form ) {
 			InitializeComponent();

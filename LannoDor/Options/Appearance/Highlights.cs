@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using LannoDor.Settings;
 
-namespace LannoDor.Options.Apperance
+namespace LannoDor.Options.Appearance
 {
 	/// <summary>
 	/// The highlight rules of the profile, each edited with EditHighlight.

@@ -1,5 +1,5 @@
 using LannoDor.Settings;
-namespace LannoDor.Options.Apperance {
+namespace LannoDor.Options.Appearance {
 	partial class Logging {
 		/// <summary> 
 		/// Required designer variable.

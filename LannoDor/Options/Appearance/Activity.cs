@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using LannoDor.Settings;
 
-namespace LannoDor.Options.Apperance
+namespace LannoDor.Options.Appearance
 {
     /// <summary>
     /// Options page that chooses, for each event type, the window that shows it, and holds switches

@@ -7,7 +7,7 @@ using Welsabex.Common;
 using Welsabex.Common.Localization;
 using Welsabex.Scripting;
 
-namespace LannoDor.Options.Apperance
+namespace LannoDor.Options.Appearance
 {
     public partial class EditHighlight : OptionsDialog
     {

@@ -18,7 +18,7 @@ using LannoDor.Forms;
 using Welsabex.Common;
 using Microsoft.VisualBasic.CompilerServices;
 
-namespace LannoDor.Options.Apperance
+namespace LannoDor.Options.Appearance
 {
 	public class General: OptionsControl
 	{

@@ -1,4 +1,4 @@
-namespace LannoDor.Options.Apperance
+namespace LannoDor.Options.Appearance
 {
     partial class EditHighlight
     {
