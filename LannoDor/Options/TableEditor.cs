@@ -73,7 +73,7 @@ namespace LannoDor.Options
                 {
                     // Tag holds the data object stored by AddRow or by an edit, so callers get
                     // their own objects back rather than cell text.
-                    items.Add((object)row.Tag);
+                    items.Add(row.Tag);
                 }
                 return items.ToArray();
             }

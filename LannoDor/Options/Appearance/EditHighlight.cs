@@ -193,11 +193,11 @@ namespace LannoDor.Options.Appearance
 
         void _AddRegexButton_Click(object sender, EventArgs e)
         {
-            string[] args = new string[] { m_regex.Text.Trim() };
+            string pattern = m_regex.Text.Trim();
 
             // Blank input and exact duplicates of the trimmed text are ignored without any
             // message.
-            if (args[0].Length > 0 && !m_patterns.Items.Contains(args[0]))
+            if (pattern.Length > 0 && !m_patterns.Items.Contains(pattern))
             {                
                 try
                 {
@@ -210,11 +210,11 @@ namespace LannoDor.Options.Appearance
                     lock (xscript.SyncRoot)
                     {
                         xscript.Export("me", "$me");
-                        string regex = xscript.Run(args[0]);
+                        string regex = xscript.Run(pattern);
                         // The match result is discarded. The call is here only so that an invalid
                         // expanded pattern throws before anything is added.
                         System.Text.RegularExpressions.Regex.IsMatch(regex, regex);
-                        m_patterns.Items.Add(args[0]);
+                        m_patterns.Items.Add(pattern);
                     }                    
                 }
                 catch (Exception)

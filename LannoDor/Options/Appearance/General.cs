@@ -13,10 +13,8 @@ using System.Diagnostics;
 using System.Globalization;
 using WeifenLuo.WinFormsUI.Docking;
 using Timer = System.Windows.Forms.Timer;
-using System.Runtime.CompilerServices;
 using LannoDor.Forms;
 using Welsabex.Common;
-using Microsoft.VisualBasic.CompilerServices;
 
 namespace LannoDor.Options.Appearance
 {

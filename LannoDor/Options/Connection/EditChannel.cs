@@ -104,7 +104,7 @@ namespace LannoDor.Options.Connection
             // A name of only whitespace counts as empty; the dialog then stays open.
             if (this.m_name.Text.Trim().Length < 1)
             {
-                MessageBox.Show(this, base.Lang.GetString("Invalid name", new object[0]), base.Lang.GetString("Error", new object[0]), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(this, base.Lang.GetString("Invalid name"), base.Lang.GetString("Error"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
             else
             {
@@ -134,8 +134,8 @@ namespace LannoDor.Options.Connection
         {
             // The Auto entry sits at index 0 and is never a key in m_encodings, so choosing it
             // makes GetEncoding return null.
-            this.m_messageEncoder.Items.Add("-- " + base.Lang.GetString("Auto", new object[0]) + " -- ");
-            this.m_messageDecoder.Items.Add("-- " + base.Lang.GetString("Auto", new object[0]) + " -- ");
+            this.m_messageEncoder.Items.Add("-- " + base.Lang.GetString("Auto") + " -- ");
+            this.m_messageDecoder.Items.Add("-- " + base.Lang.GetString("Auto") + " -- ");
             foreach (EncodingInfo info in Encoding.GetEncodings())
             {
                 // If two encodings share a display name, the later code page wins here while both

@@ -216,10 +216,8 @@ namespace LannoDor.Options.Connection
             X509Store store = new X509Store(StoreLocation.CurrentUser);
             store.Open(OpenFlags.ReadOnly);
 
-            X509Certificate2 cert;
-            foreach (X509Certificate2 _cert in store.Certificates)
+            foreach (X509Certificate2 cert in store.Certificates)
             {
-                cert = _cert;
                 m_x509Certs.Items.Add(cert);
                 m_certSerials[cert.SerialNumber] = cert;
             }

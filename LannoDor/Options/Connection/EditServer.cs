@@ -141,8 +141,7 @@ namespace LannoDor.Options.Connection
       // 7000].
       if (ports.Count < 1)
       {
-        int dPort = m_enableSSL.Checked ? 6697 : 6667;
-        ports.Add(dPort);
+        ports.Add(m_enableSSL.Checked ? 6697 : 6667);
       }
       // Auto stores an empty network rather than the combo text.
       string network = m_autoNetwork.Checked ? "" : m_network.Text;
