@@ -162,10 +162,10 @@ namespace LannoDor.Options.Appearance
 				string parentDir = path + Path.DirectorySeparatorChar + "Themes";
 				if (Directory.Exists(parentDir))
 				{
-					string[] directories = Directory.GetFiles(parentDir, "*.XmlTheme");
-					foreach (string dir in directories)
+					string[] themeFiles = Directory.GetFiles(parentDir, "*.XmlTheme");
+					foreach (string themeFile in themeFiles)
 					{
-						string themeName = Path.GetFileNameWithoutExtension(dir);
+						string themeName = Path.GetFileNameWithoutExtension(themeFile);
 						if (themeName.Length > 0)
 							m_theme.Items.Add(themeName);
 					}
@@ -180,10 +180,10 @@ namespace LannoDor.Options.Appearance
 			{
 				// The warning flag is cleared only around this programmatic selection and then
 				// restored, so loading the saved theme does not count as a user change.
-				bool showW = m_showThemeWarning;
+				bool showWarning = m_showThemeWarning;
 				m_showThemeWarning = false;
 				m_theme.SelectedIndex = i;
-				m_showThemeWarning = showW;
+				m_showThemeWarning = showWarning;
 			}
 			else
 			{

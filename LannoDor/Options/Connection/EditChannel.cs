@@ -115,12 +115,12 @@ namespace LannoDor.Options.Connection
 
         private void _OverrideEncoding_CheckedChanged(object sender, EventArgs e)
         {
-            bool flag = this.m_overrideEncoding.Checked;
-            this.m_messageEncoder.Enabled = flag;
-            this.m_messageDecoder.Enabled = flag;
-            this.m_autoUTF8.Enabled = flag;
-            this.m_messageEncoderLabel.Enabled = flag;
-            this.m_messageDecoderLabel.Enabled = flag;
+            bool enabled = this.m_overrideEncoding.Checked;
+            this.m_messageEncoder.Enabled = enabled;
+            this.m_messageDecoder.Enabled = enabled;
+            this.m_autoUTF8.Enabled = enabled;
+            this.m_messageEncoderLabel.Enabled = enabled;
+            this.m_messageDecoderLabel.Enabled = enabled;
         }
 
         private void EditChannel_Load(object sender, EventArgs e)

@@ -165,9 +165,9 @@ namespace LannoDor.Options.Connection
 		private void _Add_Click(object sender, EventArgs e)
 		{
 			// The dialog receives the current list of identities.
-			EditIdentity EI = new EditIdentity(m_identities, Lang);
-			if (EI.ShowDialog() != DialogResult.OK) return;
-			AddIdentity(EI.CreateIdentity());
+			EditIdentity editDlg = new EditIdentity(m_identities, Lang);
+			if (editDlg.ShowDialog() != DialogResult.OK) return;
+			AddIdentity(editDlg.CreateIdentity());
 		}
 
 		private void _Edit_Click(object sender, EventArgs e)
@@ -182,13 +182,13 @@ namespace LannoDor.Options.Connection
 
 			XPTable.Models.Row row = m_listControl.Table.SelectedItems[0];
 			Identity oldIdent = row.Tag as Identity;
-			EditIdentity EI = new EditIdentity(m_identities, oldIdent, Lang);
-			if (EI.ShowDialog() != DialogResult.OK) return;
+			EditIdentity editDlg = new EditIdentity(m_identities, oldIdent, Lang);
+			if (editDlg.ShowDialog() != DialogResult.OK) return;
 
 			// Swaps the old identity for the new one in place of editing it. The row is rebuilt so
 			// its Tag points to the new object.
 			m_identities.Remove(oldIdent);
-			Identity newIdent = EI.CreateIdentity();
+			Identity newIdent = editDlg.CreateIdentity();
 
 			SetRowIdent(row, newIdent);
 			m_identities.Add(newIdent);

@@ -30,9 +30,9 @@ namespace LannoDor.Options.ContactList
             : base(language)
         {
             InitializeComponent();
-            // InitStuff has to come before InitLang, which sets header text on member columns 0 to
-            // 2 and fails if they don't exist yet.
-            InitStuff();
+            // InitMemberColumns has to come before InitLang, which sets header text on member
+            // columns 0 to 2 and fails if they don't exist yet.
+            InitMemberColumns();
 
             AddUsers(users);
             InitLang();
@@ -51,7 +51,7 @@ namespace LannoDor.Options.ContactList
             m_new = false;
 
             InitializeComponent();
-            InitStuff();
+            InitMemberColumns();
 
             AddUsers(users);
 
@@ -111,7 +111,7 @@ namespace LannoDor.Options.ContactList
             return group;
         }
 
-        void InitStuff()
+        void InitMemberColumns()
         {
             // Leaves exactly three columns in the order Network, Name, Hostmask, matching the cell
             // order AddMember writes and the indexes InitLang uses.

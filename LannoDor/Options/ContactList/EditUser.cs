@@ -22,17 +22,17 @@ namespace LannoDor.Options.ContactList {
 			// Each read builds a new User from the current field and table contents. Reusing
 			// m_guid keeps the edited contact's identity.
 			get {
-				User users = new User(null, m_name.Text, m_network.Text, m_hostmask.Text, m_description.Text, m_bot.Checked);
-				users.Guid = m_guid;
+				User user = new User(null, m_name.Text, m_network.Text, m_hostmask.Text, m_description.Text, m_bot.Checked);
+				user.Guid = m_guid;
 
 				foreach(KeyValuePair<string, string> opt in m_optEditor.RowData)
-					users.SetOption(opt.Key, opt.Value);
+					user.SetOption(opt.Key, opt.Value);
 
 				// Commands are added keyed by their Name.
 				foreach(BotCommand cmd in m_cmdEditor.RowData)
-					users.BotCommands.Add(cmd.Name, cmd);
+					user.BotCommands.Add(cmd.Name, cmd);
 
-				return users;
+				return user;
 			}
 			set {
 				// Both tables are cleared first so rows from a previously loaded contact never
