@@ -70,9 +70,7 @@ namespace Welsabex.Plugins
             ConstructorInfo ctor = type.GetConstructor(new Type[] { });
             if (ctor == null)
                 throw new MissingMethodException(type.FullName, ".ctor");
-            Object plugin = ctor.Invoke(new Object[] { });
-
-            return (IPlugin)plugin;
+            return (IPlugin)ctor.Invoke(new Object[] { });
         }
     }
     /// <summary>
@@ -256,9 +254,9 @@ namespace Welsabex.Plugins
         public override string ToString()
         {
             string text = "";
-            foreach (Boo.Lang.Compiler.CompilerError loop in this.errors)
+            foreach (Boo.Lang.Compiler.CompilerError error in this.errors)
             {
-                text += loop.ToString() + "\r\n";
+                text += error.ToString() + "\r\n";
             }
             return text;
         }
