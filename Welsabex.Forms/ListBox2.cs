@@ -56,19 +56,19 @@ namespace Welsabex.Forms
 
 		public ListBox2() { SetStyle(ControlStyles.DoubleBuffer, true); }
 
-		public void AddItemNoSort(object obj) { Items.Add(obj); }
+		public void AddItemNoSort(object item) { Items.Add(item); }
 		/// <summary>
 		/// Linear insert before the first larger item, so equal items keep arrival order.
 		/// </summary>
-		public void AddItem(object obj)
+		public void AddItem(object item)
 		{
 			int top = TopIndex;
 			int index = 0;
 
 			for (; index < Items.Count; index++)
-				if (comparer.Compare(obj, Items[index]) < 0)
+				if (comparer.Compare(item, Items[index]) < 0)
 					break;
-			Items.Insert(index, obj);
+			Items.Insert(index, item);
 			// An insert above the visible top shifts rows down, so TopIndex moves one to keep the
 			// same rows in view.
 			if (index < top)
@@ -77,9 +77,9 @@ namespace Welsabex.Forms
 				TopIndex = top;
 		}
 
-		public bool RemoveItem(object obj)
+		public bool RemoveItem(object item)
 		{
-			int index = Items.IndexOf(obj);
+			int index = Items.IndexOf(item);
 			if (index < 0)
 				return false;
 			int top = TopIndex;
@@ -107,12 +107,12 @@ namespace Welsabex.Forms
 				return;
 			}
 
-			object[] objs = new object[Items.Count];
-			Items.CopyTo(objs, 0);
-			Array.Sort(objs, comparer);
+			object[] items = new object[Items.Count];
+			Items.CopyTo(items, 0);
+			Array.Sort(items, comparer);
 			// Clearing and re-adding the sorted copy resets selection and scroll position.
 			Items.Clear();
-			Items.AddRange(objs);
+			Items.AddRange(items);
 			Invalidate();
 		}
 	}
