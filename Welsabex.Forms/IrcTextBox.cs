@@ -75,7 +75,7 @@ namespace Welsabex.Forms
 		/// Each control code first flushes the pending text with the style in force up to that
 		/// point, then changes the style for what follows.
 		/// </summary>
-		protected unsafe void IrcAppendTextUnsafe(string _text, Color defaultForeColor, Color defaultBackColor, bool newLine)
+		protected unsafe void IrcAppendTextUnsafe(string text, Color defaultForeColor, Color defaultBackColor, bool newLine)
 		{
 			BeginUpdate();
 			bool bold = false;
@@ -85,7 +85,7 @@ namespace Welsabex.Forms
 			Color foreColor = defaultForeColor;
 			Color backColor = defaultBackColor;
 			FontStyle fontStyle = FontStyle.Regular;
-			int len = _text.Length;
+			int len = text.Length;
 			if (newLine)
 			{
 				// No separator before the first line, so the box never starts with an empty line.
@@ -94,7 +94,7 @@ namespace Welsabex.Forms
 					AppendText(Environment.NewLine);
 				}
 			}
-			fixed (char* textStringPtr = _text)
+			fixed (char* textStringPtr = text)
 			{
 				for (int i = 0; i < len; ++i)
 				{
@@ -103,7 +103,7 @@ namespace Welsabex.Forms
 					{
 						if (i - lastPos > 0)
 						{
-							_AppendText(_text.Substring(lastPos, i - lastPos), foreColor, backColor, fontStyle, reverse);
+							_AppendText(text.Substring(lastPos, i - lastPos), foreColor, backColor, fontStyle, reverse);
 						}
 						lastPos = i + 1;
 						if (bold)
@@ -122,7 +122,7 @@ namespace Welsabex.Forms
 					{
 						if (i - lastPos > 0)
 						{
-							_AppendText(_text.Substring(lastPos, i - lastPos), foreColor, backColor, fontStyle, reverse);
+							_AppendText(text.Substring(lastPos, i - lastPos), foreColor, backColor, fontStyle, reverse);
 						}
 						lastPos = i + 1;
 						if (underline)
@@ -140,7 +140,7 @@ namespace Welsabex.Forms
 					{
 						if (i - lastPos > 0)
 						{
-							_AppendText(_text.Substring(lastPos, i - lastPos), foreColor, backColor, fontStyle, reverse);
+							_AppendText(text.Substring(lastPos, i - lastPos), foreColor, backColor, fontStyle, reverse);
 						}
 						lastPos = i + 1;
 						int cLen = 1;
@@ -189,7 +189,7 @@ namespace Welsabex.Forms
 					{
 						if (i - lastPos > 0)
 						{
-							_AppendText(_text.Substring(lastPos, i - lastPos), foreColor, backColor, fontStyle, reverse);
+							_AppendText(text.Substring(lastPos, i - lastPos), foreColor, backColor, fontStyle, reverse);
 						}
 						lastPos = i + 1;
 						reverse = !reverse;
@@ -198,7 +198,7 @@ namespace Welsabex.Forms
 					{
 						if (i - lastPos > 0)
 						{
-							_AppendText(_text.Substring(lastPos, i - lastPos), foreColor, backColor, fontStyle, reverse);
+							_AppendText(text.Substring(lastPos, i - lastPos), foreColor, backColor, fontStyle, reverse);
 						}
 						// Reset clears styles and colours but leaves pending text already flushed
 						// above.
@@ -211,7 +211,7 @@ namespace Welsabex.Forms
 				}
 				if (len - lastPos > 0)
 				{
-					_AppendText(_text.Substring(lastPos, len - lastPos), foreColor, backColor, fontStyle, reverse);
+					_AppendText(text.Substring(lastPos, len - lastPos), foreColor, backColor, fontStyle, reverse);
 				}
 			}
 			EndUpdate();
