@@ -220,11 +220,11 @@ namespace LannoDor.Settings
 			}
 		}
 
-		internal User(GroupMgr list, string name, string network, string hostmask) : this(list, name, network, hostmask, "", false) { }
-		internal User(GroupMgr list, string name, string network, string hostmask, string description) : this(list, name, network, hostmask, description, false) { }
-		internal User(GroupMgr list, string name, string network, string hostmask, string description, bool isServiceBot)
+		internal User(GroupMgr mgr, string name, string network, string hostmask) : this(mgr, name, network, hostmask, "", false) { }
+		internal User(GroupMgr mgr, string name, string network, string hostmask, string description) : this(mgr, name, network, hostmask, description, false) { }
+		internal User(GroupMgr mgr, string name, string network, string hostmask, string description, bool isServiceBot)
 		{
-			m_groupMgr = list;
+			m_groupMgr = mgr;
 
 			m_network = network;
 			m_name = name;
@@ -241,9 +241,9 @@ namespace LannoDor.Settings
 		/// Attributes are read before child elements, so a child element overrides an attribute of
 		/// the same name. A missing or unparsable guid keeps the fresh id made here.
 		/// </summary>
-		internal User(GroupMgr list, XmlNode xml)
+		internal User(GroupMgr mgr, XmlNode xml)
 		{
-			m_groupMgr = list;
+			m_groupMgr = mgr;
 
 			m_description = "";
 		
@@ -321,12 +321,12 @@ namespace LannoDor.Settings
 				case ("option"):
 					{
 						string key = null, val = "";
-						foreach (XmlNode _node in node.Attributes) 
+						foreach (XmlNode attr in node.Attributes) 
 						{
-							if( string.Compare( _node.Name, "key", true ) == 0 )
-								key = _node.Value;
-							else if( string.Compare( _node.Name, "value", true) == 0 )
-								val = _node.Value;
+							if( string.Compare( attr.Name, "key", true ) == 0 )
+								key = attr.Value;
+							else if( string.Compare( attr.Name, "value", true) == 0 )
+								val = attr.Value;
 						}
 						if( key != null )
 							m_options[key] = val;
