@@ -233,8 +233,7 @@ namespace LannoDor.Settings
 				case "guid":
 					try
 					{
-						Guid tguid = new Guid(node.InnerText);
-						guid = tguid;
+						guid = new Guid(node.InnerText);
 					}
 					catch (Exception e)
 					{

@@ -134,7 +134,7 @@ namespace LannoDor.Settings
 				if(!m_list[category].ContainsKey(server))
 					return null;
 
-				return m_list[category][server] as Server;
+				return m_list[category][server];
 			}
 		}
 
