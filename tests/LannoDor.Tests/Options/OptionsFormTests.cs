@@ -73,7 +73,7 @@ namespace LannoDor.Tests.Options
 		[Fact]
 		public void TickingAPluginLoadsItAndUntickingUnloadsIt()
 		{
-			PluginsB.BuiltPlugins.Install("Plugins/SlapReply.plugin", f.Form.RootPath + PluginMgr.PluginDir);
+			Plugins.BuiltPlugins.Install("Plugins/SlapReply.plugin", f.Form.RootPath + PluginMgr.PluginDir);
 			Func<bool, bool> tick = delegate(bool on)
 			{
 				return f.Ui(delegate

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using LannoDor.Options;
 using LannoDor.Tests.App;
 
-namespace LannoDor.Tests.PluginsB
+namespace LannoDor.Tests.Plugins
 {
 	/// <summary>
 	/// Puts the built plug-ins (LannoDor/bin/&lt;configuration&gt;/Plugins) where the program's

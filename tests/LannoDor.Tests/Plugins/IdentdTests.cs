@@ -5,7 +5,7 @@ using System.Threading;
 using LannoDor.Tests.App;
 using Xunit;
 
-namespace LannoDor.Tests.PluginsB
+namespace LannoDor.Tests.Plugins
 {
 	[Collection("MainForm")]
 	public class IdentdTests

@@ -3,7 +3,7 @@ using LannoDor.Tests.App;
 using LannoDor.Tests.Irc;
 using Xunit;
 
-namespace LannoDor.Tests.PluginsB
+namespace LannoDor.Tests.Plugins
 {
 	[Collection("MainForm")]
 	public class SlapReplyTests : IrcTestServer

@@ -1,10 +1,9 @@
 using LannoDor.Forms;
 using LannoDor.Tests.App;
-using LannoDor.Tests.PluginsB;
 using LannoDor.Tests.Irc;
 using Xunit;
 
-namespace LannoDor.Tests.PluginsA
+namespace LannoDor.Tests.Plugins
 {
 	[Collection("MainForm")]
 	public class AutoRejoinTests : IrcTestServer

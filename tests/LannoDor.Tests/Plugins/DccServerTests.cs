@@ -3,11 +3,10 @@ using System.IO;
 using System.Net.Sockets;
 using LannoDor.Forms;
 using LannoDor.Tests.App;
-using LannoDor.Tests.PluginsB;
 using LannoDor.Tests.Irc;
 using Xunit;
 
-namespace LannoDor.Tests.PluginsA
+namespace LannoDor.Tests.Plugins
 {
 	[Collection("MainForm")]
 	public class DccServerTests : IrcTestServer

@@ -8,7 +8,7 @@ using LannoDor.Tests.App;
 using LannoDor.Tests.Irc;
 using Xunit;
 
-namespace LannoDor.Tests.PluginsB
+namespace LannoDor.Tests.Plugins
 {
 	/// <summary>
 	/// A fake espeak-ng first on PATH writes its arguments and the text it reads to spoken.txt.

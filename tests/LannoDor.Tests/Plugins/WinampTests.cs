@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using LannoDor.Tests.App;
 using Xunit;
 
-namespace LannoDor.Tests.PluginsB
+namespace LannoDor.Tests.Plugins
 {
 	/// <summary>Only the options page: the player itself is reached through user32, which is Windows only.</summary>
 	[Collection("MainForm")]

@@ -9,7 +9,7 @@ using LannoDor.Settings;
 using LannoDor.Tests.App;
 using Xunit;
 
-namespace LannoDor.Tests.PluginsB
+namespace LannoDor.Tests.Plugins
 {
 	[Collection("MainForm")]
 	public class QuakeNetTests

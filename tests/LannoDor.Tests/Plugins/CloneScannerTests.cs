@@ -5,7 +5,7 @@ using LannoDor.Tests.App;
 using LannoDor.Tests.Irc;
 using Xunit;
 
-namespace LannoDor.Tests.PluginsB
+namespace LannoDor.Tests.Plugins
 {
 	[Collection("MainForm")]
 	public class CloneScannerTests : IrcTestServer

@@ -2,10 +2,9 @@ using System.Linq;
 using System.Windows.Forms;
 using LannoDor.Forms;
 using LannoDor.Tests.App;
-using LannoDor.Tests.PluginsB;
 using Xunit;
 
-namespace LannoDor.Tests.PluginsA
+namespace LannoDor.Tests.Plugins
 {
 	[Collection("MainForm")]
 	public class RawDisplayTests

@@ -2,11 +2,10 @@ using System.Linq;
 using System.Windows.Forms;
 using LannoDor.Forms;
 using LannoDor.Tests.App;
-using LannoDor.Tests.PluginsB;
 using LannoDor.Tests.Irc;
 using Xunit;
 
-namespace LannoDor.Tests.PluginsA
+namespace LannoDor.Tests.Plugins
 {
 	/// <summary>
 	/// SysInfo, ChanMonEx and TrayIcon against the running MainForm.
