@@ -56,14 +56,14 @@ namespace LannoDor {
             m_commands.Clear();
         }
 
-        private delegate void ToolStripItemItemDelegate(ToolStripMenuItem menu, ToolStripItem item);
+        private delegate void ToolStripItemDelegate(ToolStripMenuItem menu, ToolStripItem item);
         protected void AddToolStripItem(ToolStripMenuItem menu, ToolStripItem item) {
             try {
                 if(MainForm.Instance.InvokeRequired) {
                     // Menu changes must happen on the UI thread, so a call from another thread is
                     // queued there and returns at once; the item is not yet added when this
                     // returns.
-                    MainForm.Instance.BeginInvoke(new ToolStripItemItemDelegate(AddToolStripItem), menu, item);
+                    MainForm.Instance.BeginInvoke(new ToolStripItemDelegate(AddToolStripItem), menu, item);
                     return;
                 }
                 menu.DropDownItems.Add(item);
@@ -82,7 +82,7 @@ namespace LannoDor {
         protected void RemoveToolStripItem(ToolStripMenuItem menu, ToolStripItem item) {
             try {
                 if(MainForm.Instance.InvokeRequired) {
-                    MainForm.Instance.BeginInvoke(new ToolStripItemItemDelegate(RemoveToolStripItem), menu, item);
+                    MainForm.Instance.BeginInvoke(new ToolStripItemDelegate(RemoveToolStripItem), menu, item);
                     return;
                 }
                 menu.DropDownItems.Remove(item);
@@ -125,10 +125,10 @@ namespace LannoDor {
                     MainForm.Instance.BeginInvoke(new MethodInvoker(RemoveAllMenuItems));
                     return;
                 }
-                foreach(KeyValuePair<ToolStripMenuItem, List<ToolStripItem>> item in m_toolStripItems) {
-                    foreach(ToolStripItem menu in item.Value) {
-                        item.Key.DropDownItems.Remove(menu);
-                        item.Key.Disposed -= menu_Disposed;
+                foreach(KeyValuePair<ToolStripMenuItem, List<ToolStripItem>> entry in m_toolStripItems) {
+                    foreach(ToolStripItem item in entry.Value) {
+                        entry.Key.DropDownItems.Remove(item);
+                        entry.Key.Disposed -= menu_Disposed;
                     }
                 }
                 m_toolStripItems.Clear();

@@ -43,7 +43,7 @@ namespace LannoDor
         }
         
         private Dictionary<string, CommandInfo> m_cmdDesc;
-        public Dictionary<string, CommandInfo> CommmandDesc { get { return m_cmdDesc; } }
+        public Dictionary<string, CommandInfo> CommandDesc { get { return m_cmdDesc; } }
 
         public PluginInfo()
         {
@@ -165,17 +165,17 @@ namespace LannoDor
 
         private static void ReadCommands(PluginInfo info, XmlNode root)
         {
-            foreach (XmlNode mtd in root.ChildNodes)
+            foreach (XmlNode command in root.ChildNodes)
             {
-                if (String.Compare(mtd.Name, "Command", true) == 0)
+                if (String.Compare(command.Name, "Command", true) == 0)
                 {
                     string name = null;
                     string param = "";
                     // The element's InnerText becomes the help text, including text inside any
                     // nested elements.
-                    string description = mtd.InnerText;
+                    string description = command.InnerText;
 
-                    foreach (XmlNode item in mtd.Attributes)
+                    foreach (XmlNode item in command.Attributes)
                     {
                         if (String.Compare(item.Name, "Name", true) == 0)
                             name = item.InnerText;
@@ -196,7 +196,7 @@ namespace LannoDor
                         // the same alias replaces the earlier entry.
                         foreach (string item in name.Split('|'))
                         {
-                            info.CommmandDesc[item] = cmdInfo;
+                            info.CommandDesc[item] = cmdInfo;
                         }
                     }
                 }
