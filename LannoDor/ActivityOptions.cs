@@ -75,7 +75,7 @@ namespace LannoDor
 		}
 
 
-		public static ActivityOption __GetProfileOption(string key, string def)
+		public static ActivityOption GetProfileOption(string key, string def)
 		{
 			// Profile keys take the form "Activity.Events.<key>". The default string is used when
 			// the profile has no entry for the key.
@@ -86,49 +86,49 @@ namespace LannoDor
 
 		public static ActivityOption GetQuitOption()
 		{
-			return __GetProfileOption("Quit", "Channel + Query");
+			return GetProfileOption("Quit", "Channel + Query");
 		}
 
 
 		public static ActivityOption GetPartOption()
 		{
-			return __GetProfileOption("Part", "Channel + Query");
+			return GetProfileOption("Part", "Channel + Query");
 		}
 
 
 		public static ActivityOption GetJoinOption()
 		{
-			return __GetProfileOption("Join", "Channel + Query");
+			return GetProfileOption("Join", "Channel + Query");
 		}
 
 
 		public static ActivityOption GetKickOption()
 		{
-			return __GetProfileOption("Kick", "Channel + Query");
+			return GetProfileOption("Kick", "Channel + Query");
 		}
 
 
 		public static ActivityOption GetTopicOption()
 		{
-			return __GetProfileOption("Topic", "Channel");
+			return GetProfileOption("Topic", "Channel");
 		}
 
 
 		public static ActivityOption GetModeOption()
 		{
-			return __GetProfileOption("Mode", "Channel");
+			return GetProfileOption("Mode", "Channel");
 		}
 
 
 		public static ActivityOption GetNickOption()
 		{
-			return __GetProfileOption("Nick", "Channel + Query");
+			return GetProfileOption("Nick", "Channel + Query");
 		}
 
 
 		public static ActivityOption GetCtcpOption()
 		{
-			return __GetProfileOption("Ctcp", "Server + Active");
+			return GetProfileOption("Ctcp", "Server + Active");
 		}
 
 
