@@ -325,7 +325,7 @@ namespace LannoDor
         /// <summary>
         /// Pads to at least two digits, so 7 becomes "07" and 2014 stays "2014".
         /// </summary>
-        private string _X(int x)
+        private string TwoDigits(int x)
         {
             string s = x.ToString();
             if (s.Length < 2)
@@ -352,12 +352,12 @@ namespace LannoDor
             // them cannot create extra directories.
             outputFile = outputFile.Replace("$network", GetFileNamePart(GetNetwork()));
             outputFile = outputFile.Replace("$name", GetFileNamePart(name));
-            outputFile = outputFile.Replace("$Y", _X(now.Year));
-            outputFile = outputFile.Replace("$m", _X(now.Month));
-            outputFile = outputFile.Replace("$d", _X(now.Day));
-            outputFile = outputFile.Replace("$H", _X(now.Hour));
-            outputFile = outputFile.Replace("$M", _X(now.Minute));
-            outputFile = outputFile.Replace("$S", _X(now.Second));
+            outputFile = outputFile.Replace("$Y", TwoDigits(now.Year));
+            outputFile = outputFile.Replace("$m", TwoDigits(now.Month));
+            outputFile = outputFile.Replace("$d", TwoDigits(now.Day));
+            outputFile = outputFile.Replace("$H", TwoDigits(now.Hour));
+            outputFile = outputFile.Replace("$M", TwoDigits(now.Minute));
+            outputFile = outputFile.Replace("$S", TwoDigits(now.Second));
 
             // Any characters still invalid in a path become '_' before the file is opened.
             foreach (char c in Path.GetInvalidPathChars())
@@ -409,12 +409,12 @@ namespace LannoDor
             DateTime now = DateTime.Now;
             // Time placeholders are expanded before $text is inserted, so "$H" typed in a message
             // is written literally.
-            format = format.Replace("$Y", _X(now.Year));
-            format = format.Replace("$m", _X(now.Month));
-            format = format.Replace("$d", _X(now.Day));
-            format = format.Replace("$H", _X(now.Hour));
-            format = format.Replace("$M", _X(now.Minute));
-            format = format.Replace("$S", _X(now.Second));
+            format = format.Replace("$Y", TwoDigits(now.Year));
+            format = format.Replace("$m", TwoDigits(now.Month));
+            format = format.Replace("$d", TwoDigits(now.Day));
+            format = format.Replace("$H", TwoDigits(now.Hour));
+            format = format.Replace("$M", TwoDigits(now.Minute));
+            format = format.Replace("$S", TwoDigits(now.Second));
 
             // A non-empty nick is shown as "(nick) " before the text.
             if (nick != null && nick.Length > 0)
