@@ -86,17 +86,17 @@ namespace LannoDor
 		{
 			lock (m_keys)
 			{
-				foreach (KeyValuePair<AppHotKeyModifiers, Dictionary<Keys, EventList>> kvp1 in m_keys)
+				foreach (KeyValuePair<AppHotKeyModifiers, Dictionary<Keys, EventList>> byModifiers in m_keys)
 				{
-					foreach (KeyValuePair<Keys, EventList> kvp2 in kvp1.Value)
+					foreach (KeyValuePair<Keys, EventList> byKey in byModifiers.Value)
 					{
 						// Removing during enumeration is allowed only because the method returns
 						// straight after.
-						foreach (KeyValuePair<int, EventHandler<AppHotKeyEventArgs>> kvp3 in kvp2.Value)
+						foreach (KeyValuePair<int, EventHandler<AppHotKeyEventArgs>> entry in byKey.Value)
 						{
-							if (kvp3.Key == id)
+							if (entry.Key == id)
 							{
-								kvp2.Value.Remove(kvp3);
+								byKey.Value.Remove(entry);
 								return true;
 							}
 						}
