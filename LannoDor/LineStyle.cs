@@ -36,21 +36,21 @@ namespace LannoDor {
         /// </summary>
         public LineStyle(XmlNode xml) {
             foreach(XmlNode child in xml.Attributes) {
-                string Value = child.InnerText;
+                string value = child.InnerText;
 
                 switch(child.Name.ToLower().Trim()) {
                 case "name":
-                    Name = Value;
+                    Name = value;
                     break;
                 case "forecolor":
                     // A colour that cannot be parsed falls back to that property's default.
-                    ForeColor = Util.ParseColor(Value, Color.Black);
+                    ForeColor = Util.ParseColor(value, Color.Black);
                     break;
                 case "backcolor":
-                    BackColor = Util.ParseColor(Value, Color.Transparent);
+                    BackColor = Util.ParseColor(value, Color.Transparent);
                     break;
                 case "format":
-                    Format = Value;
+                    Format = value;
                     break;
                 }
             }
