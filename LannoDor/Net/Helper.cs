@@ -147,7 +147,7 @@ namespace LannoDor.Net {
                 // This reverses IpToString: the number is put back into memory order so that new
                 // IPAddress(uint) yields the same octets.
                 IP = (uint)System.Net.IPAddress.NetworkToHostOrder((int)IP);
-                return new System.Net.IPEndPoint(new System.Net.IPAddress((uint)IP), nport);
+                return new System.Net.IPEndPoint(new System.Net.IPAddress(IP), nport);
             } else
                 return new System.Net.IPEndPoint(System.Net.IPAddress.Parse(addr), nport);
         }
