@@ -8,7 +8,7 @@ namespace LannoDor
 	/// <summary>
 	/// The client a ServerWindow holds: contact-based ignoring, CTCP answers and channel
 	/// operator commands. The part that needs the ServerWindow (Server, FindContacts, flood
-	/// protection, quit and part messages) is written next to it.
+	/// protection, quit and part messages) is in MyIrcClient.ServerWindow.cs.
 	/// </summary>
 	public partial class MyIrcClient : IrcClientEx
 	{
