@@ -3,7 +3,7 @@ using System.Collections;
 namespace LannoDor
 {
 	/// <summary>
-	/// Managers all the controls styled by the user
+	/// Manages all the controls styled by the user
 	/// </summary>
 	public class StyledControlMgr
 	{

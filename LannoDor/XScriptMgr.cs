@@ -10,7 +10,7 @@ namespace LannoDor
 {
     public class XScriptMgr
     {
-        #region Singelton
+        #region Singleton
 
         public static XScriptMgr Instance = new XScriptMgr();
 		private XScript m_xScript = new XScript();
