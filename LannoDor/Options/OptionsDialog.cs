@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Text;
 using System.Drawing;
@@ -61,6 +62,20 @@ namespace LannoDor.Options
             StartPosition = FormStartPosition.CenterParent;
 
             ResumeLayout(false);
+        }
+
+        /// <summary>
+        /// The list entry of the encoding's code page in an editor's name to code page map: under
+        /// Mono EncodingName differs from EncodingInfo.DisplayName.
+        /// </summary>
+        protected static string GetEncodingName(Dictionary<string, int> encodings, Encoding encoding)
+        {
+            foreach (KeyValuePair<string, int> pair in encodings)
+            {
+                if (pair.Value == encoding.CodePage)
+                    return pair.Key;
+            }
+            return encoding.EncodingName;
         }
 
         protected void ShowError(string caption)

@@ -68,7 +68,7 @@ namespace LannoDor.Options.Connection
             this.GetEncodings();
             if (channel.MessageEncoder != null)
             {
-                this.m_messageEncoder.Text = this.GetEncodingName(channel.MessageEncoder);
+                this.m_messageEncoder.Text = GetEncodingName(this.m_encodings, channel.MessageEncoder);
             }
             else
             {
@@ -76,7 +76,7 @@ namespace LannoDor.Options.Connection
             }
             if (channel.MessageDecoder != null)
             {
-                this.m_messageDecoder.Text = this.GetEncodingName(channel.MessageDecoder);
+                this.m_messageDecoder.Text = GetEncodingName(this.m_encodings, channel.MessageDecoder);
             }
             else
             {
@@ -144,22 +144,6 @@ namespace LannoDor.Options.Connection
                 this.m_messageEncoder.Items.Add(info.DisplayName);
                 this.m_messageDecoder.Items.Add(info.DisplayName);
             }
-        }
-
-        /// <summary>
-        /// The list entry of the encoding's code page: under Mono EncodingName differs from
-        /// EncodingInfo.DisplayName.
-        /// </summary>
-        private string GetEncodingName(Encoding encoding)
-        {
-            foreach (KeyValuePair<string, int> pair in this.m_encodings)
-            {
-                if (pair.Value == encoding.CodePage)
-                {
-                    return pair.Key;
-                }
-            }
-            return encoding.EncodingName;
         }
 
         /// <summary>

@@ -83,17 +83,17 @@ namespace LannoDor.Options.Connection
 
             //set the options to default
             if (identity.StreamEncoding != null)
-                m_streamEncoding.Text = identity.StreamEncoding.EncodingName;
+                m_streamEncoding.Text = GetEncodingName(m_encodings, identity.StreamEncoding);
             else
                 m_streamEncoding.SelectedIndex = 0;
 
             if (identity.MessageEncoder != null)
-                m_messageEncoder.Text = identity.MessageEncoder.EncodingName;
+                m_messageEncoder.Text = GetEncodingName(m_encodings, identity.MessageEncoder);
             else
                 m_messageEncoder.SelectedIndex = 0;
 
             if (identity.MessageDecoder != null)
-                m_messageDecoder.Text = identity.MessageDecoder.EncodingName;
+                m_messageDecoder.Text = GetEncodingName(m_encodings, identity.MessageDecoder);
             else
                 m_messageDecoder.SelectedIndex = 0;
 

@@ -94,7 +94,7 @@ namespace LannoDor.Options.Connection
       m_autoUTF8.Checked = server.AutoDetectUTF8;
       if (server.StreamEncoding != null)
       {
-        m_streamEncoding.Text = server.StreamEncoding.EncodingName;
+        m_streamEncoding.Text = GetEncodingName(m_encodings, server.StreamEncoding);
       }
       else
       {
@@ -102,7 +102,7 @@ namespace LannoDor.Options.Connection
       }
       if (server.MessageEncoder != null)
       {
-        m_messageEncoder.Text = server.MessageEncoder.EncodingName;
+        m_messageEncoder.Text = GetEncodingName(m_encodings, server.MessageEncoder);
       }
       else
       {
@@ -110,7 +110,7 @@ namespace LannoDor.Options.Connection
       }
       if (server.MessageDecoder != null)
       {
-        m_messageDecoder.Text = server.MessageDecoder.EncodingName;
+        m_messageDecoder.Text = GetEncodingName(m_encodings, server.MessageDecoder);
       }
       else
       {

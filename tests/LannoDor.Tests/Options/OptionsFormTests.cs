@@ -250,22 +250,39 @@ namespace LannoDor.Tests.Options
 		}
 
 		/// <summary>
-		/// A channel saved with an encoder and decoder keeps both when it is edited and OK is
-		/// pressed without a change.
+		/// A channel, a server and an identity saved with their encodings keep them when they are
+		/// edited and OK is pressed without a change.
 		/// </summary>
 		[Fact]
-		public void EditedChannelKeepsItsEncodings()
+		public void EditedChannelServerAndIdentityKeepTheirEncodings()
 		{
+			System.Text.Encoding latin1 = System.Text.Encoding.GetEncoding(28591);
+			System.Text.Encoding utf8 = System.Text.Encoding.GetEncoding(65001);
 			Channel channel = new Channel("#enc");
-			channel.MessageEncoder = System.Text.Encoding.GetEncoding(28591);
-			channel.MessageDecoder = System.Text.Encoding.GetEncoding(28591);
-			Channel edited = f.Ui(delegate
+			channel.MessageEncoder = latin1;
+			channel.MessageDecoder = latin1;
+			Server server = new Server("EncSrv", "Default", "127.0.0.1");
+			server.StreamEncoding = server.MessageEncoder = server.MessageDecoder = latin1;
+			Identity identity = new Identity("EncId");
+			identity.StreamEncoding = identity.MessageEncoder = identity.MessageDecoder = utf8;
+			Channel editedChannel = f.Ui(delegate
 			{
 				using (EditChannel edit = new EditChannel(new System.Collections.Generic.List<Channel> { channel }, channel, Language.Instance))
 					return edit.Channel;
 			});
-			Assert.Equal(28591, edited.MessageEncoder.CodePage);
-			Assert.Equal(28591, edited.MessageDecoder.CodePage);
+			Server editedServer = f.Ui(delegate
+			{
+				using (EditServer edit = new EditServer(server, new string[] { "Default" }, Language.Instance))
+					return edit.CreateServer();
+			});
+			Identity editedIdentity = f.Ui(delegate
+			{
+				using (EditIdentity edit = new EditIdentity(new List<Identity> { identity }, identity, Language.Instance))
+					return edit.CreateIdentity();
+			});
+			Assert.Equal(new[] { 28591, 28591 }, new[] { editedChannel.MessageEncoder, editedChannel.MessageDecoder }.Select(e => e.CodePage));
+			Assert.Equal(new[] { 28591, 28591, 28591 }, new[] { editedServer.StreamEncoding, editedServer.MessageEncoder, editedServer.MessageDecoder }.Select(e => e == null ? 0 : e.CodePage));
+			Assert.Equal(new[] { 65001, 65001, 65001 }, new[] { editedIdentity.StreamEncoding, editedIdentity.MessageEncoder, editedIdentity.MessageDecoder }.Select(e => e == null ? 0 : e.CodePage));
 		}
 
 		/// <summary>A key binding new in the profile works once OK is pressed, without a restart.</summary>
